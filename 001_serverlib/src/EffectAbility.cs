@@ -1,0 +1,27 @@
+/// <summary>
+/// Either effect may be null; a present one is pushed onto the current or the other player.
+/// </summary>
+public class EffectAbility : CardAbility
+{
+    GamePlayerEffect currentEffect;
+    GamePlayerEffect otherEffect;
+
+    public EffectAbility(GamePlayerEffect eff1, GamePlayerEffect eff2)
+    {
+        currentEffect = eff1;
+        otherEffect = eff2;
+    }
+
+    public override void Process(GameContext ctx)
+    {
+        GameState g = ctx.card.game;
+        if (currentEffect != null)
+        {
+            g.PushEffect(g.currentPlayer, currentEffect, false);
+        }
+        if (otherEffect != null)
+        {
+            g.PushEffect(g.otherPlayer, otherEffect, false);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Animation handle polled for completion; callers wait until IsEnded is true.
+/// </summary>
+public interface ICardAnim {
+    bool IsEnded { get; }
+}
