@@ -5,12 +5,6 @@ using System.Linq;
 using System.Xml;
 using Launchie;
 
-public delegate bool cardSelector(GameCard card);
-
-public class SinglePlayerNewGameInfo {
-    public List<string> importedGambits;
-}
-
 public class GameState {
     public int OnlineGameId;
     public StartGameInfo StartTurnState { get; set; }

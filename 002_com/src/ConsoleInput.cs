@@ -1,13 +1,6 @@
 using System;
 using UnityEngine;
 
-[Serializable]
-public class ConsoleCommand
-{
-    public string Command;
-    public StringEvent OnCommand;
-}
-
 public class ConsoleInput : MonoBehaviour
 {
     [Serializable]

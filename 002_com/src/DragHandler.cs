@@ -5,13 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using com.belvaro;
 
-public interface IFlexDrag {
-	void OnBeginDrag(PointerEventData eventData);
-	void OnDragEnd();
-	void OnEndDrag(PointerEventData eventData);
-	void OnDrag(PointerEventData eventData);
-}
-
 /// <summary>
 /// Handles one drag at a time. lastDragTarget is set in OnBeginDrag and cleared in OnDragEnd, and
 /// at most one drop zone is active at a time.

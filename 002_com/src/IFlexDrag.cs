@@ -10,6 +10,7 @@ public interface IFlexDrag
 	/// The signatures match Unity's EventSystems drag handlers and take the same PointerEventData.
 	/// </summary>
 	void OnBeginDrag(PointerEventData eventData);
+	void OnDragEnd();
 	void OnEndDrag(PointerEventData eventData);
 	void OnDrag(PointerEventData eventData);
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Contract used by the controller and SeqAnim: Start once, Tick each frame until IsEnded, then End
 /// once.
+/// Members cover starting, ticking, checking and forcing the end, and debug output.
 /// </summary>
 public interface IQualeniaAnim
 {

@@ -44,7 +44,7 @@ public class QualeniaSoundAnim : QualeniaAnim {
         // The sound plays at the moment the step runs, not when the step is created; clip must be
         // set, because its name is read right here.
         return new DelegateAnim(() => {
-            PlaySound(clip: this.clip, playvol: this.volume, mixer: this.mixer);
+            PlaySound(playclip: this.clip, playvol: this.volume, mixer: this.mixer);
         }, "Play sound " + this.clip.name);
     }
 }

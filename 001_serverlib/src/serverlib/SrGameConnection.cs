@@ -1,7 +1,5 @@
 namespace serverlib
 {
-	public delegate void SrGameMsgCallback(SrGameConnection conn, string msg);
-	
 	public class SrGameConnection
 	{
 		public SrServerConnection ServerConnection;

@@ -5,10 +5,6 @@ using System.IO;
 
 namespace serverlib
 {
-	public delegate void SrCallback();
-	
-	public delegate void SrMatchmakeCallback(SrGameConnection conn);
-	
 	public class SrServerConnection
 	{
 		const string SERVER_ADDRESS = "app.gameserver.example";

@@ -1,0 +1,180 @@
+// Stand-in for the Unity engine's services: Debug (to the console), Application and SceneManager
+// (scene loads through EngineHost), PlayerPrefs (kept in a file), Screen, SystemInfo, QualitySettings.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+        static void Write(LogType type, string text, string trace = "")
+        {
+            Console.Error.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            Application.Raise(text, trace, type);
+        }
+        public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception ex) => Write(LogType.Exception, ex?.GetType().Name + ": " + ex?.Message, ex?.StackTrace ?? "");
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Raise(string text, string trace, LogType type) => logMessageReceived?.Invoke(text, trace, type);
+
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static string loadedLevelName { get; internal set; } = "";
+        public static int targetFrameRate { get; set; }
+        public static string version => "1.0";
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
+        // Settable, for tests and runs: GAME_DATA_PATH; else a folder of the user's.
+        public static string persistentDataPath
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        public static void LoadLevel(string name) => EngineHost.RequestScene(name, false, null);
+        public static void LoadLevelAdditive(string name) => EngineHost.RequestScene(name, true, null);
+        public static AsyncOperation LoadLevelAdditiveAsync(string name)
+        {
+            var op = new AsyncOperation();
+            EngineHost.RequestScene(name, true, op);
+            return op;
+        }
+        public static AsyncOperation LoadLevelAsync(string name)
+        {
+            var op = new AsyncOperation();
+            EngineHost.RequestScene(name, false, op);
+            return op;
+        }
+        public static void OpenURL(string url) => Console.WriteLine("[open url] " + url);
+        public static bool Quitting { get; private set; }
+        public static void Quit()
+        {
+            Quitting = true;
+            Console.WriteLine("[quit]");
+        }
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, JsonElement> store;
+        static string loadedFrom;
+
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        static Dictionary<string, JsonElement> Store
+        {
+            get
+            {
+                if (store == null || loadedFrom != FilePath)
+                {
+                    loadedFrom = FilePath;
+                    store = File.Exists(loadedFrom)
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(loadedFrom))
+                        : new Dictionary<string, JsonElement>();
+                }
+                return store;
+            }
+        }
+
+        static void Set(string key, object value)
+        {
+            Store[key] = JsonSerializer.SerializeToElement(value);
+            Save();
+        }
+
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static void SetString(string key, string value) => Set(key, value);
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int def) =>
+            Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : def;
+        public static float GetFloat(string key) => GetFloat(key, 0);
+        public static float GetFloat(string key, float def) =>
+            Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : def;
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string def) =>
+            Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def;
+        public static bool HasKey(string key) => Store.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Store.Remove(key)) Save(); }
+        public static void DeleteAll() { Store.Clear(); Save(); }
+        public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Store));
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static bool fullScreen { get; set; }
+        public static float dpi => 96;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceModel => "Headless";
+        public static string deviceName => Environment.MachineName;
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static string deviceUniqueIdentifier => Environment.MachineName + "-" + Environment.UserName;
+    }
+
+    public static class QualitySettings
+    {
+        static int level;
+        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
+        public static int vSyncCount { get; set; }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() => new Scene { name = Application.loadedLevelName };
+        public static void LoadScene(string name) => Application.LoadLevel(name);
+    }
+}
