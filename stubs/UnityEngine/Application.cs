@@ -39,7 +39,15 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        internal static void Raise(string text, string trace, LogType type) => logMessageReceived?.Invoke(text, trace, type);
+        // A failing handler is reported on the console and the others still run, as in the engine.
+        internal static void Raise(string text, string trace, LogType type)
+        {
+            foreach (LogCallback handler in logMessageReceived?.GetInvocationList() ?? new Delegate[0])
+            {
+                try { handler(text, trace, type); }
+                catch (Exception ex) { Console.Error.WriteLine("log handler failed: " + ex.Message); }
+            }
+        }
 
         public static bool isEditor => false;
         public static bool isPlaying => true;

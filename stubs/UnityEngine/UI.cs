@@ -3,6 +3,16 @@
 using System;
 using System.Collections.Generic;
 
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+        public Vector2 uv0;
+    }
+}
+
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
@@ -200,13 +210,6 @@ namespace UnityEngine.UI
         public RectTransform content { get; set; }
         public float verticalNormalizedPosition { get; set; }
         public float horizontalNormalizedPosition { get; set; }
-    }
-
-    public struct UIVertex
-    {
-        public Vector3 position;
-        public Color32 color;
-        public Vector2 uv0;
     }
 
     public class VertexHelper
