@@ -70,6 +70,7 @@ public class AppUi : MonoBehaviour, IAppUi
    public GuiButton PlayAllBtn;
 
    SeqAnim mSeqAnim;
+   ICardAnim mStartedAnim;
    int mSeqAnimDepth;
    public float mNextCheckGameTime = -1f;
 
@@ -430,8 +431,17 @@ public class AppUi : MonoBehaviour, IAppUi
    /// </summary>
    void ProcessAnimation()
    {
+      // The head is started once and then ticked each frame until it has ended.
+      if(mAnimList.Count > 0 && mAnimList[0] != mStartedAnim)
+      {
+         mStartedAnim = mAnimList[0];
+         mStartedAnim.Start();
+      }
+      if(mAnimList.Count > 0)
+         mAnimList[0].Tick();
       if(mAnimList.Count > 0 && mAnimList[0].IsEnded)
       {
+         mAnimList[0].End();
          mAnimList.RemoveAt(0);
 
          if(mAnimList.Count > 0)
@@ -1703,7 +1713,7 @@ public class AppUi : MonoBehaviour, IAppUi
 
          // Only Blob cards in Play or BeforePlay mode may be lifted to the hover position while
          // waiting for input. Every other card returns to its resting position.
-         if(gc.def.cardType == CardType.Blob && (mInputCardMode == PlayCardMode.Play || mInputCardMode == PlayCardMode.BeforePlay))
+         if(gc.HasFaction(ASFaction.Blob) && (mInputCardMode == PlayCardMode.Play || mInputCardMode == PlayCardMode.BeforePlay))
          {
             Debug.Log("PlayCard() Tweening card to hover position");
             // tween card to hover position

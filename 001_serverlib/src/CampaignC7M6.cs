@@ -11,7 +11,7 @@ public class CampaignC7M6 : CampaignSetter
 		// Machine Cult and Blob cards cost 1 less, floored at 1.
 		foreach (var def in CardDefs.Instance.cardDefs.Values)
 		{
-			if (def.faction == Factions.MachineCult || def.faction == Factions.Blob)
+			if (def.faction == ASFaction.MachineCult || def.faction == ASFaction.Blob)
 				def.tradeCost = Math.Max(1, def.tradeCost - 1);
 		}
 	}

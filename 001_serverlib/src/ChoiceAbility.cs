@@ -33,7 +33,7 @@ public class ChoiceAbility : CardAbility
 {
     ChoiceItem[] mItems;
 
-    public ChoiceAbility(string title, ChoiceItem[] items)
+    public ChoiceAbility(string title, params ChoiceItem[] items)
     {
         mItems = items;
     }

@@ -158,10 +158,11 @@ public class GameState {
         }
     }
 
-    public void CreateCardIntoGame(string name, GamePlayer owner, List<GameCard> dest, CardLoc loc)
+    public GameCard CreateCardIntoGame(string name, GamePlayer owner, List<GameCard> dest, CardLoc loc)
     {
         var gc = CreateCard(owner, -1, dest, name, loc);
         Ui.CardMoved(gc, CardMovedReason.Create, CardLoc.CenterRow, -1);
+        return gc;
     }
 
 
@@ -330,11 +331,11 @@ public class GameState {
         SetPlayerVar(pl, pv, v, true, ctx);
     }
 
-    public void SetTrade(GamePlayer pl, int v, GameContext ctx) {
+    public void SetTrade(GamePlayer pl, int v, GameContext ctx = null) {
         SetPlayerVar(pl, PlayerVar.Trade, v, ctx);
     }
 
-    public void SetCombat(GamePlayer pl, int v, GameContext ctx) {
+    public void SetCombat(GamePlayer pl, int v, GameContext ctx = null) {
         SetPlayerVar(pl, PlayerVar.Combat, v, ctx);
     }
 
@@ -769,7 +770,7 @@ public class GameState {
         Ui.ShuffleDiscard(pl);
     }
 
-    public void DiscardPlayerCards(GamePlayer pl, int redraw) {
+    public void DiscardPlayerCards(GamePlayer pl, int redraw = 0) {
         RcvDiscardPlayerCards(pl.PlayerId, redraw);
         NetworkManager.Instance.SendDiscardPlayerCards(pl, redraw);
     }

@@ -41,7 +41,7 @@ public class GameContext
 	public GameContext()
 	{
 	}
-	public GameContext( GameCard c, string src, System.Object obj )
+	public GameContext( GameCard c, string src, System.Object obj = null )
 	{
 		card = c;
 		source = src;

@@ -1,6 +1,6 @@
 /// <summary>
 /// Animation handle polled for completion; callers wait until IsEnded is true.
 /// </summary>
-public interface ICardAnim {
+public interface ICardAnim : IQualeniaAnim {
     bool IsEnded { get; }
 }

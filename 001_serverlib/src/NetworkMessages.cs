@@ -112,7 +112,7 @@ public class CardMovedNetworkMessage : NetworkMessage {
             cardId, reason, prevLoc, prevIdx);
     }
     public override bool CanCoalesce(NetworkMessage msg) {
-        if (reason == CardMovedReason.Move)
+        if (reason == CardMovedReason.Draw)
             if (msg is CardMovedNetworkMessage) {
                 var m = msg as CardMovedNetworkMessage;
                 return m.reason == CardMovedReason.Draw;

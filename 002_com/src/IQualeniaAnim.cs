@@ -20,7 +20,7 @@ public interface IQualeniaAnim
   }
 }
 
-public class DelegateAnim : IQualeniaAnim
+public class DelegateAnim : ICardAnim
 {
   public delegate void PerformDelegate ();
   public PerformDelegate perform;
@@ -33,6 +33,10 @@ public class DelegateAnim : IQualeniaAnim
   {
     perform = p;
     description = "-";
+  }
+
+  public DelegateAnim (DelegateAnimHandler h, object data) : this (() => h (data))
+  {
   }
 
   public DelegateAnim (PerformDelegate p, string desc)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Sequential runs children one after another; Parallel starts them together, or one every delay
 /// seconds when delay is positive.
 /// </summary>
-public class SeqAnim : IQualeniaAnim
+public class SeqAnim : ICardAnim
 {
   public enum Mode
   {
@@ -25,9 +25,26 @@ public class SeqAnim : IQualeniaAnim
     delay = d;
   }
 
+  /// <summary>
+  /// A negative interval runs the children one after another; otherwise they start interval
+  /// seconds apart.
+  /// </summary>
+  public SeqAnim (float interval) : this (interval < 0 ? Mode.Sequential : Mode.Parallel, Mathf.Max (0, interval))
+  {
+  }
+
+  public float interval { get { return delay; } set { delay = value; } }
+
+  public bool IsEmpty { get { return IsEnded; } }
+
   public void Add (IQualeniaAnim anim)
   {
     mAnimQueue.Add (anim);
+  }
+
+  public void AddAnim (ICardAnim anim)
+  {
+    Add (anim);
   }
 
   void StartAnim (int idx)

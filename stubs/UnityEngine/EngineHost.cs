@@ -41,6 +41,14 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => Input.Press(key);
         public static void SetMousePosition(Vector3 pos) => Input.mousePosition = pos;
 
+        // A prefab, as a scene's field would name it: a template outside the scene, for Instantiate.
+        public static GameObject Prefab(string name, params Type[] components)
+        {
+            var go = new GameObject(name, true);
+            foreach (Type t in components) go.AddComponent(t);
+            return go;
+        }
+
         public static void LoadScene(string name) { Application.LoadLevel(name); ProcessSceneLoad(); }
 
         public static void RunFrames(int count)

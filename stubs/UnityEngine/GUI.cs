@@ -17,6 +17,7 @@ namespace UnityEngine
         public Texture2D background { get; set; }
     }
 
+    [System.Serializable]
     public class GUIStyle
     {
         public GUIStyle() { }

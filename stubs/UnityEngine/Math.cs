@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's value types (UnityEngine: Vector2, Vector3, Quaternion, Color,
-// Color32, Rect, Matrix4x4, Mathf, Random, Ray, Plane, Bounds), with real maths, for headless runs.
+// Color32, Rect, Matrix4x4, Mathf, Random, Ray, Plane, Bounds, AnimationCurve), with real maths, for
+// headless runs.
 using System;
 
 namespace UnityEngine
@@ -343,5 +344,35 @@ namespace UnityEngine
         public Vector3 extents => size * 0.5f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
+    }
+
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    // Straight lines between its keys, or eased ones (smoothstep) for EaseInOut.
+    public class AnimationCurve
+    {
+        readonly Keyframe[] keys;
+        readonly bool eased;
+        public AnimationCurve(params Keyframe[] keys) : this(false, keys) { }
+        AnimationCurve(bool eased, Keyframe[] keys) { this.keys = keys; this.eased = eased; }
+        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(false, new[] { new Keyframe(t0, v0), new Keyframe(t1, v1) });
+        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(true, new[] { new Keyframe(t0, v0), new Keyframe(t1, v1) });
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0) return 0;
+            if (time <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+            {
+                if (time > keys[i].time) continue;
+                float u = (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
+                if (eased) u = u * u * (3 - 2 * u);
+                return keys[i - 1].value + (keys[i].value - keys[i - 1].value) * u;
+            }
+            return keys[keys.Length - 1].value;
+        }
     }
 }

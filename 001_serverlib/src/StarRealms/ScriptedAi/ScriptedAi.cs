@@ -53,7 +53,7 @@ namespace StarRealms.ScriptedAi {
 			string subname = e.Name.Substring(1);
 			// Element names resolve to classes by capitalising the first letter and appending
 			// "Logic" in this namespace, e.g. "haveCard" becomes HaveCardLogic.
-			var ret = ("StarRealms.ScriptedAi." + funcname + subname + "Logic").CreateFromString() as AiScriptPlayItem;
+			var ret = ObjectExtensions.CreateFromString("StarRealms.ScriptedAi." + funcname + subname + "Logic") as AiScriptPlayItem;
 			ret.Parse(e);
 			return ret;
 		}

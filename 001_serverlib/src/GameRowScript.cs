@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// What a lobby row does for its game: a game in play or ended is fetched and opened on the board,
+/// a challenge to the player is accepted, and anything else is only explained.
+/// </summary>
+public static class GameRowScript
+{
+    public static void ExecGameItem(OnlineMainScript lobby, GameItem it)
+    {
+        if (it.IsChallenge && !it.IsChallenger)
+        {
+            PerformNetworkScript.Init("Accept Challenge", "Accepting " + it.otherPlayer + "'s challenge...",
+                OnlineInfoManager.Instance.GetAcceptChallengeWww(it.GameId), (script, txt) => "b:", true);
+            lobby.LoadMenu("PerformNetworkScreen");
+        }
+        else if (it.IsInProgress || it.IsWaitStart || it.IsEnded)
+        {
+            PerformNetworkScript.Init("Online Game", "Loading the game with " + it.otherPlayer + "...",
+                OnlineInfoManager.Instance.GetFetchGameInfoWww(it.GameId), (script, txt) =>
+                {
+                    AppUi.LoadOnlineGame(it.OnlineInfo, GameDat.Deserialize(txt));
+                    return "l:gameboard";
+                }, false);
+            lobby.LoadMenu("PerformNetworkScreen");
+        }
+        else
+        {
+            MsgBoxScript.Show(it.Subtitle);
+        }
+    }
+}

@@ -1,0 +1,134 @@
+// The host: it does the engine's part. It builds the scene that is loaded, runs the frames, and
+// reads typed lines as input:
+//   click NAME        a click on the object, card or GUI button of that name
+//   key KEY           a key press (a Unity KeyCode name, e.g. Escape, BackQuote)
+//   send OBJECT METHOD [ARG]   what a scene's button would send to OBJECT
+//   wait SECONDS      lets the game run
+//   look              prints what the last frame drew, the counters, the piles and the messages
+//   quit
+// Usage: dotnet run --project host -- gameboard
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+static class Program
+{
+    static readonly List<string> messages = new List<string>();
+
+    static int Main(string[] args)
+    {
+        string scene = args.Length > 0 ? args[0] : "gameboard";
+        EngineHost.Scenes["gameboard"] = BoardScene.Build;
+        if (!EngineHost.Scenes.ContainsKey(scene))
+        {
+            System.Console.Error.WriteLine("unknown scene " + scene);
+            return 2;
+        }
+        Application.logMessageReceived += (text, trace, type) =>
+        {
+            if (text.StartsWith("[score flash] ")) messages.Add(text.Substring(14));
+        };
+        EngineHost.LoadScene(scene);
+        Settle();
+        System.Console.WriteLine("ready: type look, click NAME, key KEY, send OBJECT METHOD [ARG], wait SECONDS, quit");
+        string line;
+        while ((line = System.Console.ReadLine()) != null && !Application.Quitting)
+        {
+            line = line.Trim();
+            if (line.Length == 0) continue;
+            string[] parts = line.Split(new[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "quit": return 0;
+                case "look": Look(); continue;
+                case "click": Click(arg); break;
+                case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+                case "send": Send(arg); break;
+                case "wait": EngineHost.RunFrames((int)(float.Parse(arg) / EngineHost.FrameTime)); break;
+                default: System.Console.WriteLine("unknown command: " + parts[0]); continue;
+            }
+            Settle();
+            PrintMessages();
+        }
+        return 0;
+    }
+
+    // Runs frames until the board waits for a person: nothing animating and no computer turn.
+    static void Settle()
+    {
+        EngineHost.RunFrames(2);
+        AppUi ui = AppUi.Find();
+        if (ui == null || ui.game == null) return;
+        EngineHost.RunUntil(() => ui.game.IsEnded && !ui.IsAnimating()
+            || !ui.IsAnimating() && !(ui.TopInputHandler is NullInputHandler), 20000);
+        EngineHost.RunFrames(2);
+    }
+
+    static void PrintMessages()
+    {
+        foreach (string m in messages) System.Console.WriteLine("message: " + m);
+        messages.Clear();
+    }
+
+    static IEnumerable<GameCard> AllCards(GameState g) =>
+        g.players.SelectMany(p => p.hand.Concat(p.played).Concat(p.mPermanents).Concat(p.discard))
+            .Concat(g.CenterRowCardList).Concat(g.explorerRow);
+
+    static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        AppUi ui = AppUi.Find();
+        if (go == null && ui != null && ui.game != null)
+        {
+            // A card may be named by its card name: the first one in sight.
+            GamePlayer me = ui.game.localPlayer;
+            var order = me.hand.Concat(ui.game.CenterRowCardList).Concat(ui.game.explorerRow)
+                .Concat(me.played).Concat(me.mPermanents).Concat(ui.game.remotePlayer.mPermanents).Concat(AllCards(ui.game));
+            go = order.FirstOrDefault(c => c.def.name == name && c.gameObject != null)?.gameObject;
+        }
+        if (go != null && go.activeInHierarchy)
+            EngineHost.ClickObject(go);
+        else
+            EngineHost.Click(name);
+    }
+
+    static void Send(string arg)
+    {
+        string[] p = arg.Split(new[] { ' ' }, 3);
+        GameObject go = p.Length > 1 ? GameObject.Find(p[0]) : null;
+        if (go == null)
+        {
+            System.Console.WriteLine("no object " + p[0]);
+            return;
+        }
+        if (p.Length > 2) go.SendMessage(p[1], p[2]);
+        else go.SendMessage(p[1]);
+    }
+
+    static string Cards(IEnumerable<GameCard> cards) =>
+        string.Join(", ", cards.Where(c => c != null).Select(c => CardScript.Get(c) != null && CardScript.Get(c).Hidden ? "(hidden)" : c.def.name + "(" + c.CardId + ")"));
+
+    static void Look()
+    {
+        System.Console.WriteLine("drawn: " + string.Join(" | ", EngineHost.Drawn.Distinct()));
+        AppUi ui = AppUi.Find();
+        if (ui != null && ui.game != null)
+        {
+            GameState g = ui.game;
+            System.Console.WriteLine($"turn {g.Turn}: {g.currentPlayer.name} to play; trade {ui.tradeCounter.text} combat {ui.combatCounter.text}"
+                + (g.IsEnded ? "; game over, winner " + g.Winner.name : ""));
+            foreach (GamePlayer p in new[] { g.localPlayer, g.remotePlayer })
+            {
+                bool mine = p == g.localPlayer;
+                System.Console.WriteLine($"{p.name}: authority {p.authority}, deck {p.deck.Count}, discard {p.discard.Count}");
+                System.Console.WriteLine("  hand: " + (mine ? Cards(p.hand) : p.hand.Count + " cards"));
+                System.Console.WriteLine("  played: " + Cards(p.played));
+                System.Console.WriteLine("  bases: " + Cards(p.mPermanents));
+            }
+            System.Console.WriteLine("trade row: " + Cards(g.centerRow) + "; explorers: " + g.explorerRow.Count + "; trade deck " + g.mainDeck.Count);
+        }
+        PrintMessages();
+    }
+}
