@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using com.belvaro;
 
-static class BoardScene
+public static class BoardScene
 {
     static GameObject Make(string name, Transform parent = null, params System.Type[] types)
     {
@@ -139,7 +139,10 @@ static class BoardScene
         menu.concedeButton.text = "Concede";
         menu.concedeButton.target = uiGo;
         menu.concedeButton.targetMessage = "Concede";
+        var skin = ScriptableObject.CreateInstance<GUISkin>();
+        ui.guiSkin = skin;
         var log = Widget<GameLogScript>("GameLog", null, new Rect(0.05f, 0.1f, 0.3f, 0.6f));
+        log.skin = skin;
         log.GuiColor = Color.clear;
         var logBtn = Widget<GameLogScriptButton>("GameLogButton", panel, new Rect(0.52f, 0.6f, 0.18f, 0.06f));
         logBtn.text = "Game Log";

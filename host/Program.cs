@@ -6,13 +6,14 @@
 //   wait SECONDS      lets the game run
 //   look              prints what the last frame drew, the counters, the piles and the messages
 //   quit
-// Usage: dotnet run --project host -- gameboard
+// Usage: dotnet run --project host -- gameboard [easy|medium|hard|passandplay NAME1 NAME2]
+// (with no choice the board resumes the saved game, or starts one against the Easy AI)
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
     static readonly List<string> messages = new List<string>();
 
@@ -29,6 +30,8 @@ static class Program
         {
             if (text.StartsWith("[score flash] ")) messages.Add(text.Substring(14));
         };
+        if (scene == "gameboard" && args.Length > 1)
+            StartBoard(args.Skip(1).ToArray());
         EngineHost.LoadScene(scene);
         Settle();
         System.Console.WriteLine("ready: type look, click NAME, key KEY, send OBJECT METHOD [ARG], wait SECONDS, quit");
@@ -41,7 +44,7 @@ static class Program
             string arg = parts.Length > 1 ? parts[1].Trim() : "";
             switch (parts[0])
             {
-                case "quit": return 0;
+                case "quit": Application.Quit(); return 0;
                 case "look": Look(); continue;
                 case "click": Click(arg); break;
                 case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
@@ -55,8 +58,21 @@ static class Program
         return 0;
     }
 
+    // What the menu before the board would have chosen.
+    public static void StartBoard(string[] choice)
+    {
+        switch (choice[0].ToLowerInvariant())
+        {
+            case "easy": AppUi.StartNewVsAi(new InitGamePlayerInfo("Easy AI", "Viper", "Easy"), new SelectedExpansions()); break;
+            case "medium": AppUi.StartNewVsAi(new InitGamePlayerInfo("Medium AI", "Corvette", "Medium"), new SelectedExpansions()); break;
+            case "hard": AppUi.StartNewVsAi(new InitGamePlayerInfo("Hard AI", "Brain World", "Hard"), new SelectedExpansions()); break;
+            case "passandplay": AppUi.SetStartup(new BattleboardPassAndPlayHandler(choice[1], choice[2], new SelectedExpansions())); break;
+            default: throw new ArgumentException("unknown board start " + choice[0]);
+        }
+    }
+
     // Runs frames until the board waits for a person: nothing animating and no computer turn.
-    static void Settle()
+    public static void Settle()
     {
         EngineHost.RunFrames(2);
         AppUi ui = AppUi.Find();
@@ -76,7 +92,7 @@ static class Program
         g.players.SelectMany(p => p.hand.Concat(p.played).Concat(p.mPermanents).Concat(p.discard))
             .Concat(g.CenterRowCardList).Concat(g.explorerRow);
 
-    static void Click(string name)
+    public static void Click(string name)
     {
         GameObject go = GameObject.Find(name);
         AppUi ui = AppUi.Find();

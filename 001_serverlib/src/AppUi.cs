@@ -1490,7 +1490,8 @@ public class AppUi : MonoBehaviour, IAppUi
          for(int i = 0; i < textures.Length; ++i)
          {
             var text = BundleManager.Instance.LoadAsset<Texture2D>("menu", textures[i]);
-            textureList.Add(text);
+            if(text != null)
+               textureList.Add(text);
          }
          if(textureList.Count == choices.Length)
          {

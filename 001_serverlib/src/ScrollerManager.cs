@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Lays out a row of cards (a hand, the played ships, the bases) on its places. With more cards
 /// than places it shows a window of them, scrolled to keep a card visible; the rest wait on the
-/// last place.
+/// last place. A card of the row that has no object yet (after the board was rebuilt) gets one.
 /// </summary>
 public class ScrollerManager : MonoBehaviour
 {
@@ -52,9 +52,9 @@ public class ScrollerManager : MonoBehaviour
       ui.BeginAnim(DelayTime);
       for(int i = 0; i < mCards.Count; ++i)
       {
-         if(mCards[i].gameObject == null)
-            continue;
          int slot = Mathf.Max(0, Mathf.Min(i - mScroll, mLocs.Count - 1));
+         if(mCards[i].gameObject == null)
+            ui.CreateCard(mCards[i], mLocs[slot]);
          mLocs[slot].TweenTo(mCards[i], AnimTime);
       }
       ui.CommitAnim();

@@ -25,7 +25,7 @@ namespace UnityEngine
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception ex) => Write(LogType.Exception, ex?.GetType().Name + ": " + ex?.Message, ex?.StackTrace ?? "");
+        public static void LogException(Exception ex) => Write(LogType.Exception, ex?.GetType().Name + ": " + ex?.Message + "\n" + ex?.StackTrace, ex?.StackTrace ?? "");
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
@@ -87,9 +87,11 @@ namespace UnityEngine
         }
         public static void OpenURL(string url) => Console.WriteLine("[open url] " + url);
         public static bool Quitting { get; private set; }
+        // Every object hears OnApplicationQuit, as in the engine; the host then stops.
         public static void Quit()
         {
             Quitting = true;
+            EngineHost.Broadcast("OnApplicationQuit");
             Console.WriteLine("[quit]");
         }
     }

@@ -142,17 +142,37 @@ namespace UnityEngine
             return o;
         }
 
-        // A prefab file lists, one a line, the component types of its object (the plainest form).
+        // A prefab file, in its plainest form: "Name: Type, Type" lines make objects with those
+        // components (the first is the root, the rest its children), and "Type.field = Target" lines
+        // point a field of a root component at a child of that name or at a root component's type.
         static GameObject Prefab(string name, string text)
         {
-            var go = new GameObject(name, true);
+            GameObject root = null;
             foreach (string line in text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
             {
-                Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line)).FirstOrDefault(x => x != null);
-                if (t == null) Debug.LogError("Prefab " + name + ": no component type " + line);
-                else go.AddComponent(t);
+                int eq = line.IndexOf('=');
+                if (eq > 0)
+                {
+                    string[] target = line.Substring(0, eq).Trim().Split('.');
+                    string value = line.Substring(eq + 1).Trim();
+                    Component owner = root.GetComponent(target[0]);
+                    var field = owner.GetType().GetField(target[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                    Transform child = root.transform.Find(value);
+                    field.SetValue(owner, child != null ? (object)child.gameObject : root.GetComponent(value));
+                    continue;
+                }
+                int colon = line.IndexOf(':');
+                var go = new GameObject(colon < 0 ? line : line.Substring(0, colon).Trim(), true);
+                if (root == null) root = go;
+                else go.transform.SetParent(root.transform, false);
+                foreach (string typeName in (colon < 0 ? "" : line.Substring(colon + 1)).Split(',').Select(t => t.Trim()).Where(t => t.Length > 0))
+                {
+                    Type t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(x => x != null);
+                    if (t == null) Debug.LogError("Prefab " + name + ": no component type " + typeName);
+                    else go.AddComponent(t);
+                }
             }
-            return go;
+            return root ?? new GameObject(name, true);
         }
 
         public static void UnloadUnusedAssets() { }

@@ -87,12 +87,22 @@ namespace UnityEngine
             fieldIndex = 0;
             GUILayout.Reset();
             foreach (MonoBehaviour mb in Behaviours())
-                if (mb.started && mb.isActiveAndEnabled) Send(mb, "OnGUI");
+                if (mb.started && mb.isActiveAndEnabled)
+                {
+                    GUI.ResetState();
+                    Send(mb, "OnGUI");
+                }
             clickLabel = null;
             typed.Clear();
             Input.EndFrame();
             Physics.hitObject = null;
             ProcessSceneLoad();
+        }
+
+        internal static void Broadcast(string message)
+        {
+            foreach (MonoBehaviour mb in Behaviours())
+                if (mb.isActiveAndEnabled) Send(mb, message);
         }
 
         static List<MonoBehaviour> Behaviours() =>

@@ -98,15 +98,28 @@ namespace UnityEngine
         public static string focusedControl { get; private set; }
 
         public static void FocusControl(string name) => focusedControl = name;
+
+        // Each script's OnGUI starts from the default state, as in the engine.
+        internal static void ResetState()
+        {
+            enabled = true;
+            color = backgroundColor = contentColor = Color.white;
+            matrix = Matrix4x4.identity;
+            current = null;
+            depth = 0;
+        }
         public static void SetNextControlName(string name) { }
         public static string GetNameOfFocusedControl() => focusedControl ?? "";
 
-        internal static void Record(string text) { if (!string.IsNullOrEmpty(text)) EngineHost.Drawn.Add(text); }
+        // Text is shown as rich text is rendered: without its <b>, <color=...> and other tags.
+        static string Shown(string text) => text == null ? null : System.Text.RegularExpressions.Regex.Replace(text, "</?(b|i|size|color)(=[^>]*)?>", "");
+
+        internal static void Record(string text) { if (!string.IsNullOrEmpty(text)) EngineHost.Drawn.Add(Shown(text)); }
 
         internal static bool Clicked(string text)
         {
             Record("[" + text + "]");
-            if (!enabled || text == null || EngineHost.clickLabel != text) return false;
+            if (!enabled || text == null || EngineHost.clickLabel != Shown(text)) return false;
             EngineHost.clickLabel = null;
             changed = true;
             return true;
