@@ -13,7 +13,7 @@ public class InitArgs
 	/// <summary>
 	/// Returns def when nothing was set; reset removes the entry so it is read only once.
 	/// </summary>
-	public static Hashtable Get(Type typ, bool reset, Hashtable def)
+	public static Hashtable Get(Type typ, bool reset = false, Hashtable def = null)
 	{
 		if (GlobalArgs.ContainsKey(typ))
 		{
