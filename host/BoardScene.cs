@@ -173,6 +173,13 @@ public static class BoardScene
         consoleGo.AddComponent<ConsoleInput>().onInput.AddListener(ui.ConsoleInput);
         consoleGo.SetActive(true);
 
+        // The tint test buttons, on a card of their own.
+        var testGui = Make("TestGui", null, typeof(TestGuiScript));
+        var testCard = Make("TestCard", null, typeof(CardScript));
+        testCard.SetActive(true);
+        testGui.GetComponent<TestGuiScript>().card = testCard.GetComponent<CardScript>();
+        testGui.SetActive(true);
+
         uiGo.SetActive(true);
         panel.gameObject.SetActive(false);
     }

@@ -1,13 +1,15 @@
 // The host: it does the engine's part. It builds the scene that is loaded, runs the frames, and
 // reads typed lines as input:
 //   click NAME        a click on the object, card or GUI button of that name
+//   type FIELD TEXT   types TEXT into the text field FIELD (the object's name)
 //   key KEY           a key press (a Unity KeyCode name, e.g. Escape, BackQuote)
 //   send OBJECT METHOD [ARG]   what a scene's button would send to OBJECT
 //   wait SECONDS      lets the game run
 //   look              prints what the last frame drew, the counters, the piles and the messages
 //   quit
-// Usage: dotnet run --project host -- gameboard [easy|medium|hard|passandplay NAME1 NAME2]
-// (with no choice the board resumes the saved game, or starts one against the Easy AI)
+// Usage: dotnet run --project host                  the program's start: bundles, then the menu
+//        dotnet run --project host -- gameboard [easy|medium|hard|passandplay NAME1 NAME2]
+// (the board alone: with no choice it resumes the saved game, or starts one against the Easy AI)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,8 +21,9 @@ public static class Program
 
     static int Main(string[] args)
     {
-        string scene = args.Length > 0 ? args[0] : "gameboard";
+        string scene = args.Length > 0 ? args[0] : "LoadBundle";
         EngineHost.Scenes["gameboard"] = BoardScene.Build;
+        MenuScenes.Register();
         if (!EngineHost.Scenes.ContainsKey(scene))
         {
             System.Console.Error.WriteLine("unknown scene " + scene);
@@ -47,6 +50,7 @@ public static class Program
                 case "quit": Application.Quit(); return 0;
                 case "look": Look(); continue;
                 case "click": Click(arg); break;
+                case "type": Type(arg); break;
                 case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "send": Send(arg); break;
                 case "wait": EngineHost.RunFrames((int)(float.Parse(arg) / EngineHost.FrameTime)); break;
@@ -71,12 +75,25 @@ public static class Program
         }
     }
 
-    // Runs frames until the board waits for a person: nothing animating and no computer turn.
+    // Runs frames until the program waits for a person: in the menus, no loading and no fading;
+    // on the board, nothing animating and no computer turn.
     public static void Settle()
     {
         EngineHost.RunFrames(2);
+        string shown = null;
+        EngineHost.RunUntil(() =>
+        {
+            // The loading screen's progress is printed as it changes.
+            string now = string.Join(" | ", EngineHost.Drawn);
+            if (Application.loadedLevelName == "LoadBundle" && now != shown && now.Length > 0) System.Console.WriteLine(shown = now);
+            return Application.loadedLevelName != "LoadBundle" && UnityEngine.Object.FindObjectOfType<GuiElementFader>() == null;
+        }, 3000);
         AppUi ui = AppUi.Find();
-        if (ui == null || ui.game == null) return;
+        if (ui == null || ui.game == null)
+        {
+            EngineHost.RunFrames(2);
+            return;
+        }
         EngineHost.RunUntil(() => ui.game.IsEnded && !ui.IsAnimating()
             || !ui.IsAnimating() && !(ui.TopInputHandler is NullInputHandler), 20000);
         EngineHost.RunFrames(2);
@@ -104,10 +121,25 @@ public static class Program
                 .Concat(me.played).Concat(me.mPermanents).Concat(ui.game.remotePlayer.mPermanents).Concat(AllCards(ui.game));
             go = order.FirstOrDefault(c => c.def.name == name && c.gameObject != null)?.gameObject;
         }
-        if (go != null && go.activeInHierarchy)
+        // A UI control may be named by its caption.
+        if (go == null)
+            go = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()
+                .FirstOrDefault(t => t.text == name && t.GetComponent<UnityEngine.UI.Selectable>() != null)?.gameObject;
+        // A GUI button is clicked where it is drawn, by its text; other objects by a mouse click.
+        GuiButton button = go == null ? null : go.GetComponent<GuiButton>();
+        if (go != null && go.activeInHierarchy && button == null)
             EngineHost.ClickObject(go);
         else
-            EngineHost.Click(name);
+            EngineHost.Click(button != null ? button.text : name);
+    }
+
+    public static void Type(string arg)
+    {
+        string[] p = arg.Split(new[] { ' ' }, 2);
+        GameObject go = GameObject.Find(p[0]);
+        GuiElement field = go == null ? null : go.GetComponent<GuiElement>();
+        if (field == null) System.Console.WriteLine("no text field " + p[0]);
+        else EngineHost.TypeInto(field, p.Length > 1 ? p[1] : "");
     }
 
     static void Send(string arg)
@@ -119,8 +151,15 @@ public static class Program
             System.Console.WriteLine("no object " + p[0]);
             return;
         }
-        if (p.Length > 2) go.SendMessage(p[1], p[2]);
-        else go.SendMessage(p[1]);
+        if (p.Length < 3)
+        {
+            go.SendMessage(p[1]);
+            return;
+        }
+        // The argument is given as text and goes as what the receiving method takes.
+        var method = go.GetComponents<MonoBehaviour>().SelectMany(m => m.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            .FirstOrDefault(m => m.Name == p[1] && m.GetParameters().Length == 1);
+        go.SendMessage(p[1], method == null ? p[2] : Convert.ChangeType(p[2], method.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     static string Cards(IEnumerable<GameCard> cards) =>

@@ -93,6 +93,13 @@ public class BundleLoader : MonoBehaviour
 
     public IEnumerator LoadBundles()
     {
-        yield break;
+        mDownloaded = 0;
+        foreach (BundleMetaDataItem it in mManager.meta.Items)
+        {
+            ProgressMessage = it.Description;
+            yield return StartCoroutine(LoadBundle(it));
+            mWww = null;
+            mDownloaded++;
+        }
     }
 }

@@ -146,7 +146,12 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static bool fullScreen { get; set; }
+        // Kept between runs, as the engine keeps it.
+        public static bool fullScreen
+        {
+            get { return PlayerPrefs.GetInt("Screen.fullScreen", 0) == 1; }
+            set { PlayerPrefs.SetInt("Screen.fullScreen", value ? 1 : 0); }
+        }
         public static float dpi => 96;
         public static int sleepTimeout { get; set; }
     }
@@ -165,12 +170,12 @@ namespace UnityEngine
         public static string deviceUniqueIdentifier => Environment.MachineName + "-" + Environment.UserName;
     }
 
+    // The quality level is kept between runs, as the engine keeps it.
     public static class QualitySettings
     {
-        static int level;
         public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
+        public static int GetQualityLevel() => PlayerPrefs.GetInt("QualitySettings.level", 3);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => PlayerPrefs.SetInt("QualitySettings.level", index);
         public static int vSyncCount { get; set; }
     }
 }

@@ -247,7 +247,13 @@ namespace UnityEngine
         WWW(string url, byte[] post, WWWForm form, Dictionary<string, string> headers)
         {
             this.url = url;
-            task = Task.Run(() => Fetch(post, form, headers));
+            // A local file is read at once; a request over the network runs in the background.
+            if (LocalPath() != null)
+            {
+                Fetch(post, form, headers);
+                task = Task.CompletedTask;
+            }
+            else task = Task.Run(() => Fetch(post, form, headers));
         }
 
         // Nothing is cached here, so every version is fetched anew.
@@ -279,10 +285,11 @@ namespace UnityEngine
             }
         }
 
+        // A file URL or a path; a relative path is taken from the program's folder.
         string LocalPath()
         {
             if (url.StartsWith("file://")) return new Uri(url).LocalPath;
-            return url.Contains("://") ? null : url;
+            return url.Contains("://") ? null : Path.Combine(AppContext.BaseDirectory, url);
         }
 
         void Fetch(byte[] post, WWWForm form, Dictionary<string, string> headers)

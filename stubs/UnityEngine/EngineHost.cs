@@ -31,12 +31,24 @@ namespace UnityEngine
         public static void Click(string label) => clickLabel = label;
         // The next OnGUI pass: the text field drawn in this place (0 = the first) returns this text.
         public static void Type(string text, int field = 0) => typed[field] = text;
-        // A mouse click on this object: raycasts hit it and its OnMouseDown runs.
+        // The next OnGUI pass: the text field that this object draws returns this text.
+        public static void TypeInto(Component owner, string text) => typedInto[owner] = text;
+        internal static readonly Dictionary<Component, string> typedInto = new Dictionary<Component, string>();
+        internal static Component guiOwner;
+        // A mouse click on this object: raycasts hit it, its OnMouseDown runs, and its UI click
+        // handlers get the click as the EventSystem hands it on.
         public static void ClickObject(GameObject go)
         {
             Physics.hitObject = go;
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled))
+            {
                 Send(mb, "OnMouseDown");
+                if (mb is EventSystems.IPointerClickHandler h)
+                {
+                    try { h.OnPointerClick(new EventSystems.PointerEventData(null) { pointerPress = go, clickCount = 1 }); }
+                    catch (Exception ex) { Debug.LogException(ex); }
+                }
+            }
         }
         public static void PressKey(KeyCode key) => Input.Press(key);
         public static void SetMousePosition(Vector3 pos) => Input.mousePosition = pos;
@@ -90,10 +102,13 @@ namespace UnityEngine
                 if (mb.started && mb.isActiveAndEnabled)
                 {
                     GUI.ResetState();
+                    guiOwner = mb;
                     Send(mb, "OnGUI");
                 }
+            guiOwner = null;
             clickLabel = null;
             typed.Clear();
+            typedInto.Clear();
             Input.EndFrame();
             Physics.hitObject = null;
             ProcessSceneLoad();

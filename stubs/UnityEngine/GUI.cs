@@ -112,28 +112,36 @@ namespace UnityEngine
         public static string GetNameOfFocusedControl() => focusedControl ?? "";
 
         // Text is shown as rich text is rendered: without its <b>, <color=...> and other tags.
-        static string Shown(string text) => text == null ? null : System.Text.RegularExpressions.Regex.Replace(text, "</?(b|i|size|color)(=[^>]*)?>", "");
+        static string Shown(string text) => text == null ? null : System.Text.RegularExpressions.Regex.Replace(text, "</?(b|i|size|color)(=[^>]*)?>", "").Trim();
 
         internal static void Record(string text) { if (!string.IsNullOrEmpty(text)) EngineHost.Drawn.Add(Shown(text)); }
 
         internal static bool Clicked(string text)
         {
-            Record("[" + text + "]");
+            Record("[" + Shown(text) + "]");
             if (!enabled || text == null || EngineHost.clickLabel != Shown(text)) return false;
             EngineHost.clickLabel = null;
             changed = true;
             return true;
         }
 
-        internal static string Typed(string text)
+        // A text field shows its text in braces; a password field shows a mask.
+        internal static string Typed(string text, bool masked = false)
         {
             int index = EngineHost.fieldIndex++;
-            if (EngineHost.typed.TryGetValue(index, out string t))
+            if (EngineHost.guiOwner != null && EngineHost.typedInto.TryGetValue(EngineHost.guiOwner, out string into))
+            {
+                EngineHost.typedInto.Remove(EngineHost.guiOwner);
+                changed = true;
+                text = into;
+            }
+            else if (EngineHost.typed.TryGetValue(index, out string t))
             {
                 EngineHost.typed.Remove(index);
                 changed = true;
-                return t;
+                text = t;
             }
+            EngineHost.Drawn.Add("{" + (masked ? new string('*', (text ?? "").Length) : text) + "}");
             return text;
         }
 
@@ -165,10 +173,10 @@ namespace UnityEngine
         public static string TextField(Rect r, string text, int maxLength, GUIStyle style) => Typed(text);
         public static string TextArea(Rect r, string text) => Typed(text);
         public static string TextArea(Rect r, string text, GUIStyle style) => Typed(text);
-        public static string PasswordField(Rect r, string password, char maskChar) => Typed(password);
-        public static string PasswordField(Rect r, string password, char maskChar, int maxLength) => Typed(password);
-        public static string PasswordField(Rect r, string password, char maskChar, GUIStyle style) => Typed(password);
-        public static string PasswordField(Rect r, string password, char maskChar, int maxLength, GUIStyle style) => Typed(password);
+        public static string PasswordField(Rect r, string password, char maskChar) => Typed(password, true);
+        public static string PasswordField(Rect r, string password, char maskChar, int maxLength) => Typed(password, true);
+        public static string PasswordField(Rect r, string password, char maskChar, GUIStyle style) => Typed(password, true);
+        public static string PasswordField(Rect r, string password, char maskChar, int maxLength, GUIStyle style) => Typed(password, true);
         public static Vector2 BeginScrollView(Rect r, Vector2 scroll, Rect view) => scroll;
         public static void EndScrollView() { }
         public static void BeginGroup(Rect r) { }
@@ -212,6 +220,6 @@ namespace UnityEngine
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(text) ? !value : value;
         public static string TextField(string text, params GUILayoutOption[] options) => GUI.Typed(text);
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Typed(text);
-        public static string PasswordField(string text, char mask, params GUILayoutOption[] options) => GUI.Typed(text);
+        public static string PasswordField(string text, char mask, params GUILayoutOption[] options) => GUI.Typed(text, true);
     }
 }

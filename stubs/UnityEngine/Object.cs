@@ -141,6 +141,8 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type t)
         {
+            // As in the engine, a RectTransform takes the Transform's place.
+            if (t == typeof(RectTransform)) return transform.ToRect();
             var c = (Component)Activator.CreateInstance(t, true);
             InitSerialized(c, 0);
             c.gameObject = this;

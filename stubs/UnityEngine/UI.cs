@@ -159,27 +159,44 @@ namespace UnityEngine.UI
         public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public void OnPointerClick(PointerEventData eventData) { if (interactable) onClick.Invoke(); }
     }
 
+    // At most one toggle of a group is on.
     public class ToggleGroup : UIBehaviour
     {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
         public bool allowSwitchOff { get; set; }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
+        public void OnPointerClick(PointerEventData eventData) { if (interactable) isOn = !isOn; }
         public class ToggleEvent : UnityEvent<bool> { }
         bool on;
-        public ToggleGroup group { get; set; }
+        ToggleGroup inGroup;
+        public ToggleGroup group
+        {
+            get { return inGroup; }
+            set { inGroup?.toggles.Remove(this); inGroup = value; inGroup?.toggles.Add(this); }
+        }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public bool isOn
         {
             get { return on; }
-            set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (value && inGroup != null)
+                    foreach (Toggle other in inGroup.toggles.ToArray())
+                        if (other != this && other) other.isOn = false;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 
