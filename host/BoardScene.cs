@@ -154,6 +154,16 @@ public static class BoardScene
         ui.gameMenu = menu;
 
         Make("AchievementPanel", null, typeof(AchievementPanel)).SetActive(true);
+        // The card won in a mission, shown after its stars; OK goes back to the menu.
+        var endGame = Make("EndGameScreen");
+        var endScreen = endGame.AddComponent<EndGameScreen>();
+        endScreen.wonCard = Widget<GuiImage>("WonCard", endGame.transform, new Rect(0.4f, 0.2f, 0.2f, 0.4f));
+        endScreen.rewardsLabel = Widget<GuiLabel>("Rewards", endGame.transform, new Rect(0.3f, 0.65f, 0.4f, 0.05f));
+        var endOk = Make("EndGameOk", endGame.transform, typeof(UnityEngine.UI.Button), typeof(Text));
+        endOk.GetComponent<Text>().text = "OK";
+        endOk.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => endGame.SendMessage("Ok"));
+        foreach (Transform child in endGame.transform) child.gameObject.SetActive(true);
+        endGame.SetActive(true);
         Make("GameboardTimeTracker", null, typeof(GameboardTimeTracker)).SetActive(true);
         Make("GameAI", null, typeof(GameAI)).SetActive(true);
         Make("SoundManager", null, typeof(SoundManager)).SetActive(true);

@@ -15,6 +15,7 @@ public static class MenuScenes
         EngineHost.Scenes["PassAndPlayScreen"] = PassAndPlay;
         EngineHost.Scenes["SettingsScreen"] = Settings;
         EngineHost.Scenes["CreateAccountScreen"] = CreateAccount;
+        CampaignScenes.Register();
     }
 
     static GameObject Make(string name, Transform parent = null)
@@ -87,7 +88,9 @@ public static class MenuScenes
         var menu = Screen<StartMenuScreen>("MainMenu");
         var t = menu.transform;
         Label(t, "Main Menu", 0.1f);
-        Button(t, "Play vs Computer", menu, "LoadMenu", "SelectAiDifficultyScreen", 0.2f);
+        Button(t, "Campaign", menu, "LoadMenu", "SelectChapterScreen", 0.16f);
+        Button(t, "Tutorial", menu, "LoadLevel", "levels/tutorial1", 0.2f);
+        Button(t, "Play vs Computer", menu, "LoadMenu", "SelectAiDifficultyScreen", 0.24f);
         Button(t, "Pass and Play", menu, "LoadMenu", "PassAndPlayScreen", 0.28f);
         Button(t, "Create Account", menu, "LoadMenu", "CreateAccountScreen", 0.36f);
         Button(t, "Settings", menu, "LoadMenu", "SettingsScreen", 0.44f);

@@ -111,6 +111,12 @@ public static class Program
 
     public static void Click(string name)
     {
+        // A GUI button drawn in the last frame is clicked by its text.
+        if (EngineHost.Drawn.Contains("[" + name + "]"))
+        {
+            EngineHost.Click(name);
+            return;
+        }
         GameObject go = GameObject.Find(name);
         AppUi ui = AppUi.Find();
         if (go == null && ui != null && ui.game != null)

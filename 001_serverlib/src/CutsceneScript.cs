@@ -70,6 +70,7 @@ public class CutsceneScript : MonoBehaviour
 	// Show the transition screen between MainMenu and gameboard
 	public void OnBeginClick()
 	{
+		AppUi.SetStartup(new BattleboardTutorialHandler(InitLevel));
 		GameObject screenManager2 = (GameObject)Instantiate(transitionPrefab);
 	
 		SMTransition smTransition = screenManager2.GetComponent<SMTransition>();

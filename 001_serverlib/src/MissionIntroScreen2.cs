@@ -268,10 +268,10 @@ public class MissionIntroScreen2 : StartMenuScreen {
             pages.Add(LoadCardPage("Cards in Play", l));
 
             // handle starting gambits
-            if(Registration.Instance.IsPurchase(PackageNames.GambitsExpansion) && XmlNodeExtensions.GetAttr(player, "ai", string.Empty) == string.Empty) {
+            if(Registration.Instance.IsPurchase(PackageNames.GambitsExpansion) && XmlUtils.GetAttr(player, "ai", string.Empty) == string.Empty) {
                 List<string> baseNames = new List<string>();
                 for(int i = 0; i < l.Count; ++i) {
-                    baseNames.Add(XmlNodeExtensions.GetAttr(l.Item(i), "name", string.Empty));
+                    baseNames.Add(XmlUtils.GetAttr(l.Item(i), "name", string.Empty));
                 }
                 Hashtable args = InitArgs.Get(typeof(SelectGambitScript), false);
 

@@ -7,17 +7,6 @@ using StarRealms.ScriptedAi;
 using Qualenia.Xml;
 using UnityEngine;
 
-public static class XmlNodeExtensions {
-	/// <summary>
-	/// Returns the default when the attribute is absent, so optional XML attributes can be parsed
-	/// with a fallback string.
-	/// </summary>
-	public static string GetAttr(this XmlNode node, string attr, string def) {
-		if (node.Attributes[attr] == null) return def;
-		return node.Attributes[attr].Value;
-	}
-}
-
 /// <summary>
 /// Buy AI that scores each purchasable card with rules loaded from a ranking XML, one entry per
 /// card name.

@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Base of the menu screens. A screen is the GameObject that holds it, with its widgets under it;
@@ -51,11 +53,24 @@ public class StartMenuScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts a campaign level and loads the board.
+    /// Starts a campaign level, with the gambits chosen for it, and loads the board. A tutorial
+    /// level first shows its cutscene, whose Begin starts it.
     /// </summary>
     public void LoadLevel(string level)
     {
-        AppUi.StartNewSinglePlayerLevel(level);
+        if (level.StartsWith("levels/tutorial"))
+        {
+            CutsceneScript.InitLevel = level;
+            GuiNavManager.Instance.Go("l:Cutscene");
+            return;
+        }
+        Hashtable args = InitArgs.Get(typeof(AppUi), true);
+        var info = new SinglePlayerNewGameInfo();
+        if (args != null && args["importedGambits"] is List<string>)
+        {
+            info.importedGambits = (List<string>)args["importedGambits"];
+        }
+        AppUi.StartNewSinglePlayerLevel(level, info);
         GuiNavManager.Instance.Go("l:gameboard");
     }
 
