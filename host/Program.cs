@@ -86,7 +86,8 @@ public static class Program
             // The loading screen's progress is printed as it changes.
             string now = string.Join(" | ", EngineHost.Drawn);
             if (Application.loadedLevelName == "LoadBundle" && now != shown && now.Length > 0) System.Console.WriteLine(shown = now);
-            return Application.loadedLevelName != "LoadBundle" && UnityEngine.Object.FindObjectOfType<GuiElementFader>() == null;
+            return Application.loadedLevelName != "LoadBundle" && UnityEngine.Object.FindObjectOfType<GuiElementFader>() == null
+                && UnityEngine.Object.FindObjectOfType<SMTransition>() == null;
         }, 3000);
         AppUi ui = AppUi.Find();
         if (ui == null || ui.game == null)

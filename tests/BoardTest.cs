@@ -10,6 +10,8 @@ public abstract class BoardTest : EngineTest
 
     protected BoardTest()
     {
+        // The saved progress is read anew, as at a restart.
+        typeof(DataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Application.logMessageReceived += (text, trace, type) =>
         {
             if (text.StartsWith("[score flash] ")) messages.Add(text.Substring(14));
@@ -24,6 +26,17 @@ public abstract class BoardTest : EngineTest
         AppUi.Reset();
         EngineHost.Scenes["gameboard"] = BoardScene.Build;
         if (choice.Length > 0) Program.StartBoard(choice);
+        EngineHost.LoadScene("gameboard");
+        Program.Settle();
+        ui = AppUi.Find();
+    }
+
+    // A campaign level started as a mission's Accept starts it.
+    protected void StartLevel(string level)
+    {
+        AppUi.Reset();
+        EngineHost.Scenes["gameboard"] = BoardScene.Build;
+        AppUi.StartNewSinglePlayerLevel(level);
         EngineHost.LoadScene("gameboard");
         Program.Settle();
         ui = AppUi.Find();

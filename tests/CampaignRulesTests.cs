@@ -1,0 +1,109 @@
+using System.Linq;
+using System.Xml;
+using UnityEngine;
+using Xunit;
+
+public class CampaignRulesTests : BoardTest
+{
+    [Fact]
+    public void CostRulesLowerTheirFactionsCardsButNotBelowOne()
+    {
+        StartLevel("levels/c6m2");
+        Assert.IsType<CampaignC6M2>(game.Campaign);
+        Assert.Equal(1, CardDefs.Instance.GetDef("Cutter").tradeCost);
+        Assert.Equal(5, CardDefs.Instance.GetDef("Battlecruiser").tradeCost);
+        Assert.Equal(6, CardDefs.Instance.GetDef("Dreadnaught").tradeCost);
+        Assert.Equal(1, CardDefs.Instance.GetDef("Imperial Fighter").tradeCost);
+
+        StartLevel("levels/c6m3");
+        Assert.Equal(1, CardDefs.Instance.GetDef("Federation Shuttle").tradeCost);
+        Assert.Equal(6, CardDefs.Instance.GetDef("Command Ship").tradeCost);
+        Assert.Equal(4, CardDefs.Instance.GetDef("Barter World").tradeCost);
+
+        StartLevel("levels/level1");
+        Assert.Equal(2, CardDefs.Instance.GetDef("Cutter").tradeCost);
+    }
+
+    [Fact]
+    public void TurnRulesGiveTradeEachTurnAndRefillByAuthority()
+    {
+        StartLevel("levels/c6m1");
+        Assert.Equal(2, me.trade);
+        Assert.Contains(game.mainDeck.Concat(game.CenterRowCardList), c => c.def.cardType == CardType.SrEvent);
+
+        StartLevel("levels/c6m1-hard");
+        Assert.Equal(1, me.trade);
+
+        StartLevel("levels/c6m4");
+        Console("auth 30");
+        Click("Play All");
+        EndTurn();
+        Assert.Equal(6, me.hand.Count);
+    }
+
+    [Fact]
+    public void BasesBoughtInTheirMissionGoToTheHand()
+    {
+        StartLevel("levels/level2");
+        Console("trade 20");
+        GameCard ship = game.CenterRowCardList.FirstOrDefault(c => c.def.cardType == CardType.Ship) ?? game.explorerRow[0];
+        Click(ship.gameObject.name);
+        Assert.Contains(ship, me.discard);
+        Console("ct Trading Post");
+        Console("rot");
+        GameCard tradingBase = game.CenterRowCardList.First(c => c.def.cardType == CardType.Base);
+        Click(tradingBase.gameObject.name);
+        Assert.Contains(tradingBase, me.hand);
+    }
+
+    [Fact]
+    public void BossesOnlyFallToABlowThatFinishesThem()
+    {
+        StartLevel("levels/c6boss");
+        GamePlayer boss = game.remotePlayer;
+        int authority = boss.authority;
+        Console("combat " + (authority - 1));
+        Click("OppPlayer");
+        Assert.Equal(authority, boss.authority);
+        Console("combat " + authority);
+        Click("OppPlayer");
+        Assert.True(game.IsEnded);
+
+        StartLevel("levels/c7boss");
+        GameCard conduit = game.remotePlayer.mPermanents.Single(c => c.def.name == "Plasma Conduit");
+        Assert.True(conduit.def.isOutpost && conduit.def.scrapOnDestroy);
+        Console("combat 20");
+        Click(conduit.gameObject.name);
+        Assert.DoesNotContain(conduit, game.remotePlayer.mPermanents.Concat(game.remotePlayer.discard));
+    }
+
+    [Fact]
+    public void AchievementTrackersScoreTheTierAWonGameReached()
+    {
+        StartLevel("levels/level1");
+        game.Turn = 10;
+        me.authority = 40;
+        Assert.Equal(3, Achievements.Instance.ComputeAchievements(game));
+        me.authority = 20;
+        Assert.Equal(2, Achievements.Instance.ComputeAchievements(game));
+        game.Turn = 30;
+        Assert.Equal(1, Achievements.Instance.ComputeAchievements(game));
+
+        var doc = new XmlDocument();
+        doc.LoadXml("<cardInDeck faction='StarEmpire' morethan='2'/>");
+        var tracker = new CardInDeckTracker();
+        tracker.Parse(doc.DocumentElement);
+        Assert.False(tracker.IsAchieved(game));
+        Console("c Imperial Fighter");
+        Console("c Imperial Fighter");
+        Assert.True(tracker.IsAchieved(game));
+        Assert.Throws<UnityException>(() => new TurnTracker().Parse(Doc("<turn/>")));
+    }
+
+    static XmlNode Doc(string xml)
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml(xml);
+        return doc.DocumentElement;
+    }
+}
