@@ -25,6 +25,39 @@ public class CampaignRulesTests : BoardTest
     }
 
     [Fact]
+    public void TheOtherMissionRulesChangeWhatTheirCodeSays()
+    {
+        StartLevel("levels/c7m1");
+        Assert.Equal(1, CardDefs.Instance.GetDef("Battle Pod").tradeCost);
+        Assert.Equal(3, CardDefs.Instance.GetDef("Supply Bot").tradeCost);
+        StartLevel("levels/c7m6");
+        Assert.Equal(1, CardDefs.Instance.GetDef("Battle Pod").tradeCost);
+        Assert.Equal(2, CardDefs.Instance.GetDef("Supply Bot").tradeCost);
+
+        StartLevel("levels/c6m6");
+        GamePlayer ai = game.remotePlayer;
+        game.currentPlayer = ai;
+        game.Campaign.StartTurn(game);
+        Assert.Equal((2, 1), (ai.combat, ai.trade));
+        game.currentPlayer = me;
+        me.combat = 0;
+        game.Campaign.StartTurn(game);
+        Assert.Equal(0, me.combat);
+
+        StartLevel("levels/c6boss-hard");
+        Assert.False(game.Campaign.IsChangeApplicable(game.remotePlayer, PlayerVar.Authority, game.remotePlayer.authority - 1));
+        Assert.True(game.Campaign.IsChangeApplicable(game.remotePlayer, PlayerVar.Authority, game.remotePlayer.authority + 1));
+        Assert.True(game.Campaign.IsChangeApplicable(game.remotePlayer, PlayerVar.Authority, 0));
+        Assert.IsType<Level32CampaignSetter>(LevelSetting("levels/level32"));
+    }
+
+    CampaignSetter LevelSetting(string level)
+    {
+        StartLevel(level);
+        return game.Campaign;
+    }
+
+    [Fact]
     public void TurnRulesGiveTradeEachTurnAndRefillByAuthority()
     {
         StartLevel("levels/c6m1");

@@ -1,31 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// A one-line entry drawn masked. With a PrefName, SavePrefs keeps the text in PlayerPrefs under it
-/// and Start brings it back.
+/// A one-line entry drawn masked; it keeps and restores its text as GuiTextField does.
 /// </summary>
-public class GuiPasswordField : GuiElement
+public class GuiPasswordField : GuiTextField
 {
-    public string text;
-    public string PrefName;
-
-    void Start()
-    {
-        if (!string.IsNullOrEmpty(PrefName) && PlayerPrefs.HasKey(PrefName))
-        {
-            text = PlayerPrefs.GetString(PrefName);
-        }
-    }
-
-    public void SavePrefs()
-    {
-        if (!string.IsNullOrEmpty(PrefName))
-        {
-            PlayerPrefs.SetString(PrefName, text);
-            PlayerPrefs.Save();
-        }
-    }
-
     protected override void DrawElement(Rect r)
     {
         if (text == null)
