@@ -16,9 +16,10 @@ public static class MenuScenes
         EngineHost.Scenes["SettingsScreen"] = Settings;
         EngineHost.Scenes["CreateAccountScreen"] = CreateAccount;
         CampaignScenes.Register();
+        OnlineScenes.Register();
     }
 
-    static GameObject Make(string name, Transform parent = null)
+    internal static GameObject Make(string name, Transform parent = null)
     {
         var go = new GameObject(name);
         go.SetActive(false);
@@ -27,7 +28,7 @@ public static class MenuScenes
     }
 
     // A widget under a screen, at a place given in fractions of its parent.
-    static T Widget<T>(Transform parent, string name, float x, float y, float w, float h) where T : GuiElement
+    internal static T Widget<T>(Transform parent, string name, float x, float y, float w, float h) where T : GuiElement
     {
         var go = Make(name, parent);
         var widget = go.AddComponent<T>();
@@ -36,7 +37,7 @@ public static class MenuScenes
         return widget;
     }
 
-    static GuiButton Button(Transform parent, string text, GameObject target, string message, string param, float y)
+    internal static GuiButton Button(Transform parent, string text, GameObject target, string message, string param, float y)
     {
         var b = Widget<GuiButton>(parent, text, 0.35f, y, 0.3f, 0.06f);
         b.text = text;
@@ -46,7 +47,7 @@ public static class MenuScenes
         return b;
     }
 
-    static GuiLabel Label(Transform parent, string text, float y)
+    internal static GuiLabel Label(Transform parent, string text, float y)
     {
         var l = Widget<GuiLabel>(parent, "Label", 0.2f, y, 0.6f, 0.06f);
         l.text = text;
@@ -63,7 +64,7 @@ public static class MenuScenes
         return c;
     }
 
-    static GameObject Screen<T>(string name) where T : StartMenuScreen
+    internal static GameObject Screen<T>(string name) where T : StartMenuScreen
     {
         var go = Make(name);
         go.AddComponent<T>();
@@ -92,6 +93,7 @@ public static class MenuScenes
         Button(t, "Tutorial", menu, "LoadLevel", "levels/tutorial1", 0.2f);
         Button(t, "Play vs Computer", menu, "LoadMenu", "SelectAiDifficultyScreen", 0.24f);
         Button(t, "Pass and Play", menu, "LoadMenu", "PassAndPlayScreen", 0.28f);
+        Button(t, "Play Online", menu, "LoadMenu", "OnlineLoginScreen", 0.32f);
         Button(t, "Create Account", menu, "LoadMenu", "CreateAccountScreen", 0.36f);
         Button(t, "Settings", menu, "LoadMenu", "SettingsScreen", 0.44f);
 

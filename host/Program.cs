@@ -53,7 +53,7 @@ public static class Program
                 case "type": Type(arg); break;
                 case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "send": Send(arg); break;
-                case "wait": EngineHost.RunFrames((int)(float.Parse(arg) / EngineHost.FrameTime)); break;
+                case "wait": Wait(float.Parse(arg)); break;
                 default: System.Console.WriteLine("unknown command: " + parts[0]); continue;
             }
             Settle();
@@ -138,6 +138,16 @@ public static class Program
             EngineHost.ClickObject(go);
         else
             EngineHost.Click(button != null ? button.text : name);
+    }
+
+    // Frames run at their pace in real time, so that the servers' replies come in meanwhile.
+    public static void Wait(float seconds)
+    {
+        for (int i = 0; i < seconds / EngineHost.FrameTime; i++)
+        {
+            EngineHost.RunFrames(1);
+            System.Threading.Thread.Sleep((int)(EngineHost.FrameTime * 1000));
+        }
     }
 
     public static void Type(string arg)

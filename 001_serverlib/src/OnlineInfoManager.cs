@@ -13,10 +13,11 @@ using com.belvaro;
 /// </summary>
 public class OnlineInfoManager : MonoBehaviour {
 
-    public static readonly string HOST = "app.cardgame.example";
-    public static readonly string CONNECT_STRING = "https://" + HOST;
-    public static readonly string NEWSERV_CONNECT_STRING = "https://api.cardgame.example";
-    public static readonly int PUBSERV_PORT = 5712;
+    // The servers' addresses can be set from the environment; these defaults are the game's own.
+    public static readonly string HOST = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "app.cardgame.example";
+    public static readonly string CONNECT_STRING = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://" + HOST;
+    public static readonly string NEWSERV_CONNECT_STRING = Environment.GetEnvironmentVariable("GAME_API_URL") ?? "https://api.cardgame.example";
+    public static readonly int PUBSERV_PORT = int.Parse(Environment.GetEnvironmentVariable("GAME_PUBSERV_PORT") ?? "5712");
 
     public GameObject busyIndicator;
     public GuiAnimatedTextPusher TextPusher;
@@ -291,6 +292,13 @@ public class OnlineInfoManager : MonoBehaviour {
             MarkAvatarAcquired(avatar);
         };
         mWwws.Add(www);
+    }
+
+    /// <summary>
+    /// Setting it logs that account in.
+    /// </summary>
+    public OnlineInfo LoginData {
+        set { Login(value.Email, value.UserName, value.Token, value.SecondaryToken); }
     }
 
     public string PlayerEmail {

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Analytics;
+using Newtonsoft.Json.Linq;
 
 public class OnlineLoginScript : StartMenuScreen
 {
@@ -32,6 +33,7 @@ public class OnlineLoginScript : StartMenuScreen
         // without an error, even one that is not "OK".
         PerformNetworkScript.Init("Login", "Logging In...", www, (script, wtext) =>
         {
+            OnlineInfoManager.Instance.LoginData = OnlineInfo.CreateFromJson(JObject.Parse(wtext));
             return "s:OnlineMainScreen";
         }, false);
 

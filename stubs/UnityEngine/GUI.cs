@@ -119,7 +119,7 @@ namespace UnityEngine
         internal static bool Clicked(string text)
         {
             Record("[" + Shown(text) + "]");
-            if (!enabled || text == null || EngineHost.clickLabel != Shown(text)) return false;
+            if (!enabled || text == null || Shown(EngineHost.clickLabel) != Shown(text)) return false;
             EngineHost.clickLabel = null;
             changed = true;
             return true;

@@ -7,7 +7,9 @@ namespace serverlib
 {
 	public class SrServerConnection
 	{
-		const string SERVER_ADDRESS = "app.gameserver.example";
+		// The server's address can be set from the environment; the default is the game's own.
+		static readonly string SERVER_ADDRESS = Environment.GetEnvironmentVariable("GAME_MATCH_SERVER") ?? "app.gameserver.example";
+		static readonly int SERVER_PORT = int.Parse(Environment.GetEnvironmentVariable("GAME_MATCH_PORT") ?? "7071");
 		
 		TcpClient mClient;
 		NetworkStream mStream;
@@ -39,7 +41,7 @@ namespace serverlib
 			mClient = new TcpClient (System.Net.Sockets.AddressFamily.InterNetwork);
 			// The connection completes asynchronously; TcpClient_Connected runs on a worker
 			// thread.
-			mClient.BeginConnect (SERVER_ADDRESS, 7071, TcpClient_Connected, mClient);
+			mClient.BeginConnect (SERVER_ADDRESS, SERVER_PORT, TcpClient_Connected, mClient);
 		}
 
 		public void Reconnect ()
@@ -48,7 +50,7 @@ namespace serverlib
 			// after a reconnect.
 			mConnectSuccessCallback = Reconnect_Callback;
 			mClient = new TcpClient (System.Net.Sockets.AddressFamily.InterNetwork);
-			mClient.BeginConnect (SERVER_ADDRESS, 7071, TcpClient_Connected, mClient);
+			mClient.BeginConnect (SERVER_ADDRESS, SERVER_PORT, TcpClient_Connected, mClient);
 		}
 
 		public void Disconnect ()
@@ -178,7 +180,9 @@ namespace serverlib
 		/// </summary>
 		void MainLoop_Read (IAsyncResult ar)
 		{
-			var read = mStream.EndRead (ar);
+			// A connection that is lost or closed ends the read as a disconnect.
+			int read;
+			try { read = mStream.EndRead (ar); } catch (Exception) { read = 0; }
 			if (read <= 0) {
 				OnDisconnect ();
 				return;
