@@ -117,7 +117,7 @@ public static class MenuScenes
         menu.SetActive(true);
     }
 
-    static SelectedExpansionsScript2 Expansions(Transform parent, float y)
+    internal static SelectedExpansionsScript2 Expansions(Transform parent, float y)
     {
         var go = Make("Expansions", parent);
         var exp = go.AddComponent<SelectedExpansionsScript2>();

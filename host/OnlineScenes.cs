@@ -14,6 +14,8 @@ public static class OnlineScenes
         EngineHost.Scenes["OnlineMainScreen"] = Lobby;
         EngineHost.Scenes["OnlineChangePasswordScreen"] = ChangePassword;
         EngineHost.Scenes["UserProfileScreen"] = Profile;
+        EngineHost.Scenes["OnlineStartGameMenu"] = StartGame;
+        EngineHost.Scenes["OnlineStartChallengeScreen"] = Challenge;
     }
 
     static T Field<T>(Transform parent, string name, float y, string pref = null) where T : GuiTextField
@@ -101,6 +103,7 @@ public static class OnlineScenes
         var newGame = Button(t, "New Game", go, "StartGame", null, 0.64f);
         lobby.flashNewGameBtn = newGame.gameObject.AddComponent<FlashingGuiElementScript>();
         lobby.flashNewGameBtn.target = newGame;
+        Button(t, "Challenge", go, "LoadMenu", "OnlineStartChallengeScreen", 0.67f);
         Button(t, "Refresh", go, "RefreshList", null, 0.7f);
         Button(t, "Change Password", go, "ChangePassword", null, 0.76f);
         Button(t, "Leaderboard", go, "Open_Leaderboard", null, 0.82f);
@@ -139,6 +142,53 @@ public static class OnlineScenes
         screen.restorePurchasesBtn = Button(t, "Restore Purchases", null, null, null, 0.66f);
         Button(t, "Log Out", go, "Logout", null, 0.72f);
         screen.okButton = Button(t, "OK", go, "GoBack", null, 0.8f);
+        go.SetActive(true);
+    }
+
+    // Radio buttons that select their index when clicked.
+    static RadioButtonScript Radio(Transform parent, string name, float y, params string[] choices)
+    {
+        var radio = Widget<RadioButtonScript>(parent, name, 0.2f, y, 0.6f, 0.06f);
+        radio.PrefName = "online." + name.ToLower();
+        radio.OnClick = new UnityEngine.Events.UnityEvent();
+        radio.radios = new GuiButton[choices.Length];
+        for (int i = 0; i < choices.Length; i++)
+        {
+            radio.radios[i] = Widget<GuiButton>(radio.transform, choices[i], 0.2f + 0.3f * i, y, 0.28f, 0.06f);
+            radio.radios[i].text = choices[i];
+            radio.radios[i].target = radio.gameObject;
+            radio.radios[i].targetMessage = "Select";
+            radio.radios[i].targetParam = i.ToString();
+        }
+        return radio;
+    }
+
+    static void StartGame()
+    {
+        var go = Screen<OnlineStartGameMenuScript>("OnlineStartGameMenu");
+        var screen = go.GetComponent<OnlineStartGameMenuScript>();
+        var t = go.transform;
+        Label(t, "New Online Game", 0.1f);
+        screen.TimePerTurnRadio = Radio(t, "TurnTime", 0.2f, "Short Turns", "Long Turns");
+        screen.quickMatchLabel = Label(t, "Quick match: any opponent, the base game.", 0.36f).gameObject;
+        screen.expansions = Expansions(t, 0.36f);
+        screen.PairingRadio = Radio(t, "Pairing", 0.28f, "Quick Match", "Choose Expansions");
+        screen.PairingRadio.OnClick.AddListener(screen.OnPairingClick);
+        Button(t, "Start", go, "StartGame", null, 0.5f);
+        Button(t, "Back", go, "GoBack", null, 0.58f);
+        go.SetActive(true);
+    }
+
+    static void Challenge()
+    {
+        var go = Screen<OnlineStartChallengeScript>("OnlineStartChallengeScreen");
+        var screen = go.GetComponent<OnlineStartChallengeScript>();
+        var t = go.transform;
+        Label(t, "Challenge a Player", 0.1f);
+        screen.playerField = Field<GuiTextField>(t, "Opponent", 0.2f, "OnlineChallenge.Player");
+        screen.selexp = Expansions(t, 0.3f);
+        Button(t, "Challenge", go, "StartChallenge", null, 0.44f);
+        Button(t, "Back", go, "GoBack", null, 0.52f);
         go.SetActive(true);
     }
 }

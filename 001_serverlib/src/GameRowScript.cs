@@ -19,7 +19,14 @@ public static class GameRowScript
             PerformNetworkScript.Init("Online Game", "Loading the game with " + it.otherPlayer + "...",
                 OnlineInfoManager.Instance.GetFetchGameInfoWww(it.GameId), (script, txt) =>
                 {
-                    AppUi.LoadOnlineGame(it.OnlineInfo, GameDat.Deserialize(txt));
+                    // No turn has gone up yet: the player who moves first starts the game, seeded
+                    // by its id; the other waits for that first turn.
+                    if (txt.Length == 0 && !it.IsMyTurn)
+                        return "m:" + it.Subtitle;
+                    if (txt.Length == 0)
+                        AppUi.StartNewOnline(it.OnlineInfo, new[] { new InitGamePlayerInfo(it.p1, "Scout"), new InitGamePlayerInfo(it.p2, "Scout") }, it.Expansions);
+                    else
+                        AppUi.LoadOnlineGame(it.OnlineInfo, GameDat.Deserialize(txt));
                     return "l:gameboard";
                 }, false);
             lobby.LoadMenu("PerformNetworkScreen");

@@ -62,11 +62,22 @@ public class NetworkManager {
 
     public void SendEndTurn() {
         SendRpcMsg(new EndTurnNetworkMessage());
+        SubmitTurn();
     }
 
     /// <summary>
-    /// The end of a game needs no message of its own: the last change of authority carries it.
+    /// The end of a game needs no message of its own: the last change of authority carries it, in
+    /// the turn that is submitted now.
     /// </summary>
     public void SendEndGame() {
+        SubmitTurn();
+    }
+
+    // An online turn goes up with its start state and its messages; the next turn starts a new queue.
+    void SubmitTurn() {
+        if (Mode != NetworkManagerMode.Online || ReplayMode)
+            return;
+        OnlineInfoManager.Instance.EndTurn(Game.OnlineGameId, Game.StartTurnState, MessageQueue, Game);
+        MessageQueue = new List<NetworkMessage>();
     }
 }
