@@ -5,7 +5,6 @@ public abstract class MenuTest : BoardTest
 {
     protected MenuTest()
     {
-        if (GameObject.Find("GuiNavManager") != null) Object.Destroy(GameObject.Find("GuiNavManager"));
         MenuScenes.Register();
         EngineHost.Scenes["gameboard"] = BoardScene.Build;
     }
@@ -13,6 +12,7 @@ public abstract class MenuTest : BoardTest
     protected void StartProgram()
     {
         AppUi.Reset();
+        if (GameObject.Find("GuiNavManager") != null) Object.Destroy(GameObject.Find("GuiNavManager"));
         EngineHost.LoadScene("LoadBundle");
         Program.Settle();
     }

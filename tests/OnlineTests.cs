@@ -83,4 +83,58 @@ public class OnlineTests : MenuTest
         Click("Cancel");
         Assert.True(Drawn("[Validate]"));
     }
+
+    void LogIn(string name)
+    {
+        StartProgram();
+        Click("Play Online");
+        Type("Email", name);
+        Type("Password", "pw");
+        Network("Log In", "[" + name);
+    }
+
+    // A lobby row opens its game on the board.
+    void OpenGame(string row)
+    {
+        Click(row);
+        WaitFor(() => AppUi.Find() != null && AppUi.Find().game != null);
+        ui = AppUi.Find();
+    }
+
+    static string Piles(GamePlayer p) => p.name + " deck " + p.deck.Count + " hand " + p.hand.Count + " discard " + p.discard.Count;
+
+    [Fact]
+    public void AChallengeIsAcceptedAndEachTurnIsReplayedOnTheOtherBoard()
+    {
+        OnlineServer.Server.AddUser("dora", "pw");
+        OnlineServer.Server.AddUser("eli", "pw");
+        LogIn("dora");
+        Click("Challenge");
+        Type("Opponent", "eli");
+        Network("Challenge", "[dora");
+        WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[eli - ")));
+
+        LogIn("eli");
+        Network("Game1", "[eli");
+        Click("Refresh");
+        WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[dora - dora's Turn")));
+        Click("Game1");
+        WaitFor(() => Drawn("dora's Turn"));
+
+        LogIn("dora");
+        OpenGame("Game1");
+        Assert.Same(game.players[0], me);
+        Click("Play All");
+        EndTurn();
+        WaitFor(() => !OnlineInfoManager.Instance.IsBusy);
+        string dora = Piles(me);
+        string row = string.Join(",", game.CenterRowCardList.Select(c => c.def.name));
+
+        LogIn("eli");
+        OpenGame("Game1");
+        Program.Settle();
+        Assert.Equal("eli", game.currentPlayer.name);
+        Assert.Equal(dora, Piles(game.remotePlayer));
+        Assert.Equal(row, string.Join(",", game.CenterRowCardList.Select(c => c.def.name)));
+    }
 }

@@ -37,7 +37,8 @@ public class CampaignSetter
 	/// </summary>
 	public virtual void EndTurn(GameState game)
 	{
-		game.DiscardPlayerCards(game.currentPlayer, 5);
+		game.DiscardPlayerCards(game.currentPlayer);
+		game.DrawCards(game.currentPlayer, 5);
 	}
 
 	public virtual bool IsChangeApplicable(GamePlayer p, PlayerVar pv, int newValue)
