@@ -11,7 +11,9 @@ public static class OnlineScenes
         EngineHost.Scenes["OnlineLoginScreen"] = Login;
         EngineHost.Scenes["OnlineCodeValidationScreen"] = CodeValidation;
         EngineHost.Scenes["OnlineRegisterScreen"] = RegisterAccount;
-        EngineHost.Scenes["OnlineMainScreen"] = Lobby;
+        // The lobby is reached under both names: after the login, and from a turn notice.
+        EngineHost.Scenes["OnlineMainScreen"] = () => Lobby("OnlineMainScreen");
+        EngineHost.Scenes["OnlineMainMenu"] = () => Lobby("OnlineMainMenu");
         EngineHost.Scenes["OnlineChangePasswordScreen"] = ChangePassword;
         EngineHost.Scenes["UserProfileScreen"] = Profile;
         EngineHost.Scenes["OnlineStartGameMenu"] = StartGame;
@@ -87,9 +89,9 @@ public static class OnlineScenes
         go.SetActive(true);
     }
 
-    static void Lobby()
+    static void Lobby(string name)
     {
-        var go = Screen<OnlineMainScript>("OnlineMainScreen");
+        var go = Screen<OnlineMainScript>(name);
         var lobby = go.GetComponent<OnlineMainScript>();
         var t = go.transform;
         lobby.headerLabel = Label(t, "Your Games", 0.05f);

@@ -137,4 +137,39 @@ public class OnlineTests : MenuTest
         Assert.Equal(dora, Piles(game.remotePlayer));
         Assert.Equal(row, string.Join(",", game.CenterRowCardList.Select(c => c.def.name)));
     }
+
+    // The other player, as a test's own calls to the server.
+    static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+
+    static string Post(string path, params (string, string)[] fields) =>
+        http.PostAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + path,
+            new System.Net.Http.FormUrlEncodedContent(fields.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2))))
+            .Result.Content.ReadAsStringAsync().Result;
+
+    [Fact]
+    public void TurnNoticesOpenTheLobbyAndBringTheOtherTurnToTheBoard()
+    {
+        OnlineServer.Server.AddUser("fiona", "pw");
+        OnlineServer.Server.AddUser("gus", "pw");
+        string gus = Newtonsoft.Json.Linq.JObject.Parse(Post("/Account/Login", ("username", "gus"), ("password", "pw")))["responseData"]["token"].ToString();
+        LogIn("fiona");
+        Click("Challenge");
+        Type("Opponent", "gus");
+        Network("Challenge", "[fiona");
+        string id = System.Text.RegularExpressions.Regex.Match(http.GetStringAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/games/list?token=" + gus).Result, "game id=\"(\\d+)\"").Groups[1].Value;
+
+        Assert.Equal("OK", Post("/games/accept_challenge", ("token", gus), ("id", id)));
+        WaitFor(() => Drawn("[gus accepted your challenge.]"));
+        OpenGame("gus accepted your challenge.");
+        Assert.Equal(int.Parse(id), game.OnlineGameId);
+        Click("Play All");
+        EndTurn();
+        WaitFor(() => !OnlineInfoManager.Instance.IsBusy);
+
+        // gus ends his turn at once: the turn's start is the state the board now shows.
+        var turn = new GameDat(new StartGameInfo(game), new System.Collections.Generic.List<NetworkMessage> { new EndTurnNetworkMessage() });
+        Assert.Equal("OK", Post("/games/update", ("token", gus), ("id", id), ("p1auth", "50"), ("p2auth", "50"), ("gameturn", game.Turn.ToString()), ("gamedat", turn.Serialize())));
+        WaitFor(() => game.currentPlayer == me);
+        Assert.Equal(3, game.Turn);
+    }
 }

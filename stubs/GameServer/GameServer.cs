@@ -234,7 +234,7 @@ public class GameServer : IDisposable
                 g.Dat = Field("gamedat");
                 g.P1Auth = int.Parse(Field("p1auth"));
                 g.P2Auth = int.Parse(Field("p2auth"));
-                g.Turn = int.Parse(Field("gameturn")) + 1;
+                g.Turn = int.Parse(Field("gameturn"));
                 g.CurrentPlayer = g.CurrentPlayer == 1 ? 2 : 1;
                 g.Status = "inprogress";
                 g.Last = DateTime.Now;
