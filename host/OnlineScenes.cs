@@ -18,6 +18,7 @@ public static class OnlineScenes
         EngineHost.Scenes["UserProfileScreen"] = Profile;
         EngineHost.Scenes["OnlineStartGameMenu"] = StartGame;
         EngineHost.Scenes["OnlineStartChallengeScreen"] = Challenge;
+        EngineHost.Scenes["LeaderboardScreen"] = Leaderboard;
     }
 
     static T Field<T>(Transform parent, string name, float y, string pref = null) where T : GuiTextField
@@ -140,7 +141,7 @@ public static class OnlineScenes
         screen.nameLabel = Label(t, "", 0.1f);
         screen.avatarImage = Widget<GuiImage>(t, "Avatar", 0.4f, 0.16f, 0.2f, 0.2f);
         screen.detailLabel = Label(t, "", 0.4f);
-        screen.syncButton = Button(t, "Sync", null, null, null, 0.6f);
+        screen.syncButton = Button(t, "Sync", go, "SyncData", null, 0.6f);
         screen.restorePurchasesBtn = Button(t, "Restore Purchases", null, null, null, 0.66f);
         Button(t, "Log Out", go, "Logout", null, 0.72f);
         screen.okButton = Button(t, "OK", go, "GoBack", null, 0.8f);
@@ -191,6 +192,16 @@ public static class OnlineScenes
         screen.selexp = Expansions(t, 0.3f);
         Button(t, "Challenge", go, "StartChallenge", null, 0.44f);
         Button(t, "Back", go, "GoBack", null, 0.52f);
+        go.SetActive(true);
+    }
+
+    static void Leaderboard()
+    {
+        var go = Screen<LeaderboardScreen>("LeaderboardScreen");
+        var screen = go.GetComponent<LeaderboardScreen>();
+        Label(go.transform, "Leaderboard", 0.05f);
+        screen.listLabel = Widget<GuiLabel>(go.transform, "List", 0.2f, 0.12f, 0.6f, 0.6f);
+        Button(go.transform, "Back", go, "GoBack", null, 0.8f);
         go.SetActive(true);
     }
 }

@@ -172,4 +172,32 @@ public class OnlineTests : MenuTest
         WaitFor(() => game.currentPlayer == me);
         Assert.Equal(3, game.Turn);
     }
+
+    [Fact]
+    public void AHardMissionAwardsItsAvatarAndProgressIsSyncedThroughTheServer()
+    {
+        OnlineServer.Server.AddUser("hana", "pw");
+        LogIn("hana");
+        LevelManager.Instance.MarkComplete("levels/c6boss-hard");
+        WaitFor(() => !OnlineInfoManager.Instance.IsBusy);
+        Assert.Contains("avatar=\"Black Hole\"", http.GetStringAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/games/user_profile?user_name=hana").Result);
+        Network("Profile", "Level 1");
+        Network("Sync", "Progress synced.");
+
+        // Another device: no progress of its own until it syncs.
+        PlayerPrefs.DeleteKey("SyncedData");
+        typeof(DataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Assert.False(LevelManager.IsLevelComplete("levels/c6boss-hard"));
+        Network("Sync", "Progress synced.");
+        Assert.True(LevelManager.IsLevelComplete("levels/c6boss-hard"));
+    }
+
+    [Fact]
+    public void TheLeaderboardListsPlayersByWins()
+    {
+        OnlineServer.Server.AddUser("ivy", "pw");
+        LogIn("ivy");
+        Network("Leaderboard", "1. ");
+        Assert.Contains(EngineHost.Drawn, t => t.Contains("ivy  0 wins  <- you"));
+    }
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityExtensions;
 
@@ -79,6 +80,27 @@ public class UserProfileScreen : StartMenuScreen {
 		userInfo = OnlineInfoManager.Instance.GetUserInfoWww(OnlineInfoManager.Instance.PlayerName);
 	}
 	
+	public void SyncData()
+	{
+		StartCoroutine(Sync());
+	}
+
+	// The server's copy of the progress is merged into this device's, and the merge is sent back.
+	IEnumerator Sync()
+	{
+		detailLabel.text = "Syncing...";
+		WWW fetch = OnlineInfoManager.Instance.FetchSyncData();
+		yield return fetch;
+		if (fetch.error != null || fetch.text.StartsWith("EX")) {
+			detailLabel.text = "Error: " + (fetch.error ?? fetch.text.Substring(2).Trim());
+			yield break;
+		}
+		WWW push = OnlineInfoManager.Instance.PushSyncedData(DataManager.Instance.ProcessFetchedData(fetch.text));
+		yield return push;
+		DataManager.Instance.SaveData();
+		detailLabel.text = push.error == null ? "Progress synced." : "Error: " + push.error;
+	}
+
 	public void Logout()
 	{
 		OnlineInfoManager.Instance.Logout();

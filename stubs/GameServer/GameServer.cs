@@ -192,7 +192,8 @@ public class GameServer : IDisposable
                 return "OK";
             case "/leaderboard":
                 return "<leaderboard>" + string.Concat(users.Values.OrderByDescending(u => u.Wins).Select((u, i) =>
-                    string.Format("<entry rank=\"{0}\" name=\"{1}\" wins=\"{2}\"/>", i + 1, u.Name, u.Wins))) + "</leaderboard>";
+                    string.Format("<entry rank=\"{0}\" name=\"{1}\" wins=\"{2}\"/>", i + 1, u.Name, u.Wins))
+                    .Skip(int.Parse(Field("start"))).Take(int.Parse(Field("page_size")))) + "</leaderboard>";
             case "/games/list":
                 return me == null ? "EX Please log in again." : GameList(me, Field("gameid"));
             case "/games/start_game":
