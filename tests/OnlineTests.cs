@@ -136,6 +136,15 @@ public class OnlineTests : MenuTest
         Assert.Equal("eli", game.currentPlayer.name);
         Assert.Equal(dora, Piles(game.remotePlayer));
         Assert.Equal(row, string.Join(",", game.CenterRowCardList.Select(c => c.def.name)));
+
+        Console("auth 0");
+        Assert.True(game.IsEnded);
+        WaitFor(() => !OnlineInfoManager.Instance.IsBusy);
+        LogIn("dora");
+        Assert.Contains(EngineHost.Drawn, t => t.StartsWith("[eli - You defeated your opponent"));
+        OpenGame("Game1");
+        WaitFor(() => game.IsEnded);
+        Assert.Same(me, game.Winner);
     }
 
     // The other player, as a test's own calls to the server.
@@ -199,5 +208,23 @@ public class OnlineTests : MenuTest
         LogIn("ivy");
         Network("Leaderboard", "1. ");
         Assert.Contains(EngineHost.Drawn, t => t.Contains("ivy  0 wins  <- you"));
+    }
+
+    [Fact]
+    public void AQuickMatchPairsTheNextPlayerIntoTheWaitingGame()
+    {
+        OnlineServer.Server.AddUser("jack", "pw");
+        OnlineServer.Server.AddUser("kim", "pw");
+        LogIn("jack");
+        Click("New Game");
+        Click("Quick Match");
+        Network("Start", "[jack");
+        WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[- Waiting for Joiner")));
+
+        LogIn("kim");
+        Click("New Game");
+        Network("Start", "[kim");
+        WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[jack - jack's Turn")));
+        Assert.DoesNotContain(EngineHost.Drawn, t => t.StartsWith("[- Waiting for Joiner"));
     }
 }
