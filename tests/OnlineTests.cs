@@ -15,6 +15,7 @@ public class OnlineTests : MenuTest
             System.Threading.Thread.Sleep(10);
         }
         Program.Settle();
+        Assert.True(done());
     }
 
     void Network(string button, string reply)
@@ -226,5 +227,14 @@ public class OnlineTests : MenuTest
         Network("Start", "[kim");
         WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[jack - jack's Turn")));
         Assert.DoesNotContain(EngineHost.Drawn, t => t.StartsWith("[- Waiting for Joiner"));
+    }
+
+    [Fact]
+    public void TheLobbyShowsTheServersRefusalWhenTheLoginWasReplacedElsewhere()
+    {
+        OnlineServer.Server.AddUser("lena", "pw");
+        LogIn("lena");
+        Post("/Account/Login", ("username", "lena"), ("password", "pw"));
+        Network("Refresh", "Please log in again.");
     }
 }
