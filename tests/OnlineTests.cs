@@ -237,4 +237,23 @@ public class OnlineTests : MenuTest
         Post("/Account/Login", ("username", "lena"), ("password", "pw"));
         Network("Refresh", "Please log in again.");
     }
+
+    [Fact]
+    public void TurnNoticesComeAgainAfterTheirConnectionIsLost()
+    {
+        OnlineServer.Server.AddUser("mia", "pw");
+        OnlineServer.Server.AddUser("nick", "pw");
+        LogIn("mia");
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        object manager = OnlineInfoManager.Instance.mNotifyManager;
+        object client = manager.GetType().GetField("mPubserv", flags).GetValue(manager);
+        WaitFor(() => OnlineInfoManager.Instance.IsConnected);
+        ((System.Net.Sockets.TcpClient)client.GetType().GetField("mClient", flags).GetValue(client)).Client.Close();
+        WaitFor(() => !OnlineInfoManager.Instance.IsConnected);
+        WaitFor(() => OnlineInfoManager.Instance.IsConnected);
+
+        string nick = Newtonsoft.Json.Linq.JObject.Parse(Post("/Account/Login", ("username", "nick"), ("password", "pw")))["responseData"]["token"].ToString();
+        Assert.StartsWith("OK", Post("/games/start_challenge", ("token", nick), ("opp", "mia"), ("exp", "0")));
+        WaitFor(() => Drawn("[nick has challenged you.]"));
+    }
 }

@@ -42,4 +42,19 @@ public class ServerlibTests
         ann.Disconnect();
         ben.Disconnect();
     }
+
+    [Fact]
+    public void ALostConnectionIsReportedAsADisconnect()
+    {
+        var conn = new SrServerConnection();
+        int loggedIn = 0, disconnected = 0;
+        conn.Login("lost", () => loggedIn++, () => { });
+        WaitFor(() => loggedIn == 1);
+        conn.DisconnectCallback = () => disconnected++;
+
+        // The line goes dead under the pending read.
+        var client = (System.Net.Sockets.TcpClient)typeof(SrServerConnection).GetField("mClient", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(conn);
+        client.Close();
+        WaitFor(() => disconnected == 1);
+    }
 }
