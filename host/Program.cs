@@ -141,7 +141,7 @@ public static class Program
     }
 
     // Frames run at their pace in real time, so that the servers' replies come in meanwhile.
-    public static void Wait(float seconds)
+    static void Wait(float seconds)
     {
         for (int i = 0; i < seconds / EngineHost.FrameTime; i++)
         {
