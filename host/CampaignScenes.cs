@@ -1,6 +1,7 @@
 // The campaign's scenes, made by hand as the engine's scene files would hold them: the chapter
 // choice, the mission briefing (a scene of its own), the gambit choice and the cutscene.
 using UnityEngine;
+using static MenuScenes;
 
 public static class CampaignScenes
 {
@@ -19,24 +20,7 @@ public static class CampaignScenes
         return go;
     }
 
-    static T Widget<T>(Transform parent, string name, float x, float y, float w = 0.6f, float h = 0.06f) where T : GuiElement
-    {
-        var widget = Make(name, parent).AddComponent<T>();
-        widget.location = new Rect(x, y, w, h);
-        return widget;
-    }
-
-    static GuiLabel Label(Transform parent, string name, float y) => Widget<GuiLabel>(parent, name, 0.2f, y);
-
-    static GuiButton Button(Transform parent, string text, GameObject target, string message, string param, float y)
-    {
-        var b = Widget<GuiButton>(parent, text, 0.35f, y, 0.3f);
-        b.text = text;
-        b.target = target;
-        b.targetMessage = message;
-        b.targetParam = param;
-        return b;
-    }
+    static GuiLabel Label(Transform parent, string name, float y) => Widget<GuiLabel>(parent, name, 0.2f, y, 0.6f, 0.06f);
 
     // Each scene is built inactive and switched on once its fields are set, as a loaded scene is.
     static GameObject Root(string name)
