@@ -156,17 +156,23 @@ public class OnlineTests : MenuTest
             new System.Net.Http.FormUrlEncodedContent(fields.Select(f => new System.Collections.Generic.KeyValuePair<string, string>(f.Item1, f.Item2))))
             .Result.Content.ReadAsStringAsync().Result;
 
+    static string Get(string path) => http.GetStringAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + path).Result;
+
+    // The other player's login token.
+    static string Token(string name) =>
+        Newtonsoft.Json.Linq.JObject.Parse(Post("/Account/Login", ("username", name), ("password", "pw")))["responseData"]["token"].ToString();
+
     [Fact]
     public void TurnNoticesOpenTheLobbyAndBringTheOtherTurnToTheBoard()
     {
         OnlineServer.Server.AddUser("fiona", "pw");
         OnlineServer.Server.AddUser("gus", "pw");
-        string gus = Newtonsoft.Json.Linq.JObject.Parse(Post("/Account/Login", ("username", "gus"), ("password", "pw")))["responseData"]["token"].ToString();
+        string gus = Token("gus");
         LogIn("fiona");
         Click("Challenge");
         Type("Opponent", "gus");
         Network("Challenge", "[fiona");
-        string id = System.Text.RegularExpressions.Regex.Match(http.GetStringAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/games/list?token=" + gus).Result, "game id=\"(\\d+)\"").Groups[1].Value;
+        string id = System.Text.RegularExpressions.Regex.Match(Get("/games/list?token=" + gus), "game id=\"(\\d+)\"").Groups[1].Value;
 
         Assert.Equal("OK", Post("/games/accept_challenge", ("token", gus), ("id", id)));
         WaitFor(() => Drawn("[gus accepted your challenge.]"));
@@ -190,7 +196,7 @@ public class OnlineTests : MenuTest
         LogIn("hana");
         LevelManager.Instance.MarkComplete("levels/c6boss-hard");
         WaitFor(() => !OnlineInfoManager.Instance.IsBusy);
-        Assert.Contains("avatar=\"Black Hole\"", http.GetStringAsync(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "/games/user_profile?user_name=hana").Result);
+        Assert.Contains("avatar=\"Black Hole\"", Get("/games/user_profile?user_name=hana"));
         Network("Profile", "Level 1");
         Network("Sync", "Progress synced.");
 
@@ -234,7 +240,7 @@ public class OnlineTests : MenuTest
     {
         OnlineServer.Server.AddUser("lena", "pw");
         LogIn("lena");
-        Post("/Account/Login", ("username", "lena"), ("password", "pw"));
+        Token("lena"); // a login elsewhere replaces this session's token
         Network("Refresh", "Please log in again.");
     }
 
@@ -252,7 +258,7 @@ public class OnlineTests : MenuTest
         WaitFor(() => !OnlineInfoManager.Instance.IsConnected);
         WaitFor(() => OnlineInfoManager.Instance.IsConnected);
 
-        string nick = Newtonsoft.Json.Linq.JObject.Parse(Post("/Account/Login", ("username", "nick"), ("password", "pw")))["responseData"]["token"].ToString();
+        string nick = Token("nick");
         Assert.StartsWith("OK", Post("/games/start_challenge", ("token", nick), ("opp", "mia"), ("exp", "0")));
         WaitFor(() => Drawn("[nick has challenged you.]"));
     }
