@@ -17,6 +17,7 @@ public static class MenuScenes
         EngineHost.Scenes["CreateAccountScreen"] = CreateAccount;
         CampaignScenes.Register();
         OnlineScenes.Register();
+        StoreScenes.Register();
     }
 
     internal static GameObject Make(string name, Transform parent = null)
@@ -81,6 +82,7 @@ public static class MenuScenes
         var fps = Make("SetFrameRate");
         fps.AddComponent<SetFrameRate>().targetFrameRate = 60;
         fps.SetActive(true);
+        StoreScenes.StartTelemetry();
         go.SetActive(true);
     }
 
@@ -95,6 +97,8 @@ public static class MenuScenes
         Button(t, "Pass and Play", menu, "LoadMenu", "PassAndPlayScreen", 0.28f);
         Button(t, "Play Online", menu, "LoadMenu", "OnlineLoginScreen", 0.32f);
         Button(t, "Create Account", menu, "LoadMenu", "CreateAccountScreen", 0.36f);
+        Button(t, "Steam", menu, "LoadMenu", "SteamMenu", 0.4f);
+        Button(t, "Notifications", menu, "LoadMenu", "PushNotifSettingsScreen", 0.48f);
         Button(t, "Settings", menu, "LoadMenu", "SettingsScreen", 0.44f);
 
         var quit = Make("QuitConfirmation");
@@ -114,6 +118,7 @@ public static class MenuScenes
         var fps = Make("FpsCounter");
         fps.AddComponent<FpsCounter>().text = fps.AddComponent<Text>();
         fps.SetActive(true);
+        StoreScenes.MainMenuParts(menu);
         menu.SetActive(true);
     }
 

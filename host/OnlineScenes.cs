@@ -50,6 +50,7 @@ public static class OnlineScenes
         screen.passwordButton = Button(t, "Forgot Password", go, "ForgotPassword", null, 0.46f);
         screen.getAcctBtn = Button(t, "Get An Account", go, "LoadMenu", "OnlineCodeValidationScreen", 0.54f);
         Button(t, "Create Account", go, "LoadMenu", "CreateAccountScreen", 0.62f);
+        Button(t, "Buy Now", go, "BuyNow", null, 0.67f);
         Button(t, "Back", go, "GoBack", null, 0.72f);
         go.SetActive(true);
     }

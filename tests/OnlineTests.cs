@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The online screens against the game server stand-in that OnlineServer starts.
-public class OnlineTests : MenuTest
+public partial class OnlineTests : MenuTest
 {
     // Frames run while the server's reply is awaited, in real time.
     static void WaitFor(Func<bool> done)
@@ -15,7 +15,7 @@ public class OnlineTests : MenuTest
             System.Threading.Thread.Sleep(10);
         }
         Program.Settle();
-        Assert.True(done());
+        Assert.True(done(), string.Join(" | ", EngineHost.Drawn));
     }
 
     void Network(string button, string reply)

@@ -22,7 +22,7 @@ public class PerformNetworkScript : StartMenuScreen
     public static bool mStandardHandler;
 
 
-    public static void Init(string header, string txt, WWW w, NetworkCompletionHandler h, bool standardHandling)
+    public static void Init(string header, string txt, WWW w, NetworkCompletionHandler h, bool standardHandling = false, bool saveOffline = false)
     {
         Header = header;
         Text = txt;

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -20,4 +21,15 @@ public class UpdaterUI : MonoBehaviour {
 	public GuiButton autoUpdateButton;
 	
 	public string versionTextTemplate;
+
+	// The notifier shows only when the server names a newer version.
+	IEnumerator Start() {
+		updateLogic = new UpdaterLogic();
+		updateNotifier.enabled = false;
+		yield return StartCoroutine(updateLogic.CheckVersion());
+		if (updateLogic.UpdateAvailable) {
+			versionText.text = string.Format(versionTextTemplate, updateLogic.LatestVersion);
+			updateNotifier.enabled = true;
+		}
+	}
 }

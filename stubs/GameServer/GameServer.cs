@@ -1,5 +1,6 @@
 // Stand-in for the game's servers, which are not rebuilt: the web service (accounts, the lobby,
-// games and their turns, profiles, synced progress), the turn-notice service (one text line a
+// games and their turns, profiles, synced progress, Steam sign-in and linking, push devices, the
+// update version, the house ads and telemetry), the turn-notice service (one text line a
 // notice, "x g:<game> t:<turn> msg:<text>") and the matchmaking service that serverlib talks to
 // ("login", "matchmake", "gamemsg" frames). Everything is kept in memory, on 127.0.0.1.
 // Registration codes and purchase checks always refuse: nothing is bought through this server.
@@ -19,7 +20,8 @@ public class GameServer : IDisposable
 {
     class User
     {
-        public string Name, Password, Email, Token, Avatar = "Scout", SyncedData = "";
+        public string Name, Password, Email, Token, SteamId, Avatar = "Scout", SyncedData = "";
+        public List<string> Devices = new List<string>();
         public int Wins, Games;
     }
 
@@ -40,6 +42,16 @@ public class GameServer : IDisposable
     readonly List<(string name, StreamWriter writer)> waiting = new List<(string, StreamWriter)>();
     readonly Dictionary<string, StreamWriter[]> matches = new Dictionary<string, StreamWriter[]>();
     int nextGameId = 1;
+    const string BlankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
+    readonly string telemetryAuth = Guid.NewGuid().ToString("N");
+
+    // The version that latest-<platform>2.txt names.
+    public string LatestVersion { get; set; } = "1.0";
+    // The ad list: each ad's link, "#Package" for the game's own buy screens.
+    public List<string> Ads { get; } = new List<string> { "#MainPackage", "#GambitsExpansion", "#CrisisBasesAndShips", "#CrisisEvents", "#CrisisHeroes", "#CrisisFleets", "https://cardgame.example/news" };
+    // The telemetry events posted, as their JSON.
+    public List<string> Events { get; } = new List<string>();
+    public string[] DevicesOf(string name) { lock (sync) return users[name].Devices.ToArray(); }
 
     public int HttpPort { get; }
     public int PubservPort => ((IPEndPoint)pubserv.LocalEndpoint).Port;
@@ -100,7 +112,8 @@ public class GameServer : IDisposable
             status = 500;
             body = "EX " + ex.Message;
         }
-        byte[] bytes = Encoding.UTF8.GetBytes(body);
+        // Each ad's picture is a blank 1x1 PNG.
+        byte[] bytes = ctx.Request.Url.AbsolutePath == "/ad.png" ? Convert.FromBase64String(BlankPng) : Encoding.UTF8.GetBytes(body);
         ctx.Response.StatusCode = status;
         ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
         ctx.Response.Close();
@@ -112,6 +125,7 @@ public class GameServer : IDisposable
         var f = new Dictionary<string, string>();
         var query = HttpUtility.ParseQueryString(req.Url.Query);
         foreach (string k in query.AllKeys.Where(k => k != null)) f[k] = query[k];
+        f["Authorization"] = req.Headers["Authorization"] ?? "";
         if (!req.HasEntityBody) return f;
         string text = new StreamReader(req.InputStream, Encoding.UTF8).ReadToEnd();
         if (req.ContentType != null && req.ContentType.StartsWith("multipart/form-data"))
@@ -127,6 +141,7 @@ public class GameServer : IDisposable
         }
         else
         {
+            f["body"] = text;
             var form = HttpUtility.ParseQueryString(text);
             foreach (string k in form.AllKeys.Where(k => k != null)) f[k] = form[k];
         }
@@ -138,16 +153,35 @@ public class GameServer : IDisposable
         User me = f.TryGetValue("token", out string token) ? users.Values.FirstOrDefault(u => u.Token == token && token != null) : null;
         string Field(string k) => f.TryGetValue(k, out string v) ? v : "";
         string Refuse(string msg, ref int code) { code = 400; return "EX " + msg; }
+        User ByLogin(string login, string password)
+        {
+            User u = users.Values.FirstOrDefault(x => x.Email == login || x.Name == login);
+            return u != null && u.Password == password ? u : null;
+        }
 
         switch (path)
         {
             case "/Account/Login":
             {
-                User u = users.Values.FirstOrDefault(x => x.Email == Field("username") || x.Name == Field("username"));
-                if (u == null || u.Password != Field("password"))
-                    return Refuse("Invalid user name or password.", ref status);
+                User u = ByLogin(Field("username"), Field("password"));
+                if (u == null) return Refuse("Invalid user name or password.", ref status);
                 u.Token = Guid.NewGuid().ToString("N");
                 return LoginJson(u);
+            }
+            case "/Steam/AuthenticateUser":
+            {
+                User u = users.Values.FirstOrDefault(x => x.SteamId == Field("steamId"));
+                if (u == null || Field("authTicket") == "")
+                    return JsonSerializer.Serialize(new { success = false, responseData = new { message = "No account is linked to this Steam user." } });
+                u.Token = Guid.NewGuid().ToString("N");
+                return LoginJson(u);
+            }
+            case "/Steam/Link":
+            {
+                User u = ByLogin(Field("username"), Field("password"));
+                if (u == null) return Refuse("Invalid user name or password.", ref status);
+                u.SteamId = Field("insteamid");
+                return "OK";
             }
             case "/Account/ConvertToken":
             {
@@ -170,9 +204,25 @@ public class GameServer : IDisposable
             case "/games/validate_code": return "EX This code is not valid.";
             case "/games/register_user": return "EX Registration needs a valid code.";
             case "/check_purchase": return "0";
-            case "/games/register_purchase":
+            case "/games/register_purchase": return Refuse(Field("reg_method") == "regcode" ? "This code is not valid." : "No purchase is recorded.", ref status);
             case "/games/activate_purchases":
             case "/Steam/SyncDlcs": return "EX No purchase is recorded.";
+            case "/register_android_device":
+            case "/register_ios_device":
+                if (me == null) return Refuse("Please log in again.", ref status);
+                me.Devices.Remove(Field("old_device_token"));
+                if (!me.Devices.Contains(Field("device_token"))) me.Devices.Add(Field("device_token"));
+                return "OK";
+            case "/deregister_android_device":
+            case "/deregister_ios_device":
+                foreach (User u in users.Values) u.Devices.Remove(Field("device_token"));
+                return "OK";
+            case "/telemetry/token":
+                return JsonSerializer.Serialize(new { token = new { sendUrl = "http://127.0.0.1:" + HttpPort + "/telemetry/events", auth = telemetryAuth } });
+            case "/telemetry/events":
+                if (Field("Authorization") != telemetryAuth) return Refuse("Not authorized.", ref status);
+                Events.Add(Field("body"));
+                return "OK";
             case "/games/user_profile":
             case "/games/user_profile_full":
             {
@@ -249,7 +299,10 @@ public class GameServer : IDisposable
                     Game g = games.FirstOrDefault(x => "/games/" + x.Id == path);
                     return g == null || me == null ? "EX There is no such game." : g.Dat;
                 }
-                if (path.StartsWith("/latest-")) return "1.0";
+                if (path.StartsWith("/latest-")) return LatestVersion;
+                if (path == "/ad.png") return "";
+                if (path.StartsWith("/ads-"))
+                    return "<ads>" + string.Concat(Ads.Select(a => "<ad url=\"" + a + "\" image=\"http://127.0.0.1:" + HttpPort + "/ad.png?" + HttpUtility.UrlEncode(a) + "\"/>")) + "</ads>";
                 if (path.StartsWith("/Notification/")) return "OK " + Guid.NewGuid().ToString("N");
                 status = 404;
                 return "EX Not found";

@@ -1,5 +1,5 @@
 // Stand-in for the game's servers (not rebuilt): run it to point the program at this machine.
-// Usage: dotnet run --project stubs/GameServer -- [HTTP_PORT PUBSERV_PORT MATCH_PORT] [--user NAME:PASSWORD ...]
+// Usage: dotnet run --project stubs/GameServer -- [HTTP_PORT PUBSERV_PORT MATCH_PORT] [--user NAME:PASSWORD ...] [--latest VERSION]
 using System;
 using System.Linq;
 
@@ -16,9 +16,11 @@ static class Program
                     string[] u = args[i + 1].Split(':');
                     server.AddUser(u[0], u[1]);
                 }
+                else if (args[i] == "--latest") server.LatestVersion = args[i + 1];
             Console.WriteLine("game server stand-in on 127.0.0.1: http " + server.HttpPort + ", turn notices " + server.PubservPort + ", matchmaking " + server.MatchPort);
             Console.WriteLine("for the program: GAME_SERVER_URL=http://127.0.0.1:" + server.HttpPort + " GAME_API_URL=http://127.0.0.1:" + server.HttpPort
-                + " GAME_SERVER_HOST=127.0.0.1 GAME_PUBSERV_PORT=" + server.PubservPort + " GAME_MATCH_SERVER=127.0.0.1 GAME_MATCH_PORT=" + server.MatchPort);
+                + " GAME_SERVER_HOST=127.0.0.1 GAME_PUBSERV_PORT=" + server.PubservPort + " GAME_MATCH_SERVER=127.0.0.1 GAME_MATCH_PORT=" + server.MatchPort
+                + " GAME_AD_URL=http://127.0.0.1:" + server.HttpPort + "/ads GAME_TELEMETRY_URL=http://127.0.0.1:" + server.HttpPort + "/telemetry/token");
             Console.WriteLine("press Enter to stop");
             Console.ReadLine();
         }

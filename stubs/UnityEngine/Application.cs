@@ -51,7 +51,9 @@ namespace UnityEngine
 
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        // The platform this build runs as: GAME_PLATFORM (e.g. Android), else the desktop player.
+        public static RuntimePlatform platform { get; set; } =
+            Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static string loadedLevelName { get; internal set; } = "";
         public static int targetFrameRate { get; set; }
         public static string version => "1.0";
