@@ -18,6 +18,7 @@ public static class MenuScenes
         CampaignScenes.Register();
         OnlineScenes.Register();
         StoreScenes.Register();
+        LibraryScenes.Register();
     }
 
     internal static GameObject Make(string name, Transform parent = null)
@@ -56,7 +57,7 @@ public static class MenuScenes
     }
 
     // A uGUI control with a caption, which the host clicks by that caption.
-    static T Control<T>(Transform parent, string caption) where T : Selectable
+    internal static T Control<T>(Transform parent, string caption) where T : Selectable
     {
         var go = Make(caption, parent);
         var c = go.AddComponent<T>();

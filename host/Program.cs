@@ -10,6 +10,7 @@
 // Usage: dotnet run --project host                  the program's start: bundles, then the menu
 //        dotnet run --project host -- gameboard [easy|medium|hard|passandplay NAME1 NAME2]
 // (the board alone: with no choice it resumes the saved game, or starts one against the Easy AI)
+//        dotnet run --project host -- LibraryHome     the example of the common UI library
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -185,6 +186,8 @@ public static class Program
     static void Look()
     {
         System.Console.WriteLine("drawn: " + string.Join(" | ", EngineHost.Drawn.Distinct()));
+        var texts = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text));
+        if (texts.Any()) System.Console.WriteLine("texts: " + string.Join(" | ", texts.Select(t => t.text)));
         AppUi ui = AppUi.Find();
         if (ui != null && ui.game != null)
         {

@@ -19,9 +19,8 @@ namespace UnityEngine
 
         static readonly List<KeyValuePair<float, Action>> timers = new List<KeyValuePair<float, Action>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-        static string pendingScene;
-        static bool pendingAdditive;
-        static AsyncOperation pendingOp;
+        // Loads asked for in a frame, done in order at its end.
+        static readonly Queue<(string name, bool additive, AsyncOperation op)> pending = new Queue<(string, bool, AsyncOperation)>();
 
         internal static string clickLabel;
         internal static readonly Dictionary<int, string> typed = new Dictionary<int, string>();
@@ -127,18 +126,18 @@ namespace UnityEngine
 
         internal static void RequestScene(string name, bool additive, AsyncOperation op)
         {
-            pendingScene = name;
-            pendingAdditive = additive;
-            pendingOp = op;
+            pending.Enqueue((name, additive, op));
         }
 
         static void ProcessSceneLoad()
         {
-            if (pendingScene == null) return;
-            string name = pendingScene;
-            bool additive = pendingAdditive;
-            AsyncOperation op = pendingOp;
-            pendingScene = null;
+            for (int n = pending.Count; n > 0; n--)
+                Load(pending.Dequeue());
+        }
+
+        static void Load((string name, bool additive, AsyncOperation op) load)
+        {
+            var (name, additive, op) = load;
             if (!additive)
             {
                 foreach (GameObject go in GameObject.Live.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList())

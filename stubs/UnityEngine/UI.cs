@@ -22,8 +22,8 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        // Listeners wired in a scene; the host adds them with AddListener, so none are persistent.
-        public int GetPersistentEventCount() => 0;
+        // Listeners wired in a scene: the host wires its scenes with AddListener, so those count.
+        public int GetPersistentEventCount() => ListenerCount;
         public abstract int ListenerCount { get; }
     }
 
