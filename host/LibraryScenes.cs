@@ -74,6 +74,7 @@ public static class LibraryScenes
 
     static void Home()
     {
+        StoreScenes.StartTelemetry();
         var screen = Page<UiScreen>("LibraryHome");
         var t = screen.transform;
         Text(t, "Header", "Library");
@@ -141,6 +142,7 @@ public static class LibraryScenes
         var t = go.transform;
         Make("EventSystem", t).AddComponent<UnityEngine.EventSystems.EventSystem>().gameObject.SetActive(true);
         Make("Anims", t).AddComponent<QualeniaAnimController>().gameObject.SetActive(true);
+        LibraryParts.Build(t);
         CardSystem(t);
         var shown = Text(t, "Shown", "shown");
         var activer = Make("Activer", t).AddComponent<GameObjectActiver>();
@@ -149,6 +151,37 @@ public static class LibraryScenes
         activer.DeactivateOnWake = false;
         activer.gameObject.SetActive(true);
         go.SetActive(true);
+
+        // The socket components keep themselves across loads, so they are made once.
+        if (GameObject.Find("Sockets") == null)
+        {
+            var sockets = Make("Sockets");
+            sockets.SetActive(true);
+            Make("Account", sockets.transform).AddComponent<Account>().gameObject.SetActive(true);
+            SocketScene.Build(sockets.transform);
+        }
+    }
+
+    // The login that the socket components read: `send Account LogIn NAME:PASSWORD`.
+    public class Account : MonoBehaviour
+    {
+        IEnumerator LogIn(string login)
+        {
+            string[] p = login.Split(':');
+            var form = new WWWForm();
+            form.AddField("username", p[0]);
+            form.AddField("password", p[1]);
+            var www = new WWW(OnlineInfoManager.NEWSERV_CONNECT_STRING + "/Account/Login", form);
+            yield return www;
+            if (www.error != null)
+            {
+                Debug.Log("login failed: " + www.text);
+                yield break;
+            }
+            var data = Newtonsoft.Json.Linq.JObject.Parse(www.text)["responseData"];
+            LoginInfo.Instance.RecordLogin((string)data["userName"], (string)data["token"]);
+            Debug.Log("logged in as " + LoginInfo.Instance.Username);
+        }
     }
 
     // Two piles of cards: `send CardSystem CreateCard Deck` deals one.
@@ -181,9 +214,12 @@ public static class LibraryScenes
             typeof(QualeniaAnimController), typeof(QualeniaSleepAnim));
         var manager = go.GetComponent<QualeniaNotificationManager>();
         manager.canvas = go.GetComponent<Canvas>();
+        // The alerts keep their own queue, so that others' anims don't wait behind them.
+        var queue = go.GetComponent<QualeniaAnimController>();
+        queue.IsPrimary = false;
         var sleep = go.GetComponent<QualeniaSleepAnim>();
         sleep.duration = 3f;
-        sleep.controller = new QualeniaAnimHelper();
+        sleep.controller = new QualeniaAnimHelper { controller = queue };
         manager.animator = sleep;
         var alert = EngineHost.Prefab("Alert", typeof(QualeniaNotificationAlert), typeof(Text));
         alert.GetComponent<QualeniaNotificationAlert>().text = alert.GetComponent<Text>();

@@ -28,6 +28,15 @@ public static class OnlineScenes
         return f;
     }
 
+    // One of a code's three fields of four letters.
+    internal static GuiTextField CodeField(Transform t, int i)
+    {
+        var f = Widget<GuiTextField>(t, "Code" + i, 0.1f + 0.27f * (i - 1), 0.2f, 0.25f, 0.06f);
+        f.controlName = "code" + i;
+        f.MaxLength = 4;
+        return f;
+    }
+
     static void PerformNetwork()
     {
         var go = Screen<PerformNetworkScript>("PerformNetworkScreen");
@@ -61,16 +70,9 @@ public static class OnlineScenes
         var screen = go.GetComponent<OnlineCodeValidationScript>();
         var t = go.transform;
         Label(t, "Enter your registration code", 0.1f);
-        GuiTextField Code(int i)
-        {
-            var f = Widget<GuiTextField>(t, "Code" + i, 0.1f + 0.27f * (i - 1), 0.2f, 0.25f, 0.06f);
-            f.controlName = "code" + i;
-            f.MaxLength = 4;
-            return f;
-        }
-        screen.CodeField1 = Code(1);
-        screen.CodeField2 = Code(2);
-        screen.CodeField3 = Code(3);
+        screen.CodeField1 = CodeField(t, 1);
+        screen.CodeField2 = CodeField(t, 2);
+        screen.CodeField3 = CodeField(t, 3);
         Button(t, "Validate", go, "PerformValidation", null, 0.32f);
         Button(t, "Back", go, "GoBack", null, 0.42f);
         go.SetActive(true);

@@ -64,16 +64,9 @@ public static class StoreScenes
         var screen = go.GetComponent<OnlineExpansionCodeScript>();
         var t = go.transform;
         screen.header = Label(t, "", 0.1f);
-        GuiTextField Code(int i)
-        {
-            var f = Widget<GuiTextField>(t, "Code" + i, 0.1f + 0.27f * (i - 1), 0.2f, 0.25f, 0.06f);
-            f.controlName = "code" + i;
-            f.MaxLength = 4;
-            return f;
-        }
-        screen.CodeField1 = Code(1);
-        screen.CodeField2 = Code(2);
-        screen.CodeField3 = Code(3);
+        screen.CodeField1 = OnlineScenes.CodeField(t, 1);
+        screen.CodeField2 = OnlineScenes.CodeField(t, 2);
+        screen.CodeField3 = OnlineScenes.CodeField(t, 3);
         screen.RegisterBtn = Button(t, "Register", go, "PerformValidation", null, 0.32f);
         Button(t, "Back", go, "GoBack", null, 0.42f);
         go.SetActive(true);
@@ -166,11 +159,12 @@ public static class StoreScenes
         }
     }
 
-    // In the first scene, telemetry when its server is set (GAME_TELEMETRY_URL).
+    // In the first scene, telemetry when its server is set (GAME_TELEMETRY_URL); it is kept across
+    // loads.
     public static void StartTelemetry()
     {
         string telemetryUrl = Environment.GetEnvironmentVariable("GAME_TELEMETRY_URL");
-        if (telemetryUrl != null)
+        if (telemetryUrl != null && UnityEngine.Object.FindObjectOfType<Telemetry>() == null)
         {
             var telemetry = Make("Telemetry");
             var tm = telemetry.AddComponent<Telemetry>();

@@ -6,16 +6,18 @@ using UnityEngine.UI;
 using Xunit;
 
 // The common UI library's screens, notices and account state, in the host's library example.
-public class LibraryTests : MenuTest
+public class LibraryTests : MenuTest, System.IDisposable
 {
-    public LibraryTests()
+    // What the example keeps across loads goes before and after each test, as at a restart.
+    public LibraryTests() => Dispose();
+
+    public void Dispose()
     {
-        // What earlier tests kept across loads goes, as at a restart.
-        foreach (string kept in new[] { "Notifications(Clone)", "UiNavManagerHelper" })
+        foreach (string kept in new[] { "Notifications(Clone)", "UiNavManagerHelper", "Sockets" })
             while (GameObject.Find(kept) != null) Object.DestroyImmediate(GameObject.Find(kept));
     }
 
-    static string[] Texts() => Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled).Select(t => t.text).ToArray();
+    static string[] Texts() => Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && t.text != "").Select(t => t.text).ToArray();
 
     // Frames run in real time while a request is out.
     static void Until(System.Func<bool> done)
@@ -71,6 +73,25 @@ public class LibraryTests : MenuTest
         LibraryScenes.Nav.PopScreen();
         RunSeconds(1);
         Assert.Contains("Fetch", Texts());
+    }
+
+    [Fact]
+    public void EachScreenShownIsPostedToTelemetry()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", "http://127.0.0.1:" + OnlineServer.Server.HttpPort + "/telemetry/token");
+        try
+        {
+            EngineHost.LoadScene("LibraryHome");
+            Until(() => PlayerPrefs.GetString("telemetry.sendurl") != "");
+            Press("Page");
+            Until(() => OnlineServer.Server.Events.Any(e => e.Contains("\"screen\":\"LibraryPage\"")));
+            Assert.Contains("\"event\":\"screen\"", OnlineServer.Server.Events.Last());
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", null);
+            Object.DestroyImmediate(GameObject.Find("Telemetry"));
+        }
     }
 
     [Fact]

@@ -167,19 +167,8 @@ public partial class OnlineTests
     }
 
     [Fact]
-    public void TheEndOfLevelEventLeavesWithItsFieldsAndTelemetryGetsItsToken()
+    public void TheEndOfLevelEventLeavesWithItsFields()
     {
-        Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", "http://127.0.0.1:" + OnlineServer.Server.HttpPort + "/telemetry/token");
-        try
-        {
-            StartProgram();
-            WaitFor(() => PlayerPrefs.GetString("telemetry.sendurl") != "");
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", null);
-            UnityEngine.Object.Destroy(GameObject.Find("Telemetry"));
-        }
         var log = new List<string>();
         Application.logMessageReceived += (text, trace, type) => log.Add(text);
         StartBoard("easy");

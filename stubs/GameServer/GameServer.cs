@@ -2,7 +2,8 @@
 // games and their turns, profiles, synced progress, Steam sign-in and linking, push devices, the
 // update version, the house ads and telemetry), the turn-notice service (one text line a
 // notice, "x g:<game> t:<turn> msg:<text>") and the matchmaking service that serverlib talks to
-// ("login", "matchmake", "gamemsg" frames). Everything is kept in memory, on 127.0.0.1.
+// ("login", "matchmake", "gamemsg" frames); on the web service's port, the socket services
+// (WsServer.cs). Everything is kept in memory, on 127.0.0.1.
 // Registration codes and purchase checks always refuse: nothing is bought through this server.
 using System;
 using System.Collections.Generic;
@@ -16,7 +17,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 
-public class GameServer : IDisposable
+public partial class GameServer : IDisposable
 {
     class User
     {
@@ -94,7 +95,7 @@ public class GameServer : IDisposable
             HttpListenerContext ctx;
             try { ctx = await http.GetContextAsync(); }
             catch { return; }
-            _ = Task.Run(() => Answer(ctx));
+            _ = ctx.Request.IsWebSocketRequest ? Task.Run(() => ServeSocket(ctx)) : Task.Run(() => Answer(ctx));
         }
     }
 
@@ -201,6 +202,7 @@ public class GameServer : IDisposable
                 if (me == null) return "EX Please log in again.";
                 me.Password = Field("pwd");
                 return "OK";
+            case "/matcher": return HttpMatcher(Field("body"));
             case "/games/validate_code": return "EX This code is not valid.";
             case "/games/register_user": return "EX Registration needs a valid code.";
             case "/check_purchase": return "0";
@@ -337,9 +339,10 @@ public class GameServer : IDisposable
         return sb.Append("</games></list>").ToString();
     }
 
-    // A turn notice to a subscribed player, if they are listening.
+    // A turn notice to a subscribed player, and to their informer, if they are listening.
     void Notify(string name, Game g, string text)
     {
+        Inform(name, g, text);
         lock (subscribers)
             if (subscribers.TryGetValue(name, out StreamWriter w))
             {

@@ -294,13 +294,28 @@ namespace UnityEngine
             return copy;
         }
 
-        static void Remap(Component c, Dictionary<Object, Object> map)
+        // Serializable plain objects held in fields are copied too, with their references pointed
+        // the same way.
+        static void Remap(object c, Dictionary<Object, Object> map, int depth = 0)
         {
-            for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+            for (Type t = c.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) is Object v && map.TryGetValue(v, out Object nv))
+                {
+                    object v = f.GetValue(c);
+                    if (v is Object o && map.TryGetValue(o, out Object nv))
                         f.SetValue(c, nv);
+                    else if (v != null && depth < 7 && f.FieldType.IsClass && !typeof(Object).IsAssignableFrom(f.FieldType)
+                        && f.FieldType.IsSerializable && !(v is System.Collections.IEnumerable) && !(v is Delegate) && !(v is Events.UnityEventBase))
+                    {
+                        object copy = MemberwiseCloneOf(v);
+                        Remap(copy, map, depth + 1);
+                        f.SetValue(c, copy);
+                    }
+                }
         }
+
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+        static object MemberwiseCloneOf(object v) => memberwiseClone.Invoke(v, null);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

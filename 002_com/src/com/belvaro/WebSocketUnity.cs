@@ -74,14 +74,17 @@ namespace com.belvaro
             // How long the socket library waits for its own responses.
             _ws.WaitTime = TimeSpan.FromSeconds(5);
 
-            _ws.ConnectAsync();
+            // The package's ConnectAsync, SendAsync and CloseAsync use delegate BeginInvoke, which .NET
+            // does not run: Connect and Close, which wait for the server, go to a thread of their own;
+            // Send is made at once, on an open socket only, as Send throws on any other.
+            System.Threading.Tasks.Task.Factory.StartNew(_ws.Connect, System.Threading.Tasks.TaskCreationOptions.LongRunning);
         }
 
         public void Send(string data)
         {
-            if (_ws != null)
+            if (_ws != null && _ws.ReadyState == WebSocketState.Open)
             {
-                _ws.SendAsync(data, null);
+                _ws.Send(data);
             }
         }
 
@@ -231,12 +234,13 @@ namespace com.belvaro
         }
 
         /// <summary>
-        /// Wall-clock seconds from a fixed epoch, usable from background threads where Unity's Time
-        /// cannot be read. Float precision limits this to roughly a tenth of a second.
+        /// Wall-clock seconds since this class was first used, usable from background threads where
+        /// Unity's Time cannot be read. (From a 2016 epoch, a float had only 32-second steps by 2024.)
         /// </summary>
+        static readonly DateTime Epoch = DateTime.UtcNow;
         float RealTime {
             get {
-                var time = new DateTime(2016, 1, 1, 0, 0, 0);
+                var time = Epoch;
                 var nowTime = DateTime.UtcNow;
                 return (float)(nowTime - time).TotalSeconds;
             }
@@ -247,7 +251,7 @@ namespace com.belvaro
         {
             if (_ws != null)
             {
-                _ws.CloseAsync();
+                System.Threading.Tasks.Task.Factory.StartNew(_ws.Close, System.Threading.Tasks.TaskCreationOptions.LongRunning);
                 _ws = null;
             }
         }
