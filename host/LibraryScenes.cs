@@ -141,7 +141,7 @@ public static class LibraryScenes
         var go = Make("LibraryBackdrop");
         var t = go.transform;
         Make("EventSystem", t).AddComponent<UnityEngine.EventSystems.EventSystem>().gameObject.SetActive(true);
-        Make("Anims", t).AddComponent<QualeniaAnimController>().gameObject.SetActive(true);
+        // The parts' anim controller runs the card system's anims too.
         LibraryParts.Build(t);
         CardSystem(t);
         var shown = Text(t, "Shown", "shown");

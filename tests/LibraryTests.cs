@@ -78,7 +78,7 @@ public class LibraryTests : MenuTest, System.IDisposable
     [Fact]
     public void EachScreenShownIsPostedToTelemetry()
     {
-        System.Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", "http://127.0.0.1:" + OnlineServer.Server.HttpPort + "/telemetry/token");
+        System.Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", OnlineServer.Server.Url + "/telemetry/token");
         try
         {
             EngineHost.LoadScene("LibraryHome");
@@ -218,26 +218,10 @@ public class LibraryTests : MenuTest, System.IDisposable
     [Fact]
     public void TheCardSystemMovesCardsAndSwitchesInputModesInTurn()
     {
-        var controllerGo = new GameObject("Anims");
-        controllerGo.AddComponent<QualeniaAnimController>();
-        var system = new GameObject("CardSystem");
-        system.SetActive(false);
-        foreach (string pile in new[] { "Deck", "Hand" })
-        {
-            var go = new GameObject(pile);
-            go.transform.SetParent(system.transform, false);
-            var p = go.AddComponent<com.belvaro.gui.PileScroller>();
-            p.startLoc = new GameObject(pile + "Loc").transform;
-            p.animController = new QualeniaAnimHelper();
-        }
-        var cards = system.AddComponent<QualeniaCardSystem>();
-        cards.scrollers = new QualeniaBaseScroller[0];
-        cards.transitions = new QualeniaScrollerTransition[0];
-        cards.animController = new QualeniaAnimHelper();
-        var helper = system.AddComponent<CardSystemHelper>();
-        helper.cardSystem = cards;
-        helper.cardPrefab = EngineHost.Prefab("Card");
-        system.SetActive(true);
+        EngineHost.LoadScene("LibraryHome");
+        RunSeconds(1);
+        var cards = GameObject.Find("CardSystem").GetComponent<QualeniaCardSystem>();
+        var helper = cards.GetComponent<CardSystemHelper>();
 
         string log = "";
         QualeniaInputMode Mode(string name)

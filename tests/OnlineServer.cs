@@ -13,7 +13,7 @@ static class OnlineServer
     internal static void Start()
     {
         Server = GameServer.Start(FreePort(), FreePort(), FreePort());
-        string url = "http://127.0.0.1:" + Server.HttpPort;
+        string url = Server.Url;
         Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
         Environment.SetEnvironmentVariable("GAME_API_URL", url);

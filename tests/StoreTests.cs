@@ -141,7 +141,7 @@ public partial class OnlineTests
     [Fact]
     public void HouseAdsShowWhatIsNotOwnedAndOpenItsBuyScreen()
     {
-        Environment.SetEnvironmentVariable("GAME_AD_URL", "http://127.0.0.1:" + OnlineServer.Server.HttpPort + "/ads");
+        Environment.SetEnvironmentVariable("GAME_AD_URL", OnlineServer.Server.Url + "/ads");
         try
         {
             StartProgram();

@@ -55,6 +55,8 @@ public partial class GameServer : IDisposable
     public string[] DevicesOf(string name) { lock (sync) return users[name].Devices.ToArray(); }
 
     public int HttpPort { get; }
+    // The web service's address, which the socket services share.
+    public string Url => "http://127.0.0.1:" + HttpPort;
     public int PubservPort => ((IPEndPoint)pubserv.LocalEndpoint).Port;
     public int MatchPort => ((IPEndPoint)match.LocalEndpoint).Port;
 
@@ -151,7 +153,7 @@ public partial class GameServer : IDisposable
 
     string Route(string path, Dictionary<string, string> f, ref int status)
     {
-        User me = f.TryGetValue("token", out string token) ? users.Values.FirstOrDefault(u => u.Token == token && token != null) : null;
+        User me = ByToken(f.TryGetValue("token", out string token) ? token : null);
         string Field(string k) => f.TryGetValue(k, out string v) ? v : "";
         string Refuse(string msg, ref int code) { code = 400; return "EX " + msg; }
         User ByLogin(string login, string password)
@@ -186,7 +188,7 @@ public partial class GameServer : IDisposable
             }
             case "/Account/ConvertToken":
             {
-                User u = users.Values.FirstOrDefault(x => x.Token == Field("oldToken"));
+                User u = ByToken(Field("oldToken"));
                 return u == null ? Refuse("Unknown token.", ref status) : LoginJson(u);
             }
             case "/Steam/CreateAccount":
@@ -220,7 +222,7 @@ public partial class GameServer : IDisposable
                 foreach (User u in users.Values) u.Devices.Remove(Field("device_token"));
                 return "OK";
             case "/telemetry/token":
-                return JsonSerializer.Serialize(new { token = new { sendUrl = "http://127.0.0.1:" + HttpPort + "/telemetry/events", auth = telemetryAuth } });
+                return JsonSerializer.Serialize(new { token = new { sendUrl = Url + "/telemetry/events", auth = telemetryAuth } });
             case "/telemetry/events":
                 if (Field("Authorization") != telemetryAuth) return Refuse("Not authorized.", ref status);
                 Events.Add(Field("body"));
@@ -304,12 +306,14 @@ public partial class GameServer : IDisposable
                 if (path.StartsWith("/latest-")) return LatestVersion;
                 if (path == "/ad.png") return "";
                 if (path.StartsWith("/ads-"))
-                    return "<ads>" + string.Concat(Ads.Select(a => "<ad url=\"" + a + "\" image=\"http://127.0.0.1:" + HttpPort + "/ad.png?" + HttpUtility.UrlEncode(a) + "\"/>")) + "</ads>";
+                    return "<ads>" + string.Concat(Ads.Select(a => "<ad url=\"" + a + "\" image=\"" + Url + "/ad.png?" + HttpUtility.UrlEncode(a) + "\"/>")) + "</ads>";
                 if (path.StartsWith("/Notification/")) return "OK " + Guid.NewGuid().ToString("N");
                 status = 404;
                 return "EX Not found";
         }
     }
+
+    User ByToken(string token) => string.IsNullOrEmpty(token) ? null : users.Values.FirstOrDefault(u => u.Token == token);
 
     static string LoginJson(User u) => JsonSerializer.Serialize(new
     {

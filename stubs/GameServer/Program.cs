@@ -18,9 +18,9 @@ static class Program
                 }
                 else if (args[i] == "--latest") server.LatestVersion = args[i + 1];
             Console.WriteLine("game server stand-in on 127.0.0.1: http " + server.HttpPort + ", turn notices " + server.PubservPort + ", matchmaking " + server.MatchPort);
-            Console.WriteLine("for the program: GAME_SERVER_URL=http://127.0.0.1:" + server.HttpPort + " GAME_API_URL=http://127.0.0.1:" + server.HttpPort
+            Console.WriteLine("for the program: GAME_SERVER_URL=" + server.Url + " GAME_API_URL=" + server.Url
                 + " GAME_SERVER_HOST=127.0.0.1 GAME_PUBSERV_PORT=" + server.PubservPort + " GAME_MATCH_SERVER=127.0.0.1 GAME_MATCH_PORT=" + server.MatchPort
-                + " GAME_AD_URL=http://127.0.0.1:" + server.HttpPort + "/ads GAME_TELEMETRY_URL=http://127.0.0.1:" + server.HttpPort + "/telemetry/token");
+                + " GAME_AD_URL=" + server.Url + "/ads GAME_TELEMETRY_URL=" + server.Url + "/telemetry/token");
             Console.WriteLine("press Enter to stop");
             Console.ReadLine();
         }

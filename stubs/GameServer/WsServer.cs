@@ -118,8 +118,6 @@ public partial class GameServer
     static string Str(JsonElement m, string key) =>
         m.ValueKind == JsonValueKind.Object && m.TryGetProperty(key, out JsonElement v) ? (v.ValueKind == JsonValueKind.String ? v.GetString() : v.ToString()) : null;
 
-    User ByToken(string token) => token == null ? null : users.Values.FirstOrDefault(u => u.Token == token);
-
     void Handle(Peer peer, string text)
     {
         if (peer.Path == "/ws/matcher" && text == "logout")
@@ -192,7 +190,7 @@ public partial class GameServer
             both[i].Game = new
             {
                 g.Id, MoveToken = g.Token, CurrentPlayerIdx = 0, TimerValue = (float)TurnSeconds, g.Seed, P1 = g.Names[0], P2 = g.Names[1], A1 = g.Avatars[0], A2 = g.Avatars[1],
-                HttpUrl = "http://127.0.0.1:" + HttpPort + "/", WsUrl = "ws://127.0.0.1:" + HttpPort + "/ws/game/" + g.Seats[i],
+                HttpUrl = Url + "/", WsUrl = "ws" + Url.Substring(4) + "/ws/game/" + g.Seats[i],
             };
             if (both[i].Socket != null) Send(both[i].Socket, both[i].Game);
         }
