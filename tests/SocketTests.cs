@@ -137,6 +137,9 @@ public class SocketTests : EngineTest, IDisposable
         var silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         GameObject ann = Player("sock_ann");
+        // The WebSocket matcher shares the status line and connects by itself 3 s after its start
+        // (its connect timer starts at 0), so it stays out of this test.
+        ann.GetComponentInChildren<WsMatcherConnect>().enabled = false;
         var call = ann.GetComponentInChildren<WwwCall>();
         call.settings.ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/";
         call.endpoint = "/matcher";

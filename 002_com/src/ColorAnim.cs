@@ -38,7 +38,7 @@ public class ColorAnim : IQualeniaAnim
   public void Tick ()
   {
     // Progress is clamped to 1; e.g. 0.75 s into a 0.5 s fade still gives the final color.
-    float p = Mathf.Min (1.0f, (Time.time - mStartTime) / duration);
+    float p = IsEnded ? 1.0f : Mathf.Min (1.0f, (Time.time - mStartTime) / duration);
     var color = Color.Lerp (mStartColor, destColor, p);
     mRenderer.materials [materialIndex].SetColor (colorProperty, color);
   }

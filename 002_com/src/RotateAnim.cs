@@ -30,7 +30,7 @@ public class RotateAnim : IQualeniaAnim
   public void Tick ()
   {
     // Clamped progress; e.g. 0.25 s into 1 s gives a quarter of the way.
-    float p = Mathf.Min (1.0f, (Time.time - mStartTime) / duration);
+    float p = IsEnded ? 1.0f : Mathf.Min (1.0f, (Time.time - mStartTime) / duration);
     var rot = Quaternion.Lerp (mStartPos, destination, p);
     target.transform.localRotation = rot;
   }

@@ -77,7 +77,7 @@ public class TransformAnim : IQualeniaAnim {
 
         // The progress is clamped to 1 so a late frame never overshoots. For example, with
         // duration 0.5 and 0.3 s elapsed, t is 0.6.
-        var t = Mathf.Min(1, (Time.time - mStartTime) / duration);
+        var t = IsEnded ? 1 : Mathf.Min(1, (Time.time - mStartTime) / duration);
 
         if (debugAnim != null) {
             debugAnim.time = t;
@@ -93,8 +93,8 @@ public class TransformAnim : IQualeniaAnim {
                 return true;
             }
 
-            // The end is measured in the same time base as Tick, so the last Tick always sees t
-            // equal to 1.
+            // Once this holds, Tick takes t as 1, so float rounding of a late clock can't leave the
+            // target short of its destination.
             return Time.time >= mStartTime + duration;
         }
     }
