@@ -137,6 +137,7 @@ public static class CampaignScenes
             card.cardName = Widget<GuiLabel>(card.transform, "Name", 0, 0.8f, 1, 0.1f);
             card.highlightTexture = Widget<GuiImage>(card.transform, "Chosen", 0, 0.9f, 1, 0.1f);
             card.selectGambitScript = s;
+            card.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(card.ToggleGambit);
             s.cards[i] = card;
         }
         var zoomed = Make("ZoomedCard", t).AddComponent<SelectGambitZoomedCard>();

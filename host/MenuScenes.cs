@@ -83,6 +83,8 @@ public static class MenuScenes
         var fps = Make("SetFrameRate");
         fps.AddComponent<SetFrameRate>().targetFrameRate = 60;
         fps.SetActive(true);
+        // Without a slider, it applies the stored volume at start.
+        Make("Volume").AddComponent<VolumeScript>().gameObject.SetActive(true);
         StoreScenes.StartTelemetry();
         go.SetActive(true);
     }
@@ -112,6 +114,7 @@ public static class MenuScenes
         quit.SetActive(true);
 
         var pauser = Make("Pauser");
+        Button(pauser.transform, "Pause", pauser, "StartPause", null, 0.84f);
         var paused = Button(pauser.transform, "Paused", pauser, "EndPause", null, 0.9f);
         pauser.AddComponent<Pauser>().pauseButton = paused;
         pauser.SetActive(true);

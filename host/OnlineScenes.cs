@@ -175,7 +175,7 @@ public static class OnlineScenes
         var screen = go.GetComponent<OnlineStartGameMenuScript>();
         var t = go.transform;
         Label(t, "New Online Game", 0.1f);
-        screen.TimePerTurnRadio = Radio(t, "TurnTime", 0.2f, "Short Turns", "Long Turns");
+        screen.TimePerTurnRadio = Radio(t, "TurnTime", 0.2f, "Long Turns", "Short Turns");
         screen.quickMatchLabel = Label(t, "Quick match: any opponent, the base game.", 0.36f).gameObject;
         screen.expansions = Expansions(t, 0.36f);
         screen.PairingRadio = Radio(t, "Pairing", 0.28f, "Quick Match", "Choose Expansions");

@@ -18,14 +18,6 @@ public static class StoreScenes
         EngineHost.Scenes["PushNotifSettingsScreen"] = PushNotifSettings;
     }
 
-    // A toggle bound to a bool property of its target's screen, as the inspector binds one.
-    public class PropertyToggle : GuiToggleButton
-    {
-        void Start() => Toggled = (bool)Property().GetValue(target.GetComponent<StartMenuScreen>());
-        System.Reflection.PropertyInfo Property() => target.GetComponent<StartMenuScreen>().GetType().GetProperty(targetMessage);
-        protected override void HandleButtonClick() => Property().SetValue(target.GetComponent<StartMenuScreen>(), Toggled);
-    }
-
     static void BuyMainPackage()
     {
         var go = Screen<BuyNowScript>("BuyMainPackageScreen");
@@ -107,9 +99,9 @@ public static class StoreScenes
         var screen = go.GetComponent<PushNotifSettingsScreen>();
         var t = go.transform;
         Label(t, "Notifications", 0.1f);
-        PropertyToggle Toggle(string text, string property, float y)
+        GuiToggleButton Toggle(string text, string property, float y)
         {
-            var b = Widget<PropertyToggle>(t, text, 0.35f, y, 0.3f, 0.06f);
+            var b = Widget<GuiToggleButton>(t, text, 0.35f, y, 0.3f, 0.06f);
             b.text = text;
             b.target = go;
             b.targetMessage = property;

@@ -81,8 +81,8 @@ public class CampaignTests : MenuTest
         OpenChapter("Chapter Three");
         Click("Accept Mission");
         Assert.True(Drawn("Choose your gambits"));
-        GameObject.Find("Bold Raid").SendMessage("ToggleGambit");
-        GameObject.Find("Smuggling Run").SendMessage("ToggleGambit");
+        Click("Bold Raid");
+        Click("Smuggling Run");
         Click("Start Mission");
         ui = AppUi.Find();
         Assert.Equal("levels/c6m1", game.LevelStr);
@@ -104,8 +104,15 @@ public class CampaignTests : MenuTest
         Click("Tutorial");
         Click("Begin");
         ui = AppUi.Find();
-        Assert.IsType<BattleboardTutorialHandler>(ui.mEventHandler);
         Assert.Equal("levels/tutorial1", game.LevelStr);
+        EngineHost.PressKey(KeyCode.Escape);
+        Program.Settle();
+        Assert.Contains(EngineHost.Drawn, t => t.StartsWith("Play your cards, then click a card in the trade row"));
+        EngineHost.PressKey(KeyCode.Escape);
+        Console("combat 99");
+        Click("OppPlayer");
+        Click("Continue");
+        Assert.True(LevelManager.IsLevelComplete("levels/tutorial1"));
     }
 
     [Fact]

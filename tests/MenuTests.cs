@@ -90,11 +90,13 @@ public class MenuTests : MenuTest
         GameObject.Find("SettingsScreen").SendMessage("OnVolumeSliderChange", 0.25f);
         Click("Music");
         Click("Fantastic");
+        Click("Fantastic");
         Click("Apply");
 
+        AudioListener.volume = 1;
         StartProgram();
-        Click("Settings");
         Assert.Equal(0.25f, AudioListener.volume);
+        Click("Settings");
         Assert.Equal(0.25f, GameObject.Find("Volume").GetComponent<UnityEngine.UI.Slider>().value);
         Assert.False(GameObject.Find("Music").GetComponent<UnityEngine.UI.Toggle>().isOn);
         Assert.Equal(5, QualitySettings.GetQualityLevel());
@@ -123,8 +125,7 @@ public class MenuTests : MenuTest
         Click("Stay");
         Assert.False(Drawn("Quit the game?"));
 
-        GameObject.Find("Pauser").SendMessage("StartPause");
-        Program.Settle();
+        Click("Pause");
         Assert.True(GameObject.Find("Pauser").GetComponent<Pauser>().IsPaused);
         Click("Paused");
         Assert.False(GameObject.Find("Pauser").GetComponent<Pauser>().IsPaused);

@@ -105,7 +105,7 @@ public partial class OnlineTests : MenuTest
     static string Piles(GamePlayer p) => p.name + " deck " + p.deck.Count + " hand " + p.hand.Count + " discard " + p.discard.Count;
 
     [Fact]
-    public void AChallengeIsAcceptedAndEachTurnIsReplayedOnTheOtherBoard()
+    public void AChallengeIsRejectedOrAcceptedAndEachTurnIsReplayedOnTheOtherBoard()
     {
         OnlineServer.Server.AddUser("dora", "pw");
         OnlineServer.Server.AddUser("eli", "pw");
@@ -116,14 +116,26 @@ public partial class OnlineTests : MenuTest
         WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[eli - ")));
 
         LogIn("eli");
-        Network("Game1", "[eli");
+        Click("Game1");
+        Network("Reject", "[eli");
+        Click("Refresh");
+        WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[dora - Challenge Rejected")));
+        LogIn("dora");
+        Assert.Contains(EngineHost.Drawn, t => t.StartsWith("[eli - Challenge Rejected"));
+        Click("Challenge");
+        Type("Opponent", "eli");
+        Network("Challenge", "[dora");
+
+        LogIn("eli");
+        Click("Game2");
+        Network("Accept", "[eli");
         Click("Refresh");
         WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[dora - dora's Turn")));
-        Click("Game1");
+        Click("Game2");
         WaitFor(() => Drawn("dora's Turn"));
 
         LogIn("dora");
-        OpenGame("Game1");
+        OpenGame("Game2");
         Assert.Same(game.players[0], me);
         Click("Play All");
         EndTurn();
@@ -132,7 +144,7 @@ public partial class OnlineTests : MenuTest
         string row = string.Join(",", game.CenterRowCardList.Select(c => c.def.name));
 
         LogIn("eli");
-        OpenGame("Game1");
+        OpenGame("Game2");
         Program.Settle();
         Assert.Equal("eli", game.currentPlayer.name);
         Assert.Equal(dora, Piles(game.remotePlayer));
@@ -143,7 +155,9 @@ public partial class OnlineTests : MenuTest
         WaitFor(() => !OnlineInfoManager.Instance.IsBusy);
         LogIn("dora");
         Assert.Contains(EngineHost.Drawn, t => t.StartsWith("[eli - You defeated your opponent"));
-        OpenGame("Game1");
+        Click("Game2");
+        Assert.True(Drawn("Your game with eli has ended."));
+        OpenGame("Replay");
         WaitFor(() => game.IsEnded);
         Assert.Same(me, game.Winner);
     }

@@ -32,7 +32,7 @@ public class BattleBoardEventHandler {
 	}
 }
 
-class BattleboardCampaignHandler : BattleBoardEventHandler {
+public class BattleboardCampaignHandler : BattleBoardEventHandler {
 
 	private GameState mGame;
 	public BattleboardCampaignHandler(string level, SinglePlayerNewGameInfo info) {

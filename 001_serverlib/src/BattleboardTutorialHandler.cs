@@ -1,20 +1,8 @@
 using UnityEngine;
 
-public class BattleboardTutorialHandler : BattleBoardEventHandler
+public class BattleboardTutorialHandler : BattleboardCampaignHandler
 {
-	GameState mGame;
-
-	public BattleboardTutorialHandler(string level)
+	public BattleboardTutorialHandler(string level) : base(level, new SinglePlayerNewGameInfo())
 	{
-		mGame = new GameState();
-		SinglePlayerNewGameInfo i = new SinglePlayerNewGameInfo();
-		mGame.StartSinglePlayerLevel(level, i);
-	}
-
-	public override void StartGame(AppUi ui)
-	{
-		ui.game = mGame;
-		ui.game.Ui = ui;
-		ui.game.PostStartGame();
 	}
 }

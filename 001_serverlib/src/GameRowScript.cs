@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// What a lobby row does for its game: a game in play or ended is fetched and opened on the board,
-/// a challenge to the player is accepted, and anything else is only explained.
+/// a challenge to the player is accepted or rejected, and anything else is only explained.
 /// </summary>
 public static class GameRowScript
 {
@@ -10,9 +10,13 @@ public static class GameRowScript
     {
         if (it.IsChallenge && !it.IsChallenger)
         {
-            PerformNetworkScript.Init("Accept Challenge", "Accepting " + it.otherPlayer + "'s challenge...",
-                OnlineInfoManager.Instance.GetAcceptChallengeWww(it.GameId), (script, txt) => "b:", true);
-            lobby.LoadMenu("PerformNetworkScreen");
+            MsgBoxScript.Show(it.otherPlayer + " has challenged you.", new[] { "Accept", "Reject" }, new System.Action[]
+            {
+                () => AnswerChallenge(lobby, "Accept Challenge", "Accepting " + it.otherPlayer + "'s challenge...",
+                    OnlineInfoManager.Instance.GetAcceptChallengeWww(it.GameId)),
+                () => AnswerChallenge(lobby, "Reject Challenge", "Rejecting " + it.otherPlayer + "'s challenge...",
+                    OnlineInfoManager.Instance.GetRejectChallengeWww(it.GameId))
+            });
         }
         else if (it.IsInProgress || it.IsWaitStart || it.IsEnded)
         {
@@ -35,5 +39,11 @@ public static class GameRowScript
         {
             MsgBoxScript.Show(it.Subtitle);
         }
+    }
+
+    static void AnswerChallenge(OnlineMainScript lobby, string header, string text, WWW www)
+    {
+        PerformNetworkScript.Init(header, text, www, (script, txt) => "b:", true);
+        lobby.LoadMenu("PerformNetworkScreen");
     }
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A row of the online lobby: the game with the other player and its state; clicking it opens
-/// that game (GameRowScript). A row with no game draws nothing.
+/// that game (GameRowScript), or for an ended game the lobby's prompt. A row with no game draws
+/// nothing.
 /// </summary>
 public class LobbyButton : GuiButton
 {
@@ -18,6 +19,10 @@ public class LobbyButton : GuiButton
 
     protected override void HandleButtonClick()
     {
-        GameRowScript.ExecGameItem(FindObjectOfType<OnlineMainScript>(), gameItem);
+        OnlineMainScript lobby = FindObjectOfType<OnlineMainScript>();
+        if (gameItem.IsEnded)
+            lobby.PromptEndedGame(gameItem);
+        else
+            GameRowScript.ExecGameItem(lobby, gameItem);
     }
 }

@@ -3,16 +3,18 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Modal message box for the menus: the text and an "OK" button, which closes the box and then
-/// calls its callback. A box shown while another is open waits its turn. While a box is open the
-/// GuiElement widgets take no input. Boxes belong to the scene: a scene load drops them.
+/// Modal message box for the menus: the text and an "OK" button, or a button for each choice, which
+/// closes the box and then calls that button's callback. A box shown while another is open waits its
+/// turn. While a box is open the GuiElement widgets take no input. Boxes belong to the scene: a scene
+/// load drops them.
 /// </summary>
 public class MsgBoxScript : MonoBehaviour
 {
     class Message
     {
         public string text;
-        public Action onClose;
+        public string[] buttons;
+        public Action[] onClose;
     }
 
     static MsgBoxScript mInstance;
@@ -26,12 +28,17 @@ public class MsgBoxScript : MonoBehaviour
 
     public static void Show(string msg, Action onClose)
     {
+        Show(msg, new[] { "OK" }, new[] { onClose });
+    }
+
+    public static void Show(string msg, string[] buttons, Action[] onClose)
+    {
         if (mInstance == null)
         {
             mInstance = new GameObject("MsgBox").AddComponent<MsgBoxScript>();
         }
 
-        mInstance.mMessages.Add(new Message { text = msg, onClose = onClose });
+        mInstance.mMessages.Add(new Message { text = msg, buttons = buttons, onClose = onClose });
     }
 
     internal static bool IsShowing
@@ -65,21 +72,29 @@ public class MsgBoxScript : MonoBehaviour
         textStyle.alignment = TextAnchor.MiddleCenter;
 
         GUI.Box(box, string.Empty);
-        GUI.Label(new Rect(box.x + 20, box.y + 20, w - 40, h - 100), mMessages[0].text, textStyle);
-        bool ok = GUI.Button(new Rect(box.x + (w - 160) / 2, box.yMax - 70, 160, 50), "OK");
+        Message shown = mMessages[0];
+        GUI.Label(new Rect(box.x + 20, box.y + 20, w - 40, h - 100), shown.text, textStyle);
+        int clicked = -1;
+        float left = box.x + (w - 170 * shown.buttons.Length + 10) / 2;
+        for (int i = 0; i < shown.buttons.Length; i++)
+        {
+            if (GUI.Button(new Rect(left + 170 * i, box.yMax - 70, 160, 50), shown.buttons[i]))
+            {
+                clicked = i;
+            }
+        }
 
         GUI.enabled = oldEnabled;
         GUI.color = oldColor;
         GUI.matrix = oldMatrix;
 
-        if (ok)
+        if (clicked >= 0)
         {
-            Message closed = mMessages[0];
             mMessages.RemoveAt(0);
 
-            if (closed.onClose != null)
+            if (shown.onClose[clicked] != null)
             {
-                closed.onClose();
+                shown.onClose[clicked]();
             }
         }
     }

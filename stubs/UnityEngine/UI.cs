@@ -175,7 +175,8 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public void OnPointerClick(PointerEventData eventData) { if (interactable) isOn = !isOn; }
+        // A group that doesn't allow switching off keeps its last toggle on.
+        public void OnPointerClick(PointerEventData eventData) { if (interactable && !(isOn && group != null && !group.allowSwitchOff)) isOn = !isOn; }
         public class ToggleEvent : UnityEvent<bool> { }
         bool on;
         ToggleGroup inGroup;
