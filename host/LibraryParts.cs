@@ -1,5 +1,6 @@
 // The common UI library's parts, one object per component named after it, for the host's `send`.
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -25,6 +26,31 @@ public static class LibraryParts
         Scrollers(parent);
         Pointers(parent);
         Anims(parent);
+        Part<Serverlib>(parent, "Serverlib");
+    }
+
+    // serverlib's client on the matchmaking service (GAME_MATCH_SERVER, GAME_MATCH_PORT): LogIn NAME,
+    // Matchmake, Send TEXT; the other player's messages are logged. Its callbacks come on worker
+    // threads, so what they bring is logged at the next frame.
+    public class Serverlib : MonoBehaviour
+    {
+        readonly serverlib.SrServerConnection server = new serverlib.SrServerConnection();
+        readonly ConcurrentQueue<string> news = new ConcurrentQueue<string>();
+
+        void LogIn(string name) => server.Login(name, () => news.Enqueue("logged in as " + name), () => news.Enqueue("login failed"));
+
+        void Matchmake() => server.Matchmake(game =>
+        {
+            game.OnRcvMsg = (g, msg) => news.Enqueue(g.OtherPlayerName + " sends " + msg);
+            news.Enqueue("in game " + game.GameId + " with " + game.OtherPlayerName);
+        });
+
+        void Send(string text) => server.Game.SendGameMsg(text);
+
+        void Update()
+        {
+            while (news.TryDequeue(out string text)) Debug.Log("Serverlib: " + text);
+        }
     }
 
     static T Part<T>(Transform parent, string name, Action<T> wire = null) where T : Component

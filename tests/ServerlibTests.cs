@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using serverlib;
 using Xunit;
@@ -56,5 +59,23 @@ public class ServerlibTests
         var client = (System.Net.Sockets.TcpClient)typeof(SrServerConnection).GetField("mClient", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(conn);
         client.Close();
         WaitFor(() => disconnected == 1);
+    }
+
+    [Fact]
+    public void ARefusedConnectionReachesTheLoginFailure()
+    {
+        // Login's connect, made to a port that no server holds (Login's own goes to the test server).
+        var none = new TcpListener(IPAddress.Loopback, 0);
+        none.Start();
+        none.Stop();
+        var conn = new SrServerConnection();
+        var client = new TcpClient(AddressFamily.InterNetwork);
+        int failed = 0;
+        var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        typeof(SrServerConnection).GetField("mClient", flags).SetValue(conn, client);
+        typeof(SrServerConnection).GetField("mConnectFailureCallback", flags).SetValue(conn, (SrCallback)(() => failed++));
+        var connected = typeof(SrServerConnection).GetMethod("TcpClient_Connected", flags).CreateDelegate<AsyncCallback>(conn);
+        client.BeginConnect(IPAddress.Loopback, ((IPEndPoint)none.LocalEndpoint).Port, connected, client);
+        WaitFor(() => failed == 1);
     }
 }

@@ -228,9 +228,9 @@ namespace serverlib
 		
 		void TcpClient_Connected (IAsyncResult ar)
 		{
-			// EndConnect throws on failure, so the else branch is reached only if it returns
-			// without connecting.
-			mClient.EndConnect (ar);
+			// A connect that fails (EndConnect throws, e.g. when refused) leaves the client
+			// unconnected and reaches the failure callback.
+			try { mClient.EndConnect (ar); } catch (Exception) { }
 			if (mClient.Connected) {
 				ServerDebug.Log ("Connected");
 				mStream = mClient.GetStream ();
