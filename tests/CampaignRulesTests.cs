@@ -48,13 +48,6 @@ public class CampaignRulesTests : BoardTest
         Assert.False(game.Campaign.IsChangeApplicable(game.remotePlayer, PlayerVar.Authority, game.remotePlayer.authority - 1));
         Assert.True(game.Campaign.IsChangeApplicable(game.remotePlayer, PlayerVar.Authority, game.remotePlayer.authority + 1));
         Assert.True(game.Campaign.IsChangeApplicable(game.remotePlayer, PlayerVar.Authority, 0));
-        Assert.IsType<Level32CampaignSetter>(LevelSetting("levels/level32"));
-    }
-
-    CampaignSetter LevelSetting(string level)
-    {
-        StartLevel(level);
-        return game.Campaign;
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class CampaignTests : MenuTest
         Assert.Contains(EngineHost.Drawn, t => t.Contains("Drive them off"));
         Click("Next");
         Click("Next");
-        Assert.Contains(EngineHost.Drawn, t => t.StartsWith("Standard Star Realms rules") || t.Length > 0);
+        Assert.Contains(EngineHost.Drawn, t => t.StartsWith("Standard rules apply. Both sides start with 50 authority"));
 
         Send("SelectMissionLevel", "1");
         Assert.True(Drawn("Complete the previous mission to unlock."));

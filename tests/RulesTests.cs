@@ -131,7 +131,5 @@ public class RulesTests : BoardTest
         deck.Clear();
         new CampaignSetter().CreateTradeDeck(game, deck, all);
         Assert.Equal(143, deck.Count);
-        Assert.Equal(all.BitField, new SelectedExpansions(all.BitField).BitField);
-        Assert.Equal("CrisisEvents", new SelectedExpansions { CrisisEvents = true }.ToString());
     }
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class GuiSetup
 {
-	const float RefWidth = 1024f;
 	const float RefHeight = 768f;
 	Matrix4x4 mSaved;
 

@@ -3,8 +3,9 @@ using System.Security.Cryptography;
 using System.Text;
 
 /// <summary>
-/// Keeps the synced progress unreadable at rest: AES with the game's own key, a fresh IV before
-/// each text, Base64 outside. The same key on every device lets the server copy be read anywhere.
+/// Keeps the synced progress unreadable at rest: AES with a key made up here (not the game's own),
+/// a fresh IV before each text, Base64 outside. The same key on every device lets the server copy be
+/// read anywhere.
 /// </summary>
 public static class SecurityUtils
 {
