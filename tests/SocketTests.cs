@@ -55,12 +55,13 @@ public class SocketTests : EngineTest, IDisposable
         return root;
     }
 
-    // A player who looks for a game on the WebSocket matcher; the game found comes in game[0].
+    // A player who looks for a game on the WebSocket matcher, sent Connect as `send WsMatcher Connect`
+    // sends it; the game found comes in game[0].
     GameObject Seek(string name, WsGameItem[] game)
     {
         GameObject p = Player(name);
         p.GetComponentInChildren<WsMatcherConnect>().onGameCreated.AddListener(g => game[0] = g);
-        p.GetComponentInChildren<WsMatcherConnect>().Connect();
+        p.GetComponentInChildren<WsMatcherConnect>().SendMessage("Connect");
         return p;
     }
 
@@ -137,9 +138,6 @@ public class SocketTests : EngineTest, IDisposable
         var silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         GameObject ann = Player("sock_ann");
-        // The WebSocket matcher shares the status line and connects by itself 3 s after its start
-        // (its connect timer starts at 0), so it stays out of this test.
-        ann.GetComponentInChildren<WsMatcherConnect>().enabled = false;
         var call = ann.GetComponentInChildren<WwwCall>();
         call.settings.ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/";
         call.endpoint = "/matcher";

@@ -31,7 +31,7 @@ public class WsMatcherConnect : MonoBehaviour
 
     private bool _inReconnectState = false;
     private int _reconnectsCounter = 0;
-    private float _connectStartedTime;
+    private float _connectStartedTime = -1;
     private bool _cancelConnection;
 
     void Awake()

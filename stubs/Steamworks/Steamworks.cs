@@ -34,8 +34,9 @@ namespace Steamworks
     {
         static uint nextTicket = 1;
 
-        public static CSteamID GetSteamID() =>
-            new CSteamID(76561197960265728UL + (ulong)(uint)Environment.UserName.GetHashCode() % 100000000UL);
+        // The same from run to run (string.GetHashCode is not).
+        public static CSteamID GetSteamID() => new CSteamID(76561197960265728UL + BitConverter.ToUInt32(
+            System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.UserName))) % 100000000UL);
 
         public static HAuthTicket GetAuthSessionTicket(byte[] ticket, int maxSize, out uint size)
         {

@@ -168,7 +168,9 @@ namespace UnityEngine
         static bool SendWith(Component c, string name, object arg, bool withArg)
         {
             MethodInfo m = withArg ? FindMethod(c.GetType(), name, 1) : null;
-            object[] args = m != null ? new[] { arg } : null;
+            // With no value (null, as in Unity) a one-parameter method is called only if the parameter is optional.
+            if (m != null && arg == null && !m.GetParameters()[0].IsOptional) m = null;
+            object[] args = m != null ? new[] { arg ?? System.Type.Missing } : null;
             if (m == null) m = FindMethod(c.GetType(), name, 0);
             if (m == null) return false;
             try

@@ -58,7 +58,15 @@ namespace com.belvaro
         public void Connect(string url)
         {
 
-            // Closes any previous socket so only one connection feeds the queue.
+            // Closes any previous socket so only one connection feeds the queue; its handlers come
+            // off first, so that its late events don't reach the new connection.
+            if (_ws != null)
+            {
+                _ws.OnOpen -= _ws_OnOpen;
+                _ws.OnMessage -= _ws_OnMessage;
+                _ws.OnError -= _ws_OnError;
+                _ws.OnClose -= _ws_OnClose;
+            }
             OnDisable();
 
             // Fresh queue drops events still pending from the old socket.
