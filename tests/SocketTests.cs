@@ -78,19 +78,7 @@ public class SocketTests : EngineTest, IDisposable
     }
 
     [Fact]
-    public void TheWebSocketMatcherPairsTwoPlayersIntoOneGame()
-    {
-        WsGameItem[] ann = new WsGameItem[1], bob = new WsGameItem[1];
-        Seek("sock_ann", ann);
-        Seek("sock_bob", bob);
-        WaitFor(() => ann[0] != null && bob[0] != null);
-        Assert.Equal(ann[0].WsGameId, bob[0].WsGameId);
-        Assert.Equal(new[] { "sock_ann", "sock_bob" }, new[] { ann[0].P1, ann[0].P2 }.OrderBy(n => n));
-        Assert.Equal(ann[0].P1 + ann[0].P2 + ann[0].Seed + ann[0].MoveToken, bob[0].P1 + bob[0].P2 + bob[0].Seed + bob[0].MoveToken);
-    }
-
-    [Fact]
-    public void TheGameChannelHandsAMoveToTheOtherPlayer()
+    public void TheMatcherPairsTwoPlayersAndTheGameChannelHandsAMoveToTheOther()
     {
         WsGameItem[] ann = new WsGameItem[1], bob = new WsGameItem[1];
         var got = new List<string>();
@@ -101,6 +89,9 @@ public class SocketTests : EngineTest, IDisposable
             channel.onGameMove.AddListener(s => got.Add(p.name + " move " + s));
         }
         WaitFor(() => got.Count == 2);
+        Assert.Equal(ann[0].WsGameId, bob[0].WsGameId);
+        Assert.Equal(new[] { "sock_ann", "sock_bob" }, new[] { ann[0].P1, ann[0].P2 }.OrderBy(n => n));
+        Assert.Equal(ann[0].P1 + ann[0].P2 + ann[0].Seed + ann[0].MoveToken, bob[0].P1 + bob[0].P2 + bob[0].Seed + bob[0].MoveToken);
         string token = ann[0].MoveToken;
         players[0].GetComponentInChildren<WsGameConnect>().wsUnity.Send("{\"token\":\"" + token + "\",\"payload\":\"play Scout\"}");
         WaitFor(() => got.Count == 3 && ann[0].MoveToken != token && ann[0].MoveToken == bob[0].MoveToken);
