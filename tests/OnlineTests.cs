@@ -238,9 +238,11 @@ public partial class OnlineTests : MenuTest
         OnlineServer.Server.AddUser("kim", "pw");
         LogIn("jack");
         Click("New Game");
+        Click("Short Turns");
         Click("Quick Match");
         Network("Start", "[jack");
         WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[- Waiting for Joiner")));
+        Assert.Contains("turn_time=\"2\"", Get("/games/list?token=" + Token("jack")));
 
         LogIn("kim");
         Click("New Game");
