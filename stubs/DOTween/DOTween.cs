@@ -17,9 +17,6 @@ namespace DG.Tweening
         internal bool complete, killed, nested;
         internal TweenCallback onComplete;
 
-        public bool IsActive() => !killed;
-        public bool IsComplete() => complete;
-        public float Duration() => duration;
 
         // Moves to this many seconds from the tween's start.
         internal abstract void Goto(float time);

@@ -8,12 +8,11 @@ using UnityEngine;
 public static class GCM
 {
     static Action<string> registered;
-    static Action<string> error;
 
     public static void Initialize() { }
     public static void SetMessageCallback(Action<Dictionary<string, object>> callback) { }
     public static void SetRegisteredCallback(Action<string> callback) => registered = callback;
-    public static void SetErrorCallback(Action<string> callback) => error = callback;
+    public static void SetErrorCallback(Action<string> callback) { }
     public static void Register(string[] senderIds) =>
         registered?.Invoke("gcm-" + SystemInfo.deviceUniqueIdentifier.GetHashCode().ToString("x8"));
 

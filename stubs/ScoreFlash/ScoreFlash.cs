@@ -7,7 +7,7 @@ public class ScoreFlash : MonoBehaviour
     public ScoreMessage PushLocal(object message, GUIStyle style)
     {
         Debug.Log("[score flash] " + message);
-        return new ScoreMessage { Text = message?.ToString() };
+        return new ScoreMessage();
     }
 }
 
@@ -15,9 +15,6 @@ public class ScoreFlashFollow3D : MonoBehaviour { }
 
 namespace NarayanaGames.ScoreFlashComponent
 {
-    public class ScoreMessage
-    {
-        public string Text { get; set; }
-    }
+    public class ScoreMessage { }
 }
 

@@ -20,15 +20,10 @@ namespace Steamworks
 
     public struct GetAuthSessionTicketResponse_t
     {
-        public HAuthTicket m_hAuthTicket;
         public EResult m_eResult;
     }
 
-    public class Callback<T>
-    {
-        public delegate void DispatchDelegate(T param);
-        public static Callback<T> Create(DispatchDelegate func) => new Callback<T>();
-    }
+    public class Callback<T> { }
 
     public static class SteamUser
     {

@@ -5,7 +5,6 @@ namespace UnityEngine
     public class AndroidJavaObject
     {
         public AndroidJavaObject() { }
-        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string method, params object[] args) { }
         public T Call<T>(string method, params object[] args) => Empty<T>();
         public T GetStatic<T>(string field) => Empty<T>();

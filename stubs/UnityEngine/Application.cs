@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's services: Debug (to the console), Application and SceneManager
-// (scene loads through EngineHost), PlayerPrefs (kept in a file), Screen, SystemInfo, QualitySettings.
+// Stand-in for the Unity engine's services: Debug (to the console), Application (scene loads through
+// EngineHost), SceneManager (the active scene), PlayerPrefs (kept in a file), Screen, SystemInfo,
+// QualitySettings.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,16 +19,10 @@ namespace UnityEngine
             Application.Raise(text, trace, type);
         }
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception ex) => Write(LogType.Exception, ex?.GetType().Name + ": " + ex?.Message + "\n" + ex?.StackTrace, ex?.StackTrace ?? "");
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public enum RuntimePlatform
@@ -50,15 +45,11 @@ namespace UnityEngine
         }
 
         public static bool isEditor => false;
-        public static bool isPlaying => true;
         // The platform this build runs as: GAME_PLATFORM (e.g. Android), else the desktop player.
         public static RuntimePlatform platform { get; set; } =
             Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static string loadedLevelName { get; internal set; } = "";
         public static int targetFrameRate { get; set; }
-        public static string version => "1.0";
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         // Settable, for tests and runs: GAME_DATA_PATH; else a folder of the user's.
         public static string persistentDataPath
@@ -79,12 +70,6 @@ namespace UnityEngine
         {
             var op = new AsyncOperation();
             EngineHost.RequestScene(name, true, op);
-            return op;
-        }
-        public static AsyncOperation LoadLevelAsync(string name)
-        {
-            var op = new AsyncOperation();
-            EngineHost.RequestScene(name, false, op);
             return op;
         }
         public static void OpenURL(string url) => Console.WriteLine("[open url] " + url);
@@ -140,7 +125,6 @@ namespace UnityEngine
             Store.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : def;
         public static bool HasKey(string key) => Store.ContainsKey(key);
         public static void DeleteKey(string key) { if (Store.Remove(key)) Save(); }
-        public static void DeleteAll() { Store.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Store));
     }
 
@@ -154,20 +138,17 @@ namespace UnityEngine
             get { return PlayerPrefs.GetInt("Screen.fullScreen", 0) == 1; }
             set { PlayerPrefs.SetInt("Screen.fullScreen", value ? 1 : 0); }
         }
-        public static float dpi => 96;
         public static int sleepTimeout { get; set; }
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
     {
         public static string deviceModel => "Headless";
-        public static string deviceName => Environment.MachineName;
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static string deviceUniqueIdentifier => Environment.MachineName + "-" + Environment.UserName;
     }
@@ -192,6 +173,5 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = Application.loadedLevelName };
-        public static void LoadScene(string name) => Application.LoadLevel(name);
     }
 }

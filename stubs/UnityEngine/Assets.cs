@@ -17,20 +17,15 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; internal set; } = "";
-        public byte[] bytes { get; internal set; } = new byte[0];
         public override string ToString() => text;
     }
 
     public enum TextureFormat { Alpha8, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -49,18 +44,11 @@ namespace UnityEngine
             }
             return true;
         }
-        public void Apply() { }
-        public Color GetPixel(int x, int y) => Color.clear;
-        public void SetPixel(int x, int y, Color c) { }
     }
-
-    public class RenderTexture : Texture { }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class AudioClip : Object
@@ -68,19 +56,11 @@ namespace UnityEngine
         public float length { get; internal set; }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public Material() { }
-        public Material(Material source) { color = source.color; }
-        public Material(Shader shader) { }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get; set; }
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
         public void SetColor(string name, Color c) => colors[name] = c;
     }
@@ -136,7 +116,7 @@ namespace UnityEngine
             }
             else if (audioExt.Contains(ext)) o = new AudioClip();
             else if (ext == ".prefab") o = Prefab(name, Encoding.UTF8.GetString(data));
-            else if (textExt.Contains(ext) || ext == "") o = new TextAsset(Encoding.UTF8.GetString(data)) { bytes = data };
+            else if (textExt.Contains(ext) || ext == "") o = new TextAsset(Encoding.UTF8.GetString(data));
             else return null;
             o.name = name;
             return o;
@@ -174,8 +154,6 @@ namespace UnityEngine
             }
             return root ?? new GameObject(name, true);
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     public class AssetBundle : Object
@@ -266,7 +244,6 @@ namespace UnityEngine
         public byte[] bytes { get { task.Wait(); return body; } }
         public string text { get { task.Wait(); return Encoding.UTF8.GetString(body); } }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
-        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
 
         public AssetBundle assetBundle
         {

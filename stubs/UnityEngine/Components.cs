@@ -16,12 +16,8 @@ namespace UnityEngine
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>() ?? FindObjectOfType<Camera>();
         public static Camera[] allCameras => FindObjectsOfType<Camera>();
         public float fieldOfView { get; set; } = 60;
-        public float orthographicSize { get; set; } = 5;
-        public bool orthographic { get; set; }
         public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position + new Vector3(pos.x, pos.y, 0), transform.forward);
         public Vector3 WorldToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 WorldToScreenPoint(Vector3 p) => p;
-        public Vector3 ScreenToWorldPoint(Vector3 p) => p;
     }
 
     public class Collider : Component
@@ -34,14 +30,10 @@ namespace UnityEngine
         }
     }
     public class BoxCollider : Collider { }
-    public class MeshCollider : Collider { }
 
     public struct RaycastHit
     {
         public Collider collider { get; set; }
-        public Transform transform => collider?.transform;
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     public static class Physics
@@ -53,8 +45,6 @@ namespace UnityEngine
             hit = new RaycastHit { collider = c };
             return c != null && c.enabled && ((1 << hitObject.layer) & layerMask) != 0;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray, out hit, maxDistance, -1);
-        public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, float.PositiveInfinity, -1);
     }
 
     public struct LayerMask
@@ -72,37 +62,22 @@ namespace UnityEngine
         Material[] mats = { new Material() };
         public bool enabled { get; set; } = true;
         public Material material { get { return mats[0]; } set { mats[0] = value; } }
-        public Material sharedMaterial { get { return mats[0]; } set { mats[0] = value; } }
         public Material[] materials { get { return mats; } set { mats = value; } }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-    }
 
     public class MeshFilter : Component
     {
         public Mesh mesh { get; set; } = new Mesh();
-        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
     }
 
     public class TextMesh : Component
     {
         public string text { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Component
     {
@@ -116,12 +91,10 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
-        public bool loop { get; set; }
         public float spatialBlend { get; set; }
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
-        public void PlayOneShot(AudioClip c) { }
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
         public void UnPause() => isPlaying = clip != null;
@@ -131,7 +104,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
     }
 
     public enum KeyCode
@@ -151,17 +123,9 @@ namespace UnityEngine
         internal static void Press(KeyCode k) => down.Add(k);
         internal static void EndFrame() => down.Clear();
 
-        public static Vector3 mousePosition { get; internal set; }
-        public static bool anyKey => down.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
+        public static Vector3 mousePosition { get; }
         public static bool GetKey(KeyCode k) => down.Contains(k);
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => false;
-        public static bool GetMouseButton(int button) => down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => false;
-        public static int touchCount => 0;
-        public static string inputString => "";
     }
 
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
@@ -170,22 +134,18 @@ namespace UnityEngine
     {
         public string text { get; set; }
         public bool done => true;
-        public bool active { get; set; }
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type, bool autocorrection) =>
             new TouchScreenKeyboard { text = text };
     }
 
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     public class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 }
@@ -196,9 +156,7 @@ namespace UnityEngine.Audio
 
     public class AudioMixer : Object
     {
-        readonly System.Collections.Generic.Dictionary<string, float> values = new System.Collections.Generic.Dictionary<string, float>();
-        public bool SetFloat(string name, float value) { values[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
+        public bool SetFloat(string name, float value) => true;
     }
 }
 

@@ -23,13 +23,9 @@ namespace UnityEngine
         static readonly Queue<(string name, bool additive, AsyncOperation op)> pending = new Queue<(string, bool, AsyncOperation)>();
 
         internal static string clickLabel;
-        internal static readonly Dictionary<int, string> typed = new Dictionary<int, string>();
-        internal static int fieldIndex;
 
         // The next OnGUI pass: the button or toggle with this text reports a click.
         public static void Click(string label) => clickLabel = label;
-        // The next OnGUI pass: the text field drawn in this place (0 = the first) returns this text.
-        public static void Type(string text, int field = 0) => typed[field] = text;
         // The next OnGUI pass: the text field that this object draws returns this text.
         public static void TypeInto(Component owner, string text) => typedInto[owner] = text;
         internal static readonly Dictionary<Component, string> typedInto = new Dictionary<Component, string>();
@@ -50,7 +46,6 @@ namespace UnityEngine
             }
         }
         public static void PressKey(KeyCode key) => Input.Press(key);
-        public static void SetMousePosition(Vector3 pos) => Input.mousePosition = pos;
 
         // A prefab, as a scene's field would name it: a template outside the scene, for Instantiate.
         public static GameObject Prefab(string name, params Type[] components)
@@ -95,8 +90,6 @@ namespace UnityEngine
                 t.Value();
             }
             Drawn.Clear();
-            fieldIndex = 0;
-            GUILayout.Reset();
             foreach (MonoBehaviour mb in Behaviours())
                 if (mb.started && mb.isActiveAndEnabled)
                 {
@@ -106,7 +99,6 @@ namespace UnityEngine
                 }
             guiOwner = null;
             clickLabel = null;
-            typed.Clear();
             typedInto.Clear();
             Input.EndFrame();
             Physics.hitObject = null;
@@ -210,7 +202,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
         internal override bool KeepWaiting => !isDone;
     }
 
@@ -228,7 +219,6 @@ namespace UnityEngine
         }
 
         internal override bool KeepWaiting => !done;
-        internal bool Runs(IEnumerator routine) => stack.Contains(routine);
 
         internal void Stop()
         {

@@ -35,21 +35,7 @@ namespace UnityEngine
         public bool wordWrap { get; set; }
         public Font font { get; set; }
         public GUIStyleState normal { get; set; } = new GUIStyleState();
-        public GUIStyleState hover { get; set; } = new GUIStyleState();
-        public GUIStyleState active { get; set; } = new GUIStyleState();
-        public static GUIStyle none => new GUIStyle { name = "none" };
-        public Vector2 CalcSize(GUIContent content) => new Vector2((content?.text?.Length ?? 0) * Mathf.Max(fontSize, 12) * 0.6f, Mathf.Max(fontSize, 12) * 1.3f);
-        public float CalcHeight(GUIContent content, float width) => CalcSize(content).y;
         public static implicit operator GUIStyle(string name) => GUI.skin.Find(name);
-    }
-
-    public class GUIContent
-    {
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(Texture image) { this.image = image; }
-        public string text { get; set; }
-        public Texture image { get; set; }
     }
 
     public class GUISkin : ScriptableObject
@@ -63,7 +49,6 @@ namespace UnityEngine
         public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle { name = "horizontalscrollbar" };
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle { name = "verticalscrollbar" };
         public GUIStyle[] customStyles { get; set; } = new GUIStyle[0];
-        public Font font { get; set; }
 
         public GUIStyle FindStyle(string styleName)
         {
@@ -81,7 +66,6 @@ namespace UnityEngine
     public static class GUIUtility
     {
         public static int hotControl { get; set; }
-        public static int keyboardControl { get; set; }
     }
 
     public static class GUI
@@ -95,9 +79,7 @@ namespace UnityEngine
         public static bool changed { get; set; }
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static string focusedControl { get; private set; }
-
-        public static void FocusControl(string name) => focusedControl = name;
+        public static void FocusControl(string name) { }
 
         // Each script's OnGUI starts from the default state, as in the engine.
         internal static void ResetState()
@@ -109,7 +91,6 @@ namespace UnityEngine
             depth = 0;
         }
         public static void SetNextControlName(string name) { }
-        public static string GetNameOfFocusedControl() => focusedControl ?? "";
 
         // Text is shown as rich text is rendered: without its <b>, <color=...> and other tags.
         static string Shown(string text) => text == null ? null : System.Text.RegularExpressions.Regex.Replace(text, "</?(b|i|size|color)(=[^>]*)?>", "").Trim();
@@ -128,18 +109,11 @@ namespace UnityEngine
         // A text field shows its text in braces; a password field shows a mask.
         internal static string Typed(string text, bool masked = false)
         {
-            int index = EngineHost.fieldIndex++;
             if (EngineHost.guiOwner != null && EngineHost.typedInto.TryGetValue(EngineHost.guiOwner, out string into))
             {
                 EngineHost.typedInto.Remove(EngineHost.guiOwner);
                 changed = true;
                 text = into;
-            }
-            else if (EngineHost.typed.TryGetValue(index, out string t))
-            {
-                EngineHost.typed.Remove(index);
-                changed = true;
-                text = t;
             }
             EngineHost.Drawn.Add("{" + (masked ? new string('*', (text ?? "").Length) : text) + "}");
             return text;
@@ -147,79 +121,38 @@ namespace UnityEngine
 
         public static void Label(Rect r, string text) => Record(text);
         public static void Label(Rect r, string text, GUIStyle style) => Record(text);
-        public static void Label(Rect r, Texture image) { }
-        public static void Label(Rect r, Texture image, GUIStyle style) { }
-        public static void Label(Rect r, GUIContent content, GUIStyle style) => Record(content?.text);
         public static void Box(Rect r, string text) => Record(text);
-        public static void Box(Rect r, string text, GUIStyle style) => Record(text);
-        public static void Box(Rect r, Texture image) { }
-        public static void Box(Rect r, Texture image, GUIStyle style) { }
         public static void DrawTexture(Rect r, Texture image) { }
         public static void DrawTexture(Rect r, Texture image, ScaleMode mode) { }
-        public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend) { }
-        public static void DrawTextureWithTexCoords(Rect r, Texture image, Rect texCoords) { }
         public static bool Button(Rect r, string text) => Clicked(text);
         public static bool Button(Rect r, string text, GUIStyle style) => Clicked(text);
         public static bool Button(Rect r, Texture image) => Clicked(image?.name);
-        public static bool Button(Rect r, Texture image, GUIStyle style) => Clicked(image?.name);
-        public static bool Button(Rect r, GUIContent content, GUIStyle style) => Clicked(content?.text ?? content?.image?.name);
-        public static bool Toggle(Rect r, bool value, string text) => Clicked(text) ? !value : value;
         public static bool Toggle(Rect r, bool value, string text, GUIStyle style) => Clicked(text) ? !value : value;
-        public static bool Toggle(Rect r, bool value, Texture image, GUIStyle style) => Clicked(image?.name) ? !value : value;
-        public static bool Toggle(Rect r, bool value, GUIContent content, GUIStyle style) => Clicked(content?.text ?? content?.image?.name) ? !value : value;
-        public static string TextField(Rect r, string text) => Typed(text);
-        public static string TextField(Rect r, string text, int maxLength) => Typed(text);
         public static string TextField(Rect r, string text, GUIStyle style) => Typed(text);
         public static string TextField(Rect r, string text, int maxLength, GUIStyle style) => Typed(text);
-        public static string TextArea(Rect r, string text) => Typed(text);
-        public static string TextArea(Rect r, string text, GUIStyle style) => Typed(text);
-        public static string PasswordField(Rect r, string password, char maskChar) => Typed(password, true);
-        public static string PasswordField(Rect r, string password, char maskChar, int maxLength) => Typed(password, true);
         public static string PasswordField(Rect r, string password, char maskChar, GUIStyle style) => Typed(password, true);
-        public static string PasswordField(Rect r, string password, char maskChar, int maxLength, GUIStyle style) => Typed(password, true);
-        public static Vector2 BeginScrollView(Rect r, Vector2 scroll, Rect view) => scroll;
-        public static void EndScrollView() { }
-        public static void BeginGroup(Rect r) { }
-        public static void EndGroup() { }
     }
 
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
     public static class GUILayout
     {
-        static int depth;
-        internal static void Reset() => depth = 0;
-
         public static GUILayoutOption Width(float w) => new GUILayoutOption();
         public static GUILayoutOption Height(float h) => new GUILayoutOption();
-        public static GUILayoutOption MinWidth(float w) => new GUILayoutOption();
-        public static GUILayoutOption ExpandWidth(bool e) => new GUILayoutOption();
-        public static void BeginArea(Rect r) => depth++;
-        public static void BeginArea(Rect r, GUIStyle style) => depth++;
-        public static void EndArea() => depth--;
+        public static void BeginArea(Rect r) { }
+        public static void EndArea() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static Vector2 BeginScrollView(Vector2 scroll, params GUILayoutOption[] options) => scroll;
         public static Vector2 BeginScrollView(Vector2 scroll, bool alwaysH, bool alwaysV, GUIStyle h, GUIStyle v, params GUILayoutOption[] options) => scroll;
         public static void EndScrollView() { }
         public static void FlexibleSpace() { }
         public static void Space(float pixels) { }
         public static void Label(string text, params GUILayoutOption[] options) => GUI.Record(text);
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Record(text);
-        public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) => GUI.Record(text);
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Record(text);
         public static bool Button(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(text);
-        public static bool Button(Texture image, params GUILayoutOption[] options) => GUI.Clicked(image?.name);
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.Clicked(text) ? !value : value;
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(text) ? !value : value;
-        public static string TextField(string text, params GUILayoutOption[] options) => GUI.Typed(text);
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Typed(text);
-        public static string PasswordField(string text, char mask, params GUILayoutOption[] options) => GUI.Typed(text, true);
     }
 }

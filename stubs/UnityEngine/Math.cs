@@ -9,18 +9,7 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
         public override int GetHashCode() => HashCode.Combine(x, y);
         public override string ToString() => string.Format("({0:F1}, {1:F1})", x, y);
@@ -30,15 +19,11 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -65,12 +50,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
-    }
-
-    public struct Vector4
-    {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
     }
 
     public struct Quaternion
@@ -160,7 +139,6 @@ namespace UnityEngine
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1) { }
         public static Color black => new Color(0, 0, 0, 1);
         public static Color white => new Color(1, 1, 1, 1);
         public static Color red => new Color(1, 0, 0, 1);
@@ -168,22 +146,17 @@ namespace UnityEngine
         public static Color blue => new Color(0, 0, 1, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-        public static Color grey => gray;
         public static Color clear => new Color(0, 0, 0, 0);
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
-        public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-        public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
         public static bool operator !=(Color x, Color y) => !(x == y);
         public static implicit operator Color32(Color c) => new Color32(
             (byte)Mathf.Round(Mathf.Clamp01(c.r) * 255), (byte)Mathf.Round(Mathf.Clamp01(c.g) * 255),
             (byte)Mathf.Round(Mathf.Clamp01(c.b) * 255), (byte)Mathf.Round(Mathf.Clamp01(c.a) * 255));
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         public override bool Equals(object o) => o is Color c && this == c;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
@@ -206,13 +179,8 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
         public float yMax => y + height;
         public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-        public bool Contains(Vector2 p) => p.x >= x && p.x < xMax && p.y >= y && p.y < yMax;
-        public bool Contains(Vector3 p) => Contains((Vector2)p);
         public override string ToString() => string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
@@ -239,11 +207,6 @@ namespace UnityEngine
             return r;
         }
 
-        public Vector3 MultiplyPoint(Vector3 p) => new Vector3(
-            this[0, 0] * p.x + this[0, 1] * p.y + this[0, 2] * p.z + this[0, 3],
-            this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3],
-            this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]);
-
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             var r = new Matrix4x4();
@@ -263,8 +226,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
         public static int Abs(int v) => Math.Abs(v);
         public static float Abs(float v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
@@ -276,13 +237,7 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Round(float v) => (float)Math.Round(v, MidpointRounding.ToEven);
-        public static int RoundToInt(float v) => (int)Round(v);
-        public static int FloorToInt(float v) => (int)Math.Floor(v);
-        public static int CeilToInt(float v) => (int)Math.Ceiling(v);
         public static float Floor(float v) => (float)Math.Floor(v);
-        public static float Sqrt(float v) => (float)Math.Sqrt(v);
-        public static float Sin(float v) => (float)Math.Sin(v);
-        public static float Cos(float v) => (float)Math.Cos(v);
         public static float Tan(float v) => (float)Math.Tan(v);
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
         public static float PingPong(float t, float length)
@@ -290,18 +245,15 @@ namespace UnityEngine
             t = Repeat(t, length * 2);
             return length - Abs(t - length);
         }
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f);
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
         public static int seed { set { rng = new System.Random(value); } }
-        public static void InitState(int s) { seed = s; }
         // max is exclusive for ints, as in Unity; an empty range gives min
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        public static float value => (float)rng.NextDouble();
     }
 
     public struct Ray
@@ -310,7 +262,6 @@ namespace UnityEngine
         Vector3 dir;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
         public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
     }
 
     public struct Plane
@@ -321,11 +272,6 @@ namespace UnityEngine
         {
             normal = Vector3.Cross(b - a, c - a).normalized;
             distance = -Vector3.Dot(normal, a);
-        }
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            normal = inNormal.normalized;
-            distance = -Vector3.Dot(normal, inPoint);
         }
         public bool Raycast(Ray ray, out float enter)
         {
@@ -339,11 +285,8 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
+        public Vector3 size;
+        public Bounds(Vector3 center, Vector3 size) { this.size = size; }
     }
 
     public struct Keyframe
@@ -357,7 +300,6 @@ namespace UnityEngine
     {
         readonly Keyframe[] keys;
         readonly bool eased;
-        public AnimationCurve(params Keyframe[] keys) : this(false, keys) { }
         AnimationCurve(bool eased, Keyframe[] keys) { this.keys = keys; this.eased = eased; }
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(false, new[] { new Keyframe(t0, v0), new Keyframe(t1, v1) });
         public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(true, new[] { new Keyframe(t0, v0), new Keyframe(t1, v1) });

@@ -17,7 +17,6 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get { return objName; } set { objName = value; } }
-        public int GetInstanceID() => id;
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b) =>
@@ -31,11 +30,6 @@ namespace UnityEngine
         internal virtual void DestroyNow() { destroyed = true; }
 
         public static void Destroy(Object obj) { if (obj) obj.DestroyNow(); }
-        public static void Destroy(Object obj, float delay)
-        {
-            if (delay <= 0) Destroy(obj);
-            else EngineHost.Later(Time.time + delay, () => Destroy(obj));
-        }
         public static void DestroyImmediate(Object obj) => Destroy(obj);
 
         public static void DontDestroyOnLoad(Object obj)
@@ -69,20 +63,6 @@ namespace UnityEngine
             return copy;
         }
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Instantiate(original);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T o = Instantiate(original);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            t?.SetParent(parent, false);
-            return o;
-        }
 
         internal Object CloneShallow()
         {
@@ -121,8 +101,6 @@ namespace UnityEngine
         public bool activeSelf => active;
         public bool activeInHierarchy => !destroyed && !template && active &&
             (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -181,8 +159,6 @@ namespace UnityEngine
         public Component GetComponent(string typeName) => components.FirstOrDefault(c => c.GetType().Name == typeName);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
@@ -216,11 +192,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-                EngineHost.SendWith(mb, methodName, value);
-        }
 
         public static GameObject Find(string name)
         {
@@ -237,7 +208,6 @@ namespace UnityEngine
             }
             return Live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
@@ -327,19 +297,11 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type t) => go.GetComponent(t);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null) => go.BroadcastMessage(methodName, value);
         internal virtual void ResetRuntimeState() { }
 
         internal override void DestroyNow()
@@ -397,17 +359,9 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToList()) if (c.Runs(routine)) c.Stop();
-        }
-        public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) c.Stop(); }
 
         public void Invoke(string methodName, float time) =>
             EngineHost.Later(Time.time + time, () => { if (this) EngineHost.Send(this, methodName); });
-        public bool IsInvoking(string methodName) => false;
-        public static void print(object message) => Debug.Log(message);
-        public bool useGUILayout { get; set; } = true;
         internal override void ResetRuntimeState() { base.ResetRuntimeState(); coroutines = new List<Coroutine>(); }
     }
 

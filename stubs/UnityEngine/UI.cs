@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
     }
 }
 
@@ -32,8 +31,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
         public override int ListenerCount => calls.Count;
     }
@@ -43,8 +40,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
         public override int ListenerCount => calls.Count;
     }
@@ -53,8 +48,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         readonly List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => calls.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in calls.ToArray()) c(arg0, arg1); }
         public override int ListenerCount => calls.Count;
     }
@@ -76,8 +69,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public int pixelDragThreshold { get; set; } = 10;
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject go) => currentSelectedGameObject = go;
         protected override void OnEnable() { current = this; }
     }
 
@@ -96,7 +87,6 @@ namespace UnityEngine.EventSystems
         public int clickCount { get; set; }
         public bool dragging { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public GameObject pointerEnter { get; set; }
@@ -123,9 +113,6 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public RectTransform rectTransform => transform.ToRect();
-        public virtual Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
-        public virtual void SetAllDirty() { }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -133,9 +120,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
-        public Font font { get; set; }
     }
 
     public class Image : MaskableGraphic
@@ -144,7 +128,6 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
         public Type type { get; set; }
         public float fillAmount { get; set; } = 1;
-        public bool preserveAspect { get; set; }
     }
 
     public class RawImage : MaskableGraphic
@@ -156,7 +139,7 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+        public virtual void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -227,15 +210,12 @@ namespace UnityEngine.UI
     {
         public RectTransform content { get; set; }
         public float verticalNormalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
     }
 
     public class VertexHelper
     {
         readonly List<UIVertex> stream = new List<UIVertex>();
         public VertexHelper() { }
-        public VertexHelper(List<UIVertex> triangles) { stream.AddRange(triangles); }
-        public int currentVertCount => stream.Count;
         public void Clear() => stream.Clear();
         public void GetUIVertexStream(List<UIVertex> output) { output.Clear(); output.AddRange(stream); }
         public void AddUIVertexTriangleStream(List<UIVertex> verts) => stream.AddRange(verts);
