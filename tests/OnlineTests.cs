@@ -102,6 +102,14 @@ public partial class OnlineTests : MenuTest
         ui = AppUi.Find();
     }
 
+    // The player in the lobby challenges the other; the lobby comes back.
+    void Challenge(string me, string opponent)
+    {
+        Click("Challenge");
+        Type("Opponent", opponent);
+        Network("Challenge", "[" + me);
+    }
+
     static string Piles(GamePlayer p) => p.name + " deck " + p.deck.Count + " hand " + p.hand.Count + " discard " + p.discard.Count;
 
     [Fact]
@@ -110,9 +118,7 @@ public partial class OnlineTests : MenuTest
         OnlineServer.Server.AddUser("dora", "pw");
         OnlineServer.Server.AddUser("eli", "pw");
         LogIn("dora");
-        Click("Challenge");
-        Type("Opponent", "eli");
-        Network("Challenge", "[dora");
+        Challenge("dora", "eli");
         WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[eli - ")));
 
         LogIn("eli");
@@ -122,9 +128,7 @@ public partial class OnlineTests : MenuTest
         WaitFor(() => EngineHost.Drawn.Any(t => t.StartsWith("[dora - Challenge Rejected")));
         LogIn("dora");
         Assert.Contains(EngineHost.Drawn, t => t.StartsWith("[eli - Challenge Rejected"));
-        Click("Challenge");
-        Type("Opponent", "eli");
-        Network("Challenge", "[dora");
+        Challenge("dora", "eli");
 
         LogIn("eli");
         Click("Game2");
@@ -183,9 +187,7 @@ public partial class OnlineTests : MenuTest
         OnlineServer.Server.AddUser("gus", "pw");
         string gus = Token("gus");
         LogIn("fiona");
-        Click("Challenge");
-        Type("Opponent", "gus");
-        Network("Challenge", "[fiona");
+        Challenge("fiona", "gus");
         string id = System.Text.RegularExpressions.Regex.Match(Get("/games/list?token=" + gus), "game id=\"(\\d+)\"").Groups[1].Value;
 
         Assert.Equal("OK", Post("/games/accept_challenge", ("token", gus), ("id", id)));
