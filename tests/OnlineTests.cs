@@ -263,6 +263,13 @@ public partial class OnlineTests : MenuTest
     }
 
     [Fact]
+    public void ANoticeThatEndsOnItsTurnIsRead()
+    {
+        PubservMessage msg = PubservMessage.Parse("g:12 t:3");
+        Assert.Equal((12, 3, null), (msg.GameId, msg.GameTurn, msg.Msg));
+    }
+
+    [Fact]
     public void TurnNoticesComeAgainAfterTheirConnectionIsLost()
     {
         OnlineServer.Server.AddUser("mia", "pw");
@@ -279,5 +286,12 @@ public partial class OnlineTests : MenuTest
         string nick = Token("nick");
         Assert.StartsWith("OK", Post("/games/start_challenge", ("token", nick), ("opp", "mia"), ("exp", "0")));
         WaitFor(() => Drawn("[nick has challenged you.]"));
+
+        // A logout while the client waits to reconnect ends it for good.
+        ((System.Net.Sockets.TcpClient)client.GetType().GetField("mClient", flags).GetValue(client)).Client.Close();
+        System.Threading.Thread.Sleep(100);
+        OnlineInfoManager.Instance.Logout();
+        System.Threading.Thread.Sleep(2000);
+        Assert.False((bool)client.GetType().GetProperty("Connected").GetValue(client));
     }
 }

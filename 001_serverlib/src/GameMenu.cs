@@ -89,6 +89,7 @@ public class GameMenu : MonoBehaviour
 			// On error the label keeps "Fetching Details..." or the previous result.
 			if (mFetchOppInfo.error != null)
 			{
+				mFetchOppInfo.Dispose();
 				mFetchOppInfo = null;
 			}
 			else
@@ -97,6 +98,7 @@ public class GameMenu : MonoBehaviour
 				string opp = Ui.game.remotePlayer.name; // maybe a little redundant but this is the more current playername variable
 				mOppInfo = string.Format("{0} is Level <b>{1}</b>  {2} / {3} Wins.", opp, upr.level, upr.currentStars, upr.totalStars);
 				OnlineLabel.text = mOppInfo;
+				mFetchOppInfo.Dispose();
 			}
 			mFetchOppInfo = null;
 		}

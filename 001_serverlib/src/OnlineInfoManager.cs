@@ -510,10 +510,10 @@ public class OnlineInfoManager : MonoBehaviour {
         return new WWW(url);
     }
     public WWW GetUserInfoWww(string user) {
-        return new WWW(string.Format("{0}/games/user_profile?user_name={1}&t={2}", CONNECT_STRING, user, Timestamp));
+        return new WWW(string.Format("{0}/games/user_profile?user_name={1}&t={2}", CONNECT_STRING, Uri.EscapeDataString(user), Timestamp));
     }
     public WWW GetFullUserInfoWww(string user) {
-        return new WWW(string.Format("{0}/games/user_profile_full?user_name={1}&t={2}", CONNECT_STRING, user, Timestamp));
+        return new WWW(string.Format("{0}/games/user_profile_full?user_name={1}&t={2}", CONNECT_STRING, Uri.EscapeDataString(user), Timestamp));
     }
     public WWW ChooseAvatar(string avatar_name) {
         return new WWW(string.Format("{0}/games/choose_avatar?avatar_name={1}&token={2}&t={3}",
@@ -525,7 +525,7 @@ public class OnlineInfoManager : MonoBehaviour {
     /// </summary>
     public WWW GetLeaderboardList(string board, string userName, int start, int count) {
         string username = string.Empty;
-        if (userName != null) username = "&username=" + userName;
+        if (userName != null) username = "&username=" + Uri.EscapeDataString(userName);
         string url = string.Format("{0}/leaderboard?board={1}{2}&page_size={3}&start={4}&t={5}", CONNECT_STRING, board, username, count, start, Timestamp);
         Debug.Log("Fetching " + url);
         return new WWW(url);

@@ -29,11 +29,13 @@ public class OnlineLoginScript : StartMenuScreen
         WWW www;
         www = OnlineInfoManager.Instance.getLoginWww(login, pwd);
 
-        // Standard handling is off, so the handler gets the raw reply. It navigates on any reply
-        // without an error, even one that is not "OK".
+        // Standard handling is off, so the handler gets the raw reply. A reply without "success"
+        // shows the server's message.
         PerformNetworkScript.Init("Login", "Logging In...", www, (script, wtext) =>
         {
-            OnlineInfoManager.Instance.LoginData = OnlineInfo.CreateFromJson(JObject.Parse(wtext));
+            JObject login = JObject.Parse(wtext);
+            if (!(bool)login["success"]) return "m:" + login["responseData"]["message"];
+            OnlineInfoManager.Instance.LoginData = OnlineInfo.CreateFromJson(login);
             return "s:OnlineMainScreen";
         }, false);
 

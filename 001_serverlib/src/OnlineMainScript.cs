@@ -96,8 +96,8 @@ public class OnlineMainScript : StartMenuScreen
 
     public void RefreshList()
     {
-        // The rows are cleared even when the fetch below is skipped, so a skipped call leaves the
-        // list blank until a later refresh.
+        // The rows are cleared even when the fetch below is skipped; a call skipped while busy is
+        // retried by Update.
         SetWaitLabel("Refreshing...");
 
         Debug.Log("mListWww = " + mListWww + " busy=" + OnlineInfoManager.Instance.IsBusy);
@@ -110,6 +110,7 @@ public class OnlineMainScript : StartMenuScreen
 
         if (OnlineInfoManager.Instance.IsBusy)
         {
+            mHasFetched = false;
             return;
         }
 

@@ -111,7 +111,7 @@ public class PubservClient
 	
 	void MainLoop()
 	{
-		while(true) {
+		while(!mDisconnect) {
 			try{
 				log("Connecting to pubserv as "+mEmail + ".");
 				mClient = new TcpClient();
@@ -136,13 +136,15 @@ public class PubservClient
 					}
 					HandleLine(line);
 				}
-				// A clean close by the server reconnects at once, with no backoff.
+				// A clean close by the server reconnects at once, with no backoff, unless Disconnect was
+				// called.
 				continue;
 			}
 			catch(Exception e)
 			{
 				log ("PubservClient Disconnect " + e);
-				// Only a Disconnect request stops the loop; any other failure retries.
+				// Only a Disconnect request, here or after the backoff, stops the loop; any other failure
+				// retries.
 				if (mDisconnect) {
 					break;
 				}

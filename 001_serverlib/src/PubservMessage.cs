@@ -42,12 +42,11 @@ public class PubservMessage
 			// An unknown key is skipped, and scanning continues from the text after its colon.
 			var tok = NextToken (ref s, ':');
 			if (tok == "g") {
-				// If the value is the last token, with no space after it, NextToken returns null
-				// and int.Parse throws.
-				result.GameId = int.Parse (NextToken(ref s, ' '));
+				// If the value is the last token, with no space after it, the rest of s is the value.
+				result.GameId = int.Parse (NextToken(ref s, ' ') ?? s);
 			}
 			else if (tok == "t") {
-				result.GameTurn = int.Parse (	NextToken(ref s, ' '));
+				result.GameTurn = int.Parse (	NextToken(ref s, ' ') ?? s);
 			}
 			else if (tok == "msg") {
 				result.Msg = s.Trim();

@@ -123,7 +123,7 @@ public class SteamLoginScript : StartMenuScreen {
 							MsgBoxScript.Show(login["responseData"]["message"].ToString());
 						}
 					}
-					else
+					else if (login != null)
 					{
 						fail("Invalid response");
 					}

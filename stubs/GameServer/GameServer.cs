@@ -167,7 +167,7 @@ public partial class GameServer : IDisposable
             case "/Account/Login":
             {
                 User u = ByLogin(Field("username"), Field("password"));
-                if (u == null) return Refuse("Invalid user name or password.", ref status);
+                if (u == null) return JsonSerializer.Serialize(new { success = false, responseData = new { message = "Invalid user name or password." } });
                 u.Token = Guid.NewGuid().ToString("N");
                 return LoginJson(u);
             }

@@ -114,9 +114,8 @@ namespace serverlib
 					Game.RcvGameMsg (mGameMsgSeq, msg);
 					mRcvGameMsgMode = false;
 				} else {
-					// Body lines are appended with no newline between them, so a multi-line
-					// message arrives joined.
-					var bytes = Encoding.UTF8.GetBytes (rcv);
+					// Body lines are appended with a newline between them, as they were sent.
+					var bytes = Encoding.UTF8.GetBytes (mGameMsgBuffer.Length > 0 ? "\n" + rcv : rcv);
 					 mGameMsgBuffer.Write(bytes, 0, bytes.Length);
 				}
 				return;
