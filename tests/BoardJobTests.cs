@@ -144,4 +144,15 @@ public class BoardJobTests : BoardTest
         Assert.Same(game.currentPlayer, me);
         Assert.Equal(5, game.remotePlayer.hand.Count);
     }
+
+    [Fact]
+    public void AReceivedChangeCreditedToACardThisSideDoesNotKnowStillShows()
+    {
+        StartBoard("easy");
+        new SetPlayerVarNetworkMessage { ctxCardId = 9999, ctxSrc = "play", playerId = me.PlayerId, pv = PlayerVar.Trade, v = 3 }.HandleMessage(game);
+        Program.Settle();
+        Assert.Equal(3, me.trade);
+        Assert.Equal("3", ui.tradeCounter.text);
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+    }
 }

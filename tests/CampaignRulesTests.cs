@@ -126,6 +126,42 @@ public class CampaignRulesTests : BoardTest
         Assert.Throws<UnityException>(() => new TurnTracker().Parse(Doc("<turn/>")));
     }
 
+    [Fact]
+    public void TheComputerDestroysOnlyABaseTheTargetingRulesAllow()
+    {
+        StartLevel("levels/c7boss");
+        GameCard conduit = game.CreateCardIntoGame("Plasma Conduit", me, me.mPermanents, CardLoc.Base);
+        GamePlayer ai = game.remotePlayer;
+        GameCard mech = game.CreateCardIntoGame("Missile Mech", ai, ai.hand, CardLoc.Hand);
+        Program.Settle();
+        Click("Play All");
+        EndTurn();
+        Assert.Contains(mech, ai.discard);
+        Assert.Contains(conduit, me.mPermanents);
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+    }
+
+    [Fact]
+    public void ALevelSavedAndLoadedAgainKeepsItsShuffleAndDraw()
+    {
+        string path = System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("GAME_DATA_PATH"), "level.xml");
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+        System.IO.File.WriteAllText(path, "<level name='Drill'><cutscene header='Drill'><synopsis><li>Win.</li></synopsis><story><p>Go.</p></story>"
+            + "<rules><p>Standard.</p></rules></cutscene><achievements><achievement exp='Win' star='1'><turn lessthan='999'/></achievement>"
+            + "<achievement exp='Fast' star='2'><turn lessthan='20'/></achievement><achievement exp='Faster' star='3'><turn lessthan='10'/></achievement>"
+            + "</achievements><tradedeck/><player name='You' avatar='Scout'><deck shuffle='false'><card qty='10' name='Scout'/></deck></player>"
+            + "<player name='Drone' avatar='Trade Bot' ai='Easy'/></level>");
+        var level = new GameObject("Level").AddComponent<SrLevel>();
+        level.LoadXml(path);
+        Assert.False(level.Player1.ShuffleDeck);
+        level.Player2.StartDraw = 4;
+        level.Save();
+
+        level.LoadXml(path);
+        Assert.False(level.Player1.ShuffleDeck);
+        Assert.Equal((3, 4), (level.Player1.StartDraw, level.Player2.StartDraw));
+    }
+
     static XmlNode Doc(string xml)
     {
         var doc = new XmlDocument();

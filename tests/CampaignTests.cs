@@ -90,6 +90,25 @@ public class CampaignTests : MenuTest
     }
 
     [Fact]
+    public void OwnedGambitCountsAreTakenOneAtATimeAndNeverLoweredByAnOldSave()
+    {
+        LevelManager.Instance.EarnGambit("Bold Raid", 2);
+        LevelManager.Instance.EarnGambit("Smuggling Run", 1);
+        LevelManager.Instance.RemoveGambits(new System.Collections.Generic.List<string> { "Bold Raid", "Smuggling Run" });
+        Assert.Equal(1, LevelManager.Instance.GetOwnedGambitCount("Bold Raid"));
+        Assert.Equal(0, LevelManager.Instance.GetOwnedGambitCount("Smuggling Run"));
+
+        // An older version kept the counts as plain ints of their own.
+        PlayerPrefs.SetInt("Bold Raid", 1);
+        PlayerPrefs.SetInt("Smuggling Run", 2);
+        LevelManager.Instance.EarnGambit("Bold Raid", 2);
+        DataManager.Instance.SaveData();
+        typeof(DataManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        Assert.Equal(3, LevelManager.Instance.GetOwnedGambitCount("Bold Raid"));
+        Assert.Equal(2, LevelManager.Instance.GetOwnedGambitCount("Smuggling Run"));
+    }
+
+    [Fact]
     public void TheCutsceneShowsTheStoryAndBeginsATutorial()
     {
         StartProgram();

@@ -132,4 +132,86 @@ public class RulesTests : BoardTest
         new CampaignSetter().CreateTradeDeck(game, deck, all);
         Assert.Equal(143, deck.Count);
     }
+
+    [Fact]
+    public void OnlyAnEnergyShieldInPlayExcusesALastPointOfCombat()
+    {
+        StartBoard("easy");
+        GamePlayer opp = game.remotePlayer;
+        game.CreateCardIntoGame("Energy Shield", opp, opp.hand, CardLoc.Hand);
+        Program.Settle();
+        Console("combat 1");
+        Assert.Equal("You have unspent combat", game.CanEndTurn());
+
+        game.CreateCardIntoGame("Energy Shield", opp, opp.mPermanents, CardLoc.Base);
+        Program.Settle();
+        Console("combat 1");
+        Assert.NotEqual("You have unspent combat", game.CanEndTurn());
+    }
+
+    [Fact]
+    public void TheComputerPassesOverACardItsRankingsLeaveOut()
+    {
+        StartBoard("medium");
+        CardDefs.Instance.cardDefs["Test Drone"] = new GameCardDef("Test Drone", CardType.Ship, ASFaction.Blob, 0, 0);
+        game.remotePlayer.ai = AiBehavior.Create("Medium");
+        GameCard drone = game.CreateCardIntoGame("Test Drone", null, game.explorerRow, CardLoc.ExplorerRow);
+        Program.Settle();
+        Click("Play All");
+        EndTurn();
+        Assert.Same(me, game.currentPlayer);
+        Assert.Contains(drone, game.explorerRow);
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+    }
+
+    [Fact]
+    public void ACardAcquiredToHandReachesTheOtherSideInTheHand()
+    {
+        StartBoard("easy");
+        Console("trade 20");
+        string before = MySerializer.SerializeObject(new StartGameInfo(game));
+        GameCard card = game.CenterRowCardList.First();
+        NetworkManager.Instance.Mode = NetworkManagerMode.Interface;
+        NetworkManager.Instance.MessageQueue.Clear();
+        try
+        {
+            game.AcquireToHand(card);
+        }
+        finally
+        {
+            NetworkManager.Instance.Mode = NetworkManagerMode.None;
+        }
+        var sent = NetworkManager.Instance.MessageQueue.ToList();
+        NetworkManager.Instance.MessageQueue.Clear();
+        Program.Settle();
+        Assert.Contains(card, me.hand);
+        string row = Names(game.CenterRowCardList);
+
+        AppUi.LoadSinglePlayerGame(MySerializer.DeserializeObject<StartGameInfo>(before));
+        EngineHost.LoadScene("gameboard");
+        Program.Settle();
+        ui = AppUi.Find();
+        foreach (NetworkMessage m in sent)
+            m.HandleMessage(game);
+        Program.Settle();
+        Assert.Contains(game.FindCard(card.CardId), me.hand);
+        Assert.Equal(row, Names(game.CenterRowCardList));
+    }
+
+    [Fact]
+    public void AScriptedConditionWithBothBoundsHoldsOnlyBetweenThem()
+    {
+        StartBoard("easy");
+        var doc = new System.Xml.XmlDocument();
+        doc.LoadXml("<haveAuthority gte='10' lte='20'/>");
+        var condition = StarRealms.ScriptedAi.AiScriptPlayItem.Create(doc.DocumentElement);
+        var ai = (GameAI)Object.FindObjectOfType(typeof(GameAI));
+        ai.player = game.remotePlayer;
+        var ctx = new StarRealms.ScriptedAi.ScriptedAiContext(ai, null);
+        foreach (var (authority, holds) in new[] { (5, false), (15, true), (25, false) })
+        {
+            game.remotePlayer.authority = authority;
+            Assert.Equal(holds, condition.Execute(ctx));
+        }
+    }
 }

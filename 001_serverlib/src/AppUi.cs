@@ -202,7 +202,7 @@ public class AppUi : MonoBehaviour, IAppUi
 
       // The per-card flash needs a context with a card, and is skipped when the value did not
       // change.
-      if(ctx != null && diff != 0)
+      if(ctx != null && ctx.card != null && diff != 0)
       {
          string prepend = string.Empty;
          if(ctx.source == "ally")

@@ -31,8 +31,8 @@ public class DataManager
 		 */
 		foreach(GameCardDef def in CardDefs.Instance.Gambits)
 		{
-			// Only positive legacy PlayerPrefs ints are copied, and they overwrite the stored
-			// value; this runs on every construction.
+			// Only positive legacy PlayerPrefs ints are merged, keeping the larger of them and the
+			// stored value; this runs on every construction.
 			MergeInt(def.name);
 		}
         
@@ -57,7 +57,7 @@ public class DataManager
 	{
 		if(PlayerPrefs.GetInt(n) > 0)
 		{
-			SetData(n, PlayerPrefs.GetInt(n));
+			MergeData(n, PlayerPrefs.GetInt(n).ToString());
 		}
 	}
 

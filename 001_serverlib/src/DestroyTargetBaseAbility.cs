@@ -59,7 +59,7 @@ public class DestroyTargetBaseAbility : CardAbility
 
     /// <summary>
     /// The AI prefers outposts by weighting them 1000 times their health, then picks by health
-    /// among the rest.
+    /// among the rest; it skips the bases that the targeting rules of GetPreInputs forbid.
     /// </summary>
     public override void AI_Process(GameContext ctx)
     {
@@ -69,10 +69,14 @@ public class DestroyTargetBaseAbility : CardAbility
 
         GameCard pick = GameCardConsiderRec.Consider(c.game.otherPlayer.RealBases, (gc) =>
          {
+             if (gc.def.damageDestroyOnly || (c.game.otherPlayer.HasOutposts && !gc.def.isOutpost))
+                 return -1f;
              if (gc.def.isOutpost)
                  return 1000f * (float)gc.def.health;
              return (float)gc.def.health;
          });
+        if (pick == null)
+            return;
         c.game.ShowMessage("Destroy Target Base: " + pick.def.name, ctx);
         c.game.DiscardCard(pick);
     }

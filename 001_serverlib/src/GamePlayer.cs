@@ -178,8 +178,6 @@ public class GamePlayer {
 		int cnt = 0;
 		foreach( var c in mPermanents )
 			cnt += dlg( c ) ? 1 : 0;
-		foreach( var c in hand )
-			cnt += dlg( c ) ? 1 : 0;
 		foreach( var c in played )
 			cnt += dlg( c ) ? 1 : 0;
 

@@ -243,7 +243,7 @@ public class GameState {
     }
 
     private void LogGameEntry(GameContext ctx, string msg) {
-        if (ctx == null) {
+        if (ctx == null || ctx.card == null) {
             GameLogScript.LogEntry(msg);
         } else {
 			string src = string.Empty;
@@ -1154,8 +1154,9 @@ public class GameState {
         gc.loc = CardLoc.Hand;
         gc.owner.hand.Add(gc);
         // The source passed on is always CenterRow, even when the card came from the explorer row;
-        // prevloc is used only for refilling.
-        NotifyCardMoved(gc, CardMovedReason.Acquire, CardLoc.CenterRow, -1, null);
+        // prevloc is used only for refilling. The other side puts a card moved for
+        // AcquireBaseToPlay into the hand (and one for Acquire into the discard pile).
+        NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, CardLoc.CenterRow, -1, null);
 
         SetTrade(currentPlayer, currentPlayer.trade - gc.def.tradeCost, null);
 
@@ -1181,7 +1182,7 @@ public class GameState {
         if (mCampaignSetting.AcquireToHand(this, gc)) {
             gc.loc = CardLoc.Hand;
             gc.owner.hand.Add(gc);
-            NotifyCardMoved(gc, CardMovedReason.Acquire, CardLoc.CenterRow, -1, null);
+            NotifyCardMoved(gc, CardMovedReason.AcquireBaseToPlay, CardLoc.CenterRow, -1, null);
         } else if (mNextAcquireTopDeck > 0 && gc.def.cardType == CardType.Ship) {
             gc.loc = CardLoc.Deck;
             gc.owner.deck.Add(gc);

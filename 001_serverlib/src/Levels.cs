@@ -82,7 +82,7 @@ public class LevelManager
 		{
 			// Throws if any name has no stored count.
 			int qty = DataManager.Instance.GetData<int>( cardName );
-			DataManager.Instance.SetData( cardName, qty );
+			DataManager.Instance.SetData( cardName, qty - 1 );
 		}
 	}
     

@@ -54,11 +54,12 @@ public class RankingAiBehavior : DarwinAiBehavior {
 			}
 		}
 
-		// Card definitions with no ranking only produce a warning here, but BuyCardRating indexes
-		// the dictionary directly and throws for such a card.
+		// A card definition with no ranking is warned about and ranked 0, which the buying never
+		// picks.
 		foreach (string name in CardDefs.Instance.cardDefs.Keys) {
 			if (!mRankings.ContainsKey(name)) {
 				Debug.LogWarning(name + " not found in " + fn);
+				mRankings[name] = new CardRanking { Card = name };
 			}
 		}
 

@@ -49,10 +49,13 @@ public class SrLevel : MonoBehaviour
 		}
 	}
 	
-	void WriteCards (XmlWriter w, SrLevelCard[] cards, string el)
+	void WriteCards (XmlWriter w, SrLevelCard[] cards, string el, string shuffle = null)
 	{
 		if ((cards != null) && (cards.Length > 0)) {
 			w.WriteStartElement (el);
+			if (shuffle != null) {
+				w.WriteAttributeString ("shuffle", shuffle);
+			}
 			for (int i = 0; i < cards.Length; i++) {
 				var c = cards [i];
 				w.WriteStartElement ("card");
@@ -76,7 +79,8 @@ public class SrLevel : MonoBehaviour
 		settings.OmitXmlDeclaration = true;
 		settings.Indent = true;
 		
-		var fs = new FileStream (FileName, FileMode.Create);
+		// The level is written in memory first, so a failed write leaves the file as it was.
+		var fs = new MemoryStream ();
 		XmlWriter w = XmlWriter.Create (fs, settings);
 		w.WriteStartElement ("level");
 		w.WriteAttributeString ("name", stream.LevelName);
@@ -135,10 +139,11 @@ public class SrLevel : MonoBehaviour
 			w.WriteAttributeString ("name", p.Name);
 			w.WriteAttributeString ("avatar", p.Avatar);
 			w.WriteAttributeString ("authority", p.Authority.ToString ());
+			w.WriteAttributeString ("draw", p.StartDraw.ToString ());
 			if (!string.IsNullOrEmpty (p.Ai)) {
 				w.WriteAttributeString ("ai", p.Ai);
 			}
-			WriteCards (w, p.Deck, "deck");
+			WriteCards (w, p.Deck, "deck", p.ShuffleDeck ? "true" : "false");
 			WriteCards (w, p.Bases, "bases");
 			w.WriteEndElement ();
 		}
@@ -146,6 +151,7 @@ public class SrLevel : MonoBehaviour
 		
 		w.Flush ();
 		w.Close ();
+		File.WriteAllBytes (FileName, fs.ToArray ());
 		fs.Close ();
 	}
 	
@@ -233,12 +239,12 @@ public class SrLevel : MonoBehaviour
 		result.Ai = e.GetAttribute ("ai");
 		if (e.HasElement ("deck")) {
 			var deckEl = e.GetRequiredElement ("deck");
-			// Shuffle defaults to true. Without a deck element, ShuffleDeck keeps the default
-			// false.
+			// Shuffle defaults to true, as it does for the default deck below.
 			result.ShuffleDeck = deckEl.HasAttribute ("shuffle") ? deckEl.GetBoolAttribute ("shuffle") : true;
 			result.Deck = ParseCards (deckEl);
 		} else {
-			// Default starting deck: 8 Scout and 2 Viper.
+			// Default starting deck: 8 Scout and 2 Viper, shuffled.
+			result.ShuffleDeck = true;
 			result.Deck = new SrLevelCard[] {
 				new SrLevelCard () {
 					Qty = 8,

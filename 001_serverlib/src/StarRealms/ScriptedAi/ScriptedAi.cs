@@ -156,11 +156,10 @@ namespace StarRealms.ScriptedAi {
 		}
 
 		/// <summary>
-		/// When both bounds exist, either one alone passing returns true, so the check is not a
-		/// range.
+		/// When both bounds exist, the value must lie within both.
 		/// </summary>
 		public bool Compare(int v) {
-			if (haveGte && haveLte && v >= gte && v <= lte) return true;
+			if (haveGte && haveLte) return v >= gte && v <= lte;
 			if (haveGte && v >= gte) return true;
 			if (haveLte && v <= lte) return true;
 			return false;
