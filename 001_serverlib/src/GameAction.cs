@@ -61,12 +61,13 @@ public class ScrapAndRedrawAbility : CardAbility {
 
 	public override void AI_Process( GameContext ctx )
 	{
-		// Up to two attempts, each rebuilding the candidate list so an already scrapped card
-		// cannot be offered again; draws come after both, e.g. one success means one draw.
+		// Up to two attempts, the second only when the count allows two, each rebuilding the
+		// candidate list so an already scrapped card cannot be offered again; draws come after
+		// both, e.g. one success means one draw.
 		int cardsScrapped = 0;
-		if( AI_TryScrap( ctx, 2 ) )
+		if( AI_TryScrap( ctx, mCount ) )
 			cardsScrapped += 1;
-		if( AI_TryScrap( ctx, 1 ) )
+		if( mCount > 1 && AI_TryScrap( ctx, mCount - 1 ) )
 			cardsScrapped += 1;
 		for( int i = 0; i < cardsScrapped; i++ )
 			ctx.card.game.DrawCard( ctx.card.game.currentPlayer );

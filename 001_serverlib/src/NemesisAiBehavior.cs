@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -54,7 +55,8 @@ public class NemesisAiBehavior: DarwinAiBehavior
         }
         else if (gc.def.faction == "Blob")
         {
-            if (game.otherPlayer.RealBaseCount == 0)
+            // A base that only damage destroys is never wiped out.
+            if (game.otherPlayer.RealBases.All(b => b.def.damageDestroyOnly))
             {
                 game.SetCombat(game.currentPlayer, game.currentPlayer.combat+3, ctx);
             }
@@ -62,6 +64,8 @@ public class NemesisAiBehavior: DarwinAiBehavior
             {
                 game.Ui.ShowMessage("Destroy Base", ctx);
                 game.DiscardCard(GameCardConsiderRec.Consider(game.otherPlayer.RealBases,delegate(GameCard c) {
+                    if (c.def.damageDestroyOnly)
+                        return -1f;
                     if (c.def.isOutpost)
                         return 1000f*c.def.health;
                     return (float)c.def.health;
@@ -69,9 +73,8 @@ public class NemesisAiBehavior: DarwinAiBehavior
             }
           
         }
-        else if (gc.def.faction == "Machine Cult")
+        else if (gc.def.faction == "Machine Cult" && game.otherPlayer.hand.Count > 0)
         {
-            // Throws when the opponent's hand is empty, since Range(0,0) returns 0.
             GameCard targ = game.otherPlayer.hand[UnityEngine.Random.Range(0,game.otherPlayer.hand.Count)];
             game.Ui.ShowMessage("Random Card To Deck", ctx);
             game.Ui.ShowMessage("Returning " + targ.def.name + " to top of deck");
