@@ -76,6 +76,19 @@ public class LibraryTests : MenuTest, System.IDisposable
     }
 
     [Fact]
+    public void AGameStartedOnAStandaloneLevelLoadsTheBackdropLevelForTheNextScreen()
+    {
+        EngineHost.LoadScene("LibraryStandalone");
+        RunSeconds(1);
+        LibraryScenes.Nav.PushScreen("LibraryPage", new Hashtable { { "title", "Page 1" } });
+        RunSeconds(2);
+        Assert.Equal("LibraryBackdrop", Application.loadedLevelName);
+        Assert.Single(Object.FindObjectsOfType<UnityEngine.EventSystems.EventSystem>());
+        Assert.Contains("Page 1", Texts());
+        Assert.DoesNotContain("Standalone", Texts());
+    }
+
+    [Fact]
     public void EachScreenShownIsPostedToTelemetry()
     {
         System.Environment.SetEnvironmentVariable("GAME_TELEMETRY_URL", OnlineServer.Server.Url + "/telemetry/token");
@@ -182,6 +195,65 @@ public class LibraryTests : MenuTest, System.IDisposable
     }
 
     [Fact]
+    public void ALoginWithoutALogoutReadsItsOwnProfileAndALoggedOutOneReadsTheDefault()
+    {
+        var login = LoginInfo.Instance;
+        login.RecordLogin("ann", "t1");
+        login.Profile.Avatar = "Scout";
+        login.SaveProfile();
+        login.RecordLogin("ben", "t2");
+        Assert.Equal("Follower", login.Profile.Avatar);
+        login.SaveProfile();
+        login.RecordLogin("ann", "t1");
+        Assert.Equal("Scout", login.Profile.Avatar);
+
+        login.RecordLogout();
+        Assert.Equal("Follower", login.Profile.Avatar);
+        login.SaveProfile();
+    }
+
+    // Music with two tracks; the stand-in's tracks play until stopped, so a Stop is a track's end.
+    [Fact]
+    public void MusicGoesOnToTheNextTrackAfterAPause()
+    {
+        var go = new GameObject("MusicManager");
+        go.SetActive(false);
+        var music = go.AddComponent<MusicManager>();
+        music.source = go.AddComponent<AudioSource>();
+        music.mixer = new UnityEngine.Audio.AudioMixer();
+        music.musicClips = new[] { new MusicInfo { id = "a", clip = new AudioClip { name = "a" } }, new MusicInfo { id = "b", clip = new AudioClip { name = "b" } } };
+        go.SetActive(true);
+        EngineHost.RunFrames(3);
+        AudioClip track = music.source.clip;
+        music.Pause();
+        EngineHost.RunFrames(3);
+        music.UnPause();
+        EngineHost.RunFrames(3);
+        Assert.Same(track, music.source.clip);
+        music.source.Stop();
+        EngineHost.RunFrames(3);
+        Assert.True(music.source.isPlaying);
+        Assert.NotSame(track, music.source.clip);
+    }
+
+    [Fact]
+    public void AWideImageShowsItsMiddleAtItsOwnShape()
+    {
+        var go = new GameObject("Ad");
+        var fill = go.AddComponent<ImageAspectFill>();
+        fill.rectTransform.sizeDelta = new Vector2(100, 100);
+        foreach (float ratio in new[] { 1.25f, 2f, 0.8f })
+        {
+            fill.texture = new Texture2D((int)(100 * ratio), 100);
+            go.SendMessage("OnRectTransformDimensionsChange");
+            float shown = System.Math.Min(1, 1 / ratio);
+            Assert.Equal(shown, fill.uvRect.width, 4);
+            Assert.Equal((1 - shown) / 2, fill.uvRect.x, 4);
+            Assert.Equal(System.Math.Min(1, ratio), fill.uvRect.height, 4);
+        }
+    }
+
+    [Fact]
     public void ConditionsSwitchObjectsOnAndOffAndChooseTheirParent()
     {
         GameObject Obj(string name) { var go = new GameObject(name); return go; }
@@ -243,7 +315,6 @@ public class LibraryTests : MenuTest, System.IDisposable
 
         helper.CreateCard("Deck");
         helper.CreateCard("Deck");
-        cards.GetScroller("Deck").Refresh();
         helper.MoveCards("Deck", "Hand");
         cards.SetInputMode(browse);
         RunSeconds(2);

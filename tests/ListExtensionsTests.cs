@@ -17,4 +17,16 @@ public class ListExtensionsTests
         Assert.Equal("a", list[0].name);
         Assert.Equal(new[] { 1, 2, 3 }, copy[0].values);
     }
+
+    [Fact]
+    public void TheLastSlotIsTakenWhenItsValueAlsoComesEarlier()
+    {
+        var list = new List<string> { "a", "b", "a" };
+        Assert.Equal("a", list.LastAndRemove());
+        Assert.Equal(new[] { "a", "b" }, list);
+
+        list = new List<string> { "a", "b", "a" };
+        Assert.Equal("a", list.LastAndMakeNull());
+        Assert.Equal(new[] { "a", "b", null }, list);
+    }
 }

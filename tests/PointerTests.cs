@@ -129,6 +129,20 @@ public class PointerTests : EngineTest
     }
 
     [Fact]
+    public void ADragLetGoWhileTheCardsStartMovingStillEnds()
+    {
+        GameObject card = cards[0];
+        var trigger = card.GetComponent<FlexEventTrigger>();
+        trigger.disableDuringAnimation = anim;
+        trigger.OnBeginDrag(Pointer(card));
+        DragTo(card, 5, 5, zone);
+        anim.Add(new SleepAnim(1));
+        trigger.OnEndDrag(Pointer(card, 5, 5));
+        Assert.False(zone.activeSelf || highlight.activeSelf);
+        Assert.Equal(new[] { "picked up", "card0 dropped" }, log);
+    }
+
+    [Fact]
     public void AnAimingDragDrawsArrowsToThePointerOrToTheZoneUnderIt()
     {
         var aim = Part<DragHandler>("aim", d =>
@@ -163,12 +177,16 @@ public class PointerTests : EngineTest
     }
 
     [Fact]
-    public void AHeldPressIsARightClickUnlessReleasedEarlyAndInputWaitsWhileCardsMove()
+    public void AHeldPressIsARightClickAloneUnlessReleasedEarlyAndInputWaitsWhileCardsMove()
     {
         GameObject card = cards[0];
         var trigger = card.GetComponent<FlexEventTrigger>();
         trigger.OnPointerDown(Pointer(card));
         RunSeconds(trigger.LongPressTiming);
+        trigger.OnPointerUp(Pointer(card));
+        trigger.OnPointerClick(new PointerEventData(null) { pointerPress = card, clickCount = 1 });
+        RunSeconds(0.2f);
+        Assert.Same(play, system.CurrentInputMode);
         trigger.OnPointerDown(Pointer(card));
         RunSeconds(trigger.LongPressTiming / 2);
         trigger.OnPointerUp(Pointer(card));

@@ -102,6 +102,31 @@ public class ScrollerTests : EngineTest
     }
 
     [Fact]
+    public void AnAddedCardSlidesIntoItsSlotOverTheGivenTimeAndTheOthersMakeRoom()
+    {
+        var anim = new GameObject("anim").AddComponent<QualeniaAnimController>();
+        var hand = Part<StackScroller>("hand", s => { s.animController.controller = anim; s.startLoc = Marker(0); s.endLoc = Marker(20); s.numLocs = 3; });
+        GameObject[] cards = Cards(3);
+        hand.ResetElements(cards.Take(2).ToArray());
+        cards[2].transform.position = new Vector3(0, 10, 0);
+
+        hand.AddElement(cards[2], 0, 0.2f);
+        RunSeconds(0.1f);
+        Assert.InRange(cards[2].transform.position.y, 1, 9);
+        RunSeconds(0.2f);
+        AssertAt(Vector3.zero, cards[2]);
+        AssertAt(new Vector3(10, 0, 0), cards[0]);
+        AssertAt(new Vector3(20, 0, 0), cards[1]);
+
+        GameObject[] more = Cards(2);
+        var slots = Part<FixedScroller>("slots", s => { s.animController.controller = anim; s.startLocs = new[] { Marker(0, 20), Marker(10, 20) }; });
+        slots.AddElement(more[0], -1, 0.2f);
+        slots.AddElement(more[1], -1, 0.2f);
+        RunSeconds(0.5f);
+        AssertAt(new Vector3(10, 20, 0), more[1]);
+    }
+
+    [Fact]
     public void AGridShowsSomeRowsAndStacksTheRowsAboveAndBelowOutOfView()
     {
         var anim = new GameObject("anim").AddComponent<QualeniaAnimController>();

@@ -104,6 +104,12 @@ public class FlexEventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDow
             return;
         }
 
+        // A press that fired as a long press (a right click) is not also a left click.
+        if (mLongPressFired && eventData.button == PointerEventData.InputButton.Left) {
+            mLongPressFired = false;
+            return;
+        }
+
         // Only single clicks are forwarded; double clicks and later ones are dropped.
         if (eventData.clickCount == 1 && eventData.button == PointerEventData.InputButton.Left) {
             ForEach((IFlexClick x) => {
@@ -130,10 +136,8 @@ public class FlexEventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDow
     }
 
     public void OnEndDrag(PointerEventData eventData) {
-        if (!IsEventsFiring) {
-            return;
-        }
-
+        // End drag is always forwarded, even when events went off during the drag, so a drag
+        // cannot stay stuck; drag handlers ignore the end of a drag they never began.
         ForEach((IFlexDrag x) => {
             x.OnEndDrag(eventData);
         });
@@ -153,8 +157,11 @@ public class FlexEventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDow
     // long press
     [System.NonSerialized]
     private PointerEventData mLongPressEvent;
+    [System.NonSerialized]
+    private bool mLongPressFired;
 
     void StartLongPressRecognize(PointerEventData dat) {
+        mLongPressFired = false;
         // A zero or negative timing turns long press off.
         if (LongPressTiming > 0) {
             mLongPressEvent = dat;
@@ -175,6 +182,7 @@ public class FlexEventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDow
                 yield break;
             }
             if (Time.time >= start + LongPressTiming) {
+                mLongPressFired = true;
                 ForEach((IFlexClick x) => {
                     // The right click is sent even if events were turned off during the wait.
                     x.OnRightClick(mLongPressEvent);

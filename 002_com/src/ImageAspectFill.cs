@@ -26,8 +26,8 @@ public class ImageAspectFill : UnityEngine.UI.RawImage
 
         if (ratio > 1)
         {
-            // Crops sideways, centred: ratio 1.25 gives widthUV 0.75 starting at x 0.125.
-            float widthUV = 2f - ratio;
+            // Crops sideways, centred: ratio 1.25 gives widthUV 0.8 starting at x 0.1.
+            float widthUV = 1f / ratio;
 
             uvRect = new Rect((1f - widthUV) / 2, 0, widthUV, 1);
         }

@@ -55,14 +55,14 @@ public static class ListExtensions
 	{
 		// Last throws InvalidOperationException on an empty list.
 		T result = list.Last();		
-		list.Remove( result );		
+		list.RemoveAt( list.Count - 1 );		
 		return result;
 	}
 
 	public static T LastAndMakeNull<T>(this List<T> list)
 	{
 		T result = list.Last();		
-		int index = list.IndexOf(result);		
+		int index = list.Count - 1;		
         list[index] = default(T);
 		return result;
 	}

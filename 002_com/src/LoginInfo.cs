@@ -63,9 +63,10 @@ public class LoginInfo {
         mUserToken.StringValue = usertoken;
         UnityEngine.PlayerPrefs.Save();
         mLoggedIn = true;
-		// Recreated so the profile pref resolves under the new user's key; the cached
-		// mPlayerProfile is not cleared here.
+		// Recreated so the profile pref resolves under the new user's key; the cached profile is
+		// the previous user's, so it goes.
 		mPlayerProfilePref = new UserPrefString("profile", true);
+		mPlayerProfile = null;
 		UpdateTelemetry ();
 		if (OnLogin != null) {
 			OnLogin ();
@@ -81,8 +82,8 @@ public class LoginInfo {
 		}
 		mUsername.StringValue = null;
         mUserToken.StringValue = null;
-		// After logout this is null, so Profile and SaveProfile throw until the next RecordLogin.
-		mPlayerProfilePref = null;
+		// After logout the profile resolves under the logged-out key, as at a logged-out start.
+		mPlayerProfilePref = new UserPrefString("profile", true);
 		mPlayerProfile = null;
         mLoggedIn = false;
 		UpdateTelemetry ();

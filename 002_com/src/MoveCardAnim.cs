@@ -177,7 +177,8 @@ public class MoveCardAnim : IQualeniaAnim
       m.transitionAnim.Tick ();
       if (m.transitionAnim.IsEnded) {
         m.transitionAnim.End ();
-        m.destScroller.AddElement (m.card, m.destIdx);
+        // The slides here move the other cards, so the scroller's own refresh only snaps.
+        m.destScroller.AddElement (m.card, m.destIdx, 0f);
         // The card is inserted into the destination list and reparented only once its transition
         // has ended.
         m.card.transform.parent = m.destScroller.transform;

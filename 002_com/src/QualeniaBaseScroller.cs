@@ -215,11 +215,10 @@ public class QualeniaBaseScroller : MonoBehaviour {
 			elements.Insert(idx, el);
 		}
 
-		// No Refresh is issued here, so elements keep their current transforms until the next
-		// Refresh.
-		ScrollToVisible(elements.Count - 1);
+		// The new element is scrolled into view and animated into its slot, and the others shift.
+		ScrollToVisible(idx < 0 ? elements.Count - 1 : idx);
 
-		PostRefresh();
+		Refresh(scrollTimeOverride);
 	}
 
 	public void RemoveElement(GameObject el) {

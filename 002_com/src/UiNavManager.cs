@@ -146,9 +146,11 @@ public class UiNavManager : ScriptableObject
         mTopScreen = screen;
         // LoadScreen uses this to tell whether the next move leaves a standalone level.
         mOldTop = TopStack;
-        // If the game started without a push, the stack is seeded with the current scene.
+        // If the game started without a push, the stack is seeded with the current scene, which is
+        // then the top that the next move leaves.
         if(mStack.Count == 0) {
             PushStack(new NavStackItem(Application.loadedLevelName, defaultArgs));
+            mOldTop = TopStack;
         }
         else {
             if(TopStack.args == null) {

@@ -359,6 +359,7 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+        public void StopAllCoroutines() { foreach (Coroutine co in coroutines.ToArray()) co.Stop(); }
 
         public void Invoke(string methodName, float time) =>
             EngineHost.Later(Time.time + time, () => { if (this) EngineHost.Send(this, methodName); });

@@ -90,7 +90,11 @@ namespace com.belvaro
 
     public void PlayOverride(AudioClip inclip, float invol)
     {
-      // When the override clip ends, playback moves on through PlayNext to the regular list.
+      // When the override clip ends, playback moves on through PlayNext to the regular list. The
+      // running track's wait stops first, so only the override's goes on to PlayNext; while paused
+      // it is kept, as the override then changes nothing.
+      if (!mPaused.Value)
+        StopAllCoroutines();
       StartCoroutine(PlayMusic(new MusicInfo() { id = "override", clip = inclip, volume = invol }));
 
     }
@@ -139,7 +143,8 @@ namespace com.belvaro
         // drift before the next track starts.
         yield return new WaitForSeconds(music.clip.length);
       }
-      while (source.isPlaying) yield return null;
+      // A paused track has not ended, so the wait goes on until it is unpaused and ends.
+      while (source.isPlaying || mPaused.Value) yield return null;
       // Each finished track starts the next, which keeps music continuous.
       PlayNext();
     }

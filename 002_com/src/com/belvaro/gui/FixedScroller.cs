@@ -27,6 +27,7 @@ namespace com.belvaro.gui {
 				elements.Add(el);
 			else
 				elements[idx] = el;
+			Refresh(scrollTimeOverride);
 		}
 
 		public override void RemoveElementAt(int idx) {
