@@ -60,7 +60,8 @@ public class BundleLoader : MonoBehaviour
     
             Debug.Log("LoadFromCacheOrDownload " + url);
             // Version is part of the cache key, so changing it forces a fresh download of the same
-            // URL.
+            // URL. A failed try's request is disposed before the retry replaces it.
+            if (mWww != null) mWww.Dispose();
             mWww = WWW.LoadFromCacheOrDownload(url, it.Version);
             // The yield sits outside the try, because C# forbids yield return inside a try block
             // that has a catch.

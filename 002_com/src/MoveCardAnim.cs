@@ -170,6 +170,7 @@ public class MoveCardAnim : IQualeniaAnim
     // Add next card if possible
     if (moves.Count > 0 && Time.time >= mNextMoveTime) {
       AddMoving ();
+      movingChanged = true;
     }
 
     // Tick moving

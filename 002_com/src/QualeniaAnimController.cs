@@ -27,6 +27,10 @@ public class QualeniaAnimController : MonoBehaviour
       mExecutingAnim.Start ();
     }
     catch (System.Exception e) {
+      // A dropped animation's debug object goes too.
+      GameObject debugObj;
+      if (mDebugObjects.TryGetValue(mExecutingAnim, out debugObj)) Destroy(debugObj);
+      mDebugObjects.Remove(mExecutingAnim);
       mExecutingAnim = null;
     mLog.LogWarning ("animation failed to start");
       mLog.LogException (e);
@@ -45,13 +49,17 @@ public class QualeniaAnimController : MonoBehaviour
         GameObject debugObj;
         if (debugAnim && mDebugObjects.TryGetValue(mExecutingAnim, out debugObj)) {
           Destroy(debugObj);
+          mDebugObjects.Remove(mExecutingAnim);
         }
         mExecutingAnim.End ();
         mExecutingAnim = null;
       }
     }
     catch (System.Exception e) {
-      // A throwing Tick or End abandons the animation without calling End.
+      // A throwing Tick or End abandons the animation without calling End; its debug object goes.
+      GameObject debugObj;
+      if (mDebugObjects.TryGetValue(mExecutingAnim, out debugObj)) Destroy(debugObj);
+      mDebugObjects.Remove(mExecutingAnim);
       mExecutingAnim = null;
     mLog.LogWarning ("TickAnim() failed");
       mLog.LogException (e);

@@ -10,6 +10,8 @@ public class QualeniaImageAd : MonoBehaviour {
 
 	public float adFadeTime = 0.5f;
 
+	Sprite mSprite;
+
 	void Start() {
 		adScript = GetComponent<QualeniaAdScript>();
 		// The button starts invisible until ShowAd fades it in.
@@ -24,8 +26,10 @@ public class QualeniaImageAd : MonoBehaviour {
 	}
 
 	public void ShowAd() {
-		// A new sprite is created on every call.
-		adButton.sprite = CreateSprite(adScript.ActiveAd.image);
+		// A new sprite is created on every call, and the one made for the previous call goes.
+		if (mSprite != null) Destroy(mSprite);
+		mSprite = CreateSprite(adScript.ActiveAd.image);
+		adButton.sprite = mSprite;
 
 		DOTween.To(() => adButton.color, x => adButton.color = x, Color.white, adFadeTime).Play();
 	}

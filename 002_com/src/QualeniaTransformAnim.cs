@@ -25,8 +25,8 @@ public class QualeniaTransformAnim : QualeniaAnim {
 			destStruct = new TransformStruct(dest);
 		}
 
-		// If there is no destination and no child, dest is null here and destroying it throws.
-		if (destroyDest) {
+		// With no destination and no child, there is no marker to destroy.
+		if (destroyDest && dest != null) {
         	Destroy(dest.gameObject);
 			dest = null;
 		}

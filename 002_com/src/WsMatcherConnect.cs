@@ -57,6 +57,7 @@ public class WsMatcherConnect : MonoBehaviour
     {
         _reconnectsCounter = 0;
         _connectStartedTime = -1;
+        _cancelConnection = false;
         userToken = LoginInfo.Instance.UserToken;
         userAvatar = LoginInfo.Instance.Profile.Avatar;
         StartConnection();
@@ -92,7 +93,7 @@ public class WsMatcherConnect : MonoBehaviour
 
     /// <summary>
     /// The flag is set before logout so that the disconnect which follows does not reconnect.
-    /// Nothing here clears it again.
+    /// Connect clears it again.
     /// </summary>
     public void CancelMathing()
     {

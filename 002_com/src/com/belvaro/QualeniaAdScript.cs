@@ -102,12 +102,13 @@ namespace com.belvaro
 		Texture2D LoadTexture(byte[] bytes)
 		{
 			// LoadImage resizes this 4x4 placeholder to the real image size. It returns null if
-			// the bytes do not decode.
+			// the bytes do not decode, and the texture is destroyed then.
 			Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
 			if (texture.LoadImage(bytes))
 			{
 				return texture;
 			}
+			Destroy(texture);
 			return null;
 		}
 
