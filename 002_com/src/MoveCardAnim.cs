@@ -170,6 +170,7 @@ public class MoveCardAnim : IQualeniaAnim
     // Add next card if possible
     if (moves.Count > 0 && Time.time >= mNextMoveTime) {
       AddMoving ();
+      movingChanged = true;
     }
 
     // Tick moving
@@ -177,7 +178,8 @@ public class MoveCardAnim : IQualeniaAnim
       m.transitionAnim.Tick ();
       if (m.transitionAnim.IsEnded) {
         m.transitionAnim.End ();
-        m.destScroller.AddElement (m.card, m.destIdx);
+        // The slides here move the other cards, so the scroller's own refresh only snaps.
+        m.destScroller.AddElement (m.card, m.destIdx, 0f);
         // The card is inserted into the destination list and reparented only once its transition
         // has ended.
         m.card.transform.parent = m.destScroller.transform;
