@@ -178,7 +178,13 @@ public static class LibraryScenes
                 Debug.Log("login failed: " + www.text);
                 yield break;
             }
-            var data = Newtonsoft.Json.Linq.JObject.Parse(www.text)["responseData"];
+            var reply = Newtonsoft.Json.Linq.JObject.Parse(www.text);
+            var data = reply["responseData"];
+            if (!(bool)reply["success"])
+            {
+                Debug.Log("login failed: " + data["message"]);
+                yield break;
+            }
             LoginInfo.Instance.RecordLogin((string)data["userName"], (string)data["token"]);
             Debug.Log("logged in as " + LoginInfo.Instance.Username);
         }
