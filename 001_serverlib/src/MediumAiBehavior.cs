@@ -13,8 +13,7 @@ public class MediumAiBehavior: RankingAiBehavior
             {
                 mScript = new ScriptedAi();
                 TextAsset ta = Resources.Load("ai/ai_logic") as TextAsset;
-                string s = ta.text;
-                mScript.LoadFromXml(s);
+                mScript.LoadFromXml(ta.text);
             }
             return mScript;
         }
