@@ -17,8 +17,7 @@ public class HardAiBehavior: AiBehavior
             {
                 mScript = new ScriptedAi();
                 TextAsset ta = UnityEngine.Resources.Load("ai/ai_logic") as TextAsset;
-                string s = ta.text;
-                mScript.LoadFromXml(s);
+                mScript.LoadFromXml(ta.text);
             }
             return mScript;
         }
@@ -37,25 +36,25 @@ public class HardAiBehavior: AiBehavior
                 Debug.Log("========= Computing Initial AI =================");
                 ai.SetupCounts();
                 
-                RankingAiBehavior c = new ControlAiBehavior();
-                c.ai = ai;
-                float controlrank = TotalRank(c);
+                RankingAiBehavior control = new ControlAiBehavior();
+                control.ai = ai;
+                float controlrank = TotalRank(control);
                 
-                RankingAiBehavior sc = new AggroAiBehavior();
-                sc.ai = ai;
-                float aggrorank = TotalRank(sc);
+                RankingAiBehavior aggro = new AggroAiBehavior();
+                aggro.ai = ai;
+                float aggrorank = TotalRank(aggro);
                 
                 Debug.Log("Control="+controlrank + " aggro="+aggrorank);
                 
                 if (controlrank > aggrorank)
                 {
                     Debug.Log("==== Selecting Control ====");
-                    innerBehaviour = c;
+                    innerBehaviour = control;
                 }
                 else 
                 {
                     Debug.Log("==== Selecting Aggro ====");
-                    innerBehaviour = sc;
+                    innerBehaviour = aggro;
                 }
 
             }
