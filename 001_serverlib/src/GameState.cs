@@ -509,14 +509,14 @@ public class GameState {
 
         var levelNode = doc.SelectSingleNode("level");
         int startPlayerIdx = 0;
-        var startNode = GetXmlAttr(levelNode, "startplayer", null);
-        if ("random".Equals(startNode)) {
+        var startPlayer = GetXmlAttr(levelNode, "startplayer", null);
+        if ("random".Equals(startPlayer)) {
             if (UnityEngine.Random.Range(0, 2) == 0) {
                 startPlayerIdx = 1;
             }
-        } else if ("player".Equals(startNode)) {
+        } else if ("player".Equals(startPlayer)) {
             startPlayerIdx = 0;
-        } else if ("ai".Equals(startNode)) {
+        } else if ("ai".Equals(startPlayer)) {
             startPlayerIdx = 1;
         }
         Debug.Log("Randomizing start player idx=" + startPlayerIdx);
@@ -631,11 +631,11 @@ public class GameState {
 		}
 	}
 
-    private void DealGambitsToPlayer(List<GameCardDef> g, GamePlayer pl, int qty) {
+    private void DealGambitsToPlayer(List<GameCardDef> gambits, GamePlayer pl, int qty) {
         for (int i = 0; i < qty; i++) {
-            var c = g[0];
+            var c = gambits[0];
             CreateCards(pl, pl.mPermanents, 1, c.name, CardLoc.Base);
-            g.RemoveAt(0);
+            gambits.RemoveAt(0);
         }
     }
 
@@ -982,10 +982,10 @@ public class GameState {
             }
             if (!outposts) {
 				if (currentPlayer.combat == 1) {
-					int ecount = otherPlayer.EveryCardInPlay((gc) => { 
+					int shieldCount = otherPlayer.EveryCardInPlay((gc) => { 
 						return gc.def.name == "Energy Shield";	
 					});
-					if (ecount == 0) {
+					if (shieldCount == 0) {
 	               		return "You have unspent combat";
 					}
 				} else {
@@ -1455,10 +1455,10 @@ public class GameState {
 		}
     }
     
-    private void ProcessAbilityWithInputs(CardAbility ab, GameCard c, string ctxmode, Dictionary<CardAbility, List<CardAbilityInput>> inputs) {
+    private void ProcessAbilityWithInputs(CardAbility ab, GameCard c, string src, Dictionary<CardAbility, List<CardAbilityInput>> inputs) {
         var ctx = new GameContext {
             card = c,
-            source = ctxmode,
+            source = src,
             ability = ab,
         };
 
@@ -1534,7 +1534,7 @@ public class GameState {
             ProcessAbilityWithInputs(gc.def.scrapAbility, gc, "scrap", inputs);
         }
         var prevloc = gc.loc;
-		var prevo = gc.owner;
+		var prevOwner = gc.owner;
         // The campaign may replace gc through the ref argument or keep the card in play; only when
         // it returns false is the card taken out of its current location.
         if (!mCampaignSetting.ScrapCard(this, ref gc)) {
@@ -1543,7 +1543,7 @@ public class GameState {
 		// When the campaign hands the card to the other player, the previous location is rewritten
 		// to the other player's hand or discard so the screen and remote side animate from the
 		// right pile.
-		if (gc.owner != prevo) {
+		if (gc.owner != prevOwner) {
 			if (prevloc == CardLoc.Hand) {
 				prevloc = CardLoc.OtherPlayerHand;
 			} else if (prevloc == CardLoc.Discard) {
