@@ -205,17 +205,17 @@ public class OnlineInfoManager : MonoBehaviour {
     /// Removing from a list during foreach invalidates the enumerator, so one finished request is
     /// removed per pass and the scan restarts until a pass finds none done.
     /// </summary>
-    private void ProcessWwws(List<WwwPlus> l) {
+    private void ProcessWwws(List<WwwPlus> queue) {
         for (;;) {
             bool retry = false;
-            foreach (WwwPlus www in l) {
+            foreach (WwwPlus www in queue) {
                 www.PeriodicUpdate();
                 if (www.isDone) {
                     // Failed requests are dropped without running their completion delegate.
                     if (!www.isError && www.OnCompleteDelegate != null) {
                         www.OnCompleteDelegate.Invoke();
                     }
-                    l.Remove(www);
+                    queue.Remove(www);
                     retry = true;
                     break;
                 }
@@ -349,16 +349,14 @@ public class OnlineInfoManager : MonoBehaviour {
     public WWW GetConvertTokenWWW(string oldToken) {
         WWWForm form = new WWWForm();
         form.AddField("oldToken", oldToken);
-        WWW www = new WWW(string.Format("{0}/Account/ConvertToken", NEWSERV_CONNECT_STRING), form);
-        return www;
+        return new WWW(string.Format("{0}/Account/ConvertToken", NEWSERV_CONNECT_STRING), form);
     }
 
     public WWW GetChangeAvatarWww(string name) {
         WWWForm form = new WWWForm();
         form.AddField("token", Instance.Token);
         form.AddField("avatar_name", name);
-        WWW www = new WWW(string.Format("{0}/games/choose_avatar", CONNECT_STRING), form);
-        return www;
+        return new WWW(string.Format("{0}/games/choose_avatar", CONNECT_STRING), form);
     }
 
     public WWW GetFetchGameInfoWww(int gameid) {
@@ -377,22 +375,19 @@ public class OnlineInfoManager : MonoBehaviour {
         WWWForm form = new WWWForm();
         form.AddField("username", login);
         form.AddField("password", pwd);
-        WWW www = new WWW(string.Format("{0}/Account/Login", NEWSERV_CONNECT_STRING), form);
-        return www;
+        return new WWW(string.Format("{0}/Account/Login", NEWSERV_CONNECT_STRING), form);
     }
 
     public WWW getResetPasswordWww(string login) {
         WWWForm form = new WWWForm();
         form.AddField("login", login);
-        WWW www = new WWW(string.Format("{0}/reset_password", CONNECT_STRING), form);
-        return www;
+        return new WWW(string.Format("{0}/reset_password", CONNECT_STRING), form);
     }
     public WWW getChangePasswordWww(string pwd) {
         WWWForm form = new WWWForm();
         form.AddField("token", Instance.Token);
         form.AddField("pwd", pwd);        
-        WWW www = new WWW(string.Format("{0}/change_password", CONNECT_STRING), form);
-        return www;
+        return new WWW(string.Format("{0}/change_password", CONNECT_STRING), form);
     }
 
     public WWW getCheckPurchaseWww(string method, string code) {
@@ -497,8 +492,7 @@ public class OnlineInfoManager : MonoBehaviour {
         headers["Auth"] = SecondaryToken;
         var url = string.Format("{0}/Notification/RegisterUser", NEWSERV_CONNECT_STRING);
 
-        var www = new WWW(url, form.data, headers);
-        return www;
+        return new WWW(url, form.data, headers);
     }
 
     public WWW GetListGamesWww() {
@@ -546,8 +540,7 @@ public class OnlineInfoManager : MonoBehaviour {
     public WWW FetchSyncData() {
         Debug.Log("Fetching data");
 
-        WWW www = new WWW(CONNECT_STRING + "/load_singledat?token=" + Instance.Token);
-        return www;
+        return new WWW(CONNECT_STRING + "/load_singledat?token=" + Instance.Token);
     }
 
     public WWW PushSyncedData(string data) {
@@ -556,8 +549,7 @@ public class OnlineInfoManager : MonoBehaviour {
         form.AddField("token", Instance.Token);
         form.AddField("dat", data);
 
-        WWW www = new WWW(CONNECT_STRING + "/save_singledat", form);
-        return www;
+        return new WWW(CONNECT_STRING + "/save_singledat", form);
     }
 
     /// <summary>
