@@ -11,11 +11,11 @@ public class OnlineGameInfo
 	/// <summary>
 	/// Stores the values as given, with no checks.
 	/// </summary>
-	public OnlineGameInfo (int gameid, OnlineGameTurnTime tt, string local, SelectedExpansions exp)
+	public OnlineGameInfo (int gameId, OnlineGameTurnTime turnTime, string localPlayer, SelectedExpansions expansions)
 	{
-		this.gameId = gameid;
-		this.turnTime = tt;
-		this.localPlayer = local;
-		this.expansions = exp;
+		this.gameId = gameId;
+		this.turnTime = turnTime;
+		this.localPlayer = localPlayer;
+		this.expansions = expansions;
 	}
 }
