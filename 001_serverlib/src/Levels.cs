@@ -53,9 +53,7 @@ public class LevelManager
 	/// </summary>
 	public int GetOwnedGambitCount(string gambitName)
 	{
-		int qty = 0;
-		qty += DataManager.Instance.GetData( gambitName, 0 );
-		return qty;
+		return DataManager.Instance.GetData( gambitName, 0 );
 	}
     
 	public void EarnGambit(string cardName, int addition)
