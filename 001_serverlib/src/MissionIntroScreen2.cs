@@ -369,8 +369,7 @@ public class MissionIntroScreen2 : StartMenuScreen {
     }
 
     private void SelectMissionLevel(string istr) {
-        int i = Convert.ToInt32(istr);
-        mSelLevelIdx = i;
+        mSelLevelIdx = Convert.ToInt32(istr);
         string level = mLevels[mSelLevelIdx].level;
         bool accessible = IsLevelAccessible(mSelLevelIdx);
         LoadMissionLevel(level, accessible);
@@ -411,7 +410,7 @@ public class MissionIntroScreen2 : StartMenuScreen {
         mMissionButtons = new GameObject[mLevels.Length];
         int selectedLevel = -1;
         for(int i = 0; i < mLevels.Length; ++i) {
-            GameObject btn = Instantiate(missionButtonPrefab) as GameObject;
+            GameObject btn = Instantiate(missionButtonPrefab);
             btn.transform.parent = missionButtonRow.gameObject.transform;
             if (DataManager.Instance.HasData (mLevels [i].level + "_achievement")) {
                 btn.GetComponent<MissionButtonScript>().SetStars(DataManager.Instance.GetData<int>(mLevels[i].level + "_achievement"));
