@@ -4,7 +4,7 @@
 public delegate float GameCardRatingDelegate( GameCard gc );
 public delegate bool cardSelector( GameCard gc );
 public delegate bool GameCardFilterDelegate( GameCard gc );
-public delegate float ObjectRatingDelegate( object gc );
+public delegate float ObjectRatingDelegate( object obj );
 
 public delegate void DelegateAnimEmptyHandler();
 public delegate void DelegateAnimHandler( object data );
