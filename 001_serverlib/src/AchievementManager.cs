@@ -314,13 +314,12 @@ public class CardDiffInDeckTracker : CardInDeckTracker
 		{
 			// With several factions, the smallest difference wins. For example, differences of 2
 			// and -1 give -1.
-			var minFac = System.Linq.Enumerable.Min(factions, f =>
+			return System.Linq.Enumerable.Min(factions, f =>
 			{
 				var myCount = game.localPlayer.TotalDeck.FindAll(c => f.Equals(c.def.faction)).Count;
 				var theirCount = game.remotePlayer.TotalDeck.FindAll(c => f.Equals(c.def.faction)).Count;
 				return myCount - theirCount;
 			});
-			return minFac;
 		}
 		else if (!string.IsNullOrEmpty(cost))
 		{

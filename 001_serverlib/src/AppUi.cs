@@ -476,8 +476,7 @@ public class AppUi : MonoBehaviour, IAppUi
 
    SaveTransform saveLoc(string locname)
    {
-      SaveTransform tr = SaveTransform.SaveLoc(this, locname);
-      return tr;
+      return SaveTransform.SaveLoc(this, locname);
    }
 
    void InitLocations()
@@ -1587,23 +1586,20 @@ public class AppUi : MonoBehaviour, IAppUi
    SaveTransform GetDiscardTransform(GamePlayer player, int idx)
    {
       // Discard cards stack 0.025 units apart, so index 4 sits 0.1 above the base.
-      SaveTransform tr = mDiscardLocs[player == game.localPlayer ? 0 : 1].OffsetY(.025f*idx);
-      return tr;
+      return mDiscardLocs[player == game.localPlayer ? 0 : 1].OffsetY(.025f*idx);
    }
 
    public SaveTransform GetDiscardTopTransform(GamePlayer player)
    {
       // This is one slot above the next free discard height.
       int idx = player.discard.Count + 1;
-      SaveTransform tr = mDiscardLocs[player == game.localPlayer ? 0 : 1].OffsetY(.025f*idx);
-      return tr;
+      return mDiscardLocs[player == game.localPlayer ? 0 : 1].OffsetY(.025f*idx);
    }
 
    SaveTransform GetDeckTransform(GamePlayer player, int idx)
    {
       // Deck cards stack 0.005 units apart, so a deck of 20 reaches 0.1.
-      SaveTransform tr = mDeckLocs[player == game.localPlayer ? 0 : 1].OffsetY(.005f*idx);
-      return tr;
+      return mDeckLocs[player == game.localPlayer ? 0 : 1].OffsetY(.005f*idx);
    }
 
    SaveTransform GetExplorerTransform(int idx)
@@ -1613,8 +1609,7 @@ public class AppUi : MonoBehaviour, IAppUi
 
    SaveTransform GetOppDiscardTransform(int idx)
    {
-      SaveTransform tr = mMainDeckLoc;
-      return tr;
+      return mMainDeckLoc;
    }
 
    void DestroyGameObjects(List<GameCard> cards)

@@ -14,8 +14,7 @@ public class CardAbility
     /// </summary>
     public virtual CardAbility Clone()
     {
-        var c =(CardAbility)MemberwiseClone();
-        return c;
+        return (CardAbility)MemberwiseClone();
     }
 
     public virtual void Process(GameContext ctx)
