@@ -7,12 +7,12 @@ public class AdScriptHandler : MonoBehaviour
   public void ShowAd(AdData ad)
   {
     adButton.texture = ad.image;
-    Tweener tweener = HOTween.To(adButton, FadeInTime, "GuiColor", Color.white);
+    HOTween.To(adButton, FadeInTime, "GuiColor", Color.white);
   }
 
   public void HideAd()
   {
-    Tweener tweener = HOTween.To(adButton, FadeOutTime, "GuiColor", Color.clear);
+    HOTween.To(adButton, FadeOutTime, "GuiColor", Color.clear);
   }
 
   private PackageNames ParsePackage(string s)

@@ -559,17 +559,17 @@ public class AppUi : MonoBehaviour, IAppUi
       }
       else if(cmd == "ct")	
       {
-         GameCard gc = game.CreateCard(null, -1, game.mainDeck, arg, CardLoc.MainDeck);
+         game.CreateCard(null, -1, game.mainDeck, arg, CardLoc.MainDeck);
       }
       else if(cmd == "createbase")
       {
          game.ShowMessage("Adding " + arg, null);
-         GameCard gc = game.CreateCardIntoGame(arg, game.currentPlayer, game.currentPlayer.mPermanents, CardLoc.Base);
+         game.CreateCardIntoGame(arg, game.currentPlayer, game.currentPlayer.mPermanents, CardLoc.Base);
       }
       else if(cmd == "createplayed")
       {
          game.ShowMessage("Adding " + arg, null);
-         GameCard gc = game.CreateCardIntoGame(arg, game.currentPlayer, game.currentPlayer.played, CardLoc.Played);
+         game.CreateCardIntoGame(arg, game.currentPlayer, game.currentPlayer.played, CardLoc.Played);
       }
       else if(cmd == "status")
       {
@@ -1715,7 +1715,7 @@ public class AppUi : MonoBehaviour, IAppUi
             // tween card to hover position
             if(mInputCardPreinputsRequired[0].Ability.GoHoverPosition)
             {
-               var tw = mHoverLoc.CreateTweener(CardScript.Get(gc).gameObject, 0.25f);
+               mHoverLoc.CreateTweener(CardScript.Get(gc).gameObject, 0.25f);
             }
             else
             {
