@@ -1643,7 +1643,7 @@ public class AppUi : MonoBehaviour, IAppUi
 
    public GameObject CreateCardGameObject(GameCard c, SaveTransform tr)
    {
-      GameObject cardObj = Instantiate(cardFab) as GameObject;
+      GameObject cardObj = Instantiate(cardFab);
       cardObj.transform.parent = this.transform;
       SetLayerDeep(cardObj, 0);
       // This tag lets a full UI reset find and destroy every card object.
