@@ -146,13 +146,12 @@ public class AppUi : MonoBehaviour, IAppUi
          }
          else
          {
-            int loosediff = pl.authority - old;
-            string name2 = string.Format ("Attacked {0} for {1} (New Authority:{2})", pl.name, -loosediff, pl.authority);
-            GameLogScript.LogEntry(name2);
+            int authorityDiff = pl.authority - old;
+            GameLogScript.LogEntry(string.Format ("Attacked {0} for {1} (New Authority:{2})", pl.name, -authorityDiff, pl.authority));
             // A loss of 10 or more authority gets the big detonation, a camera shake and larger
             // text. For example, going from 50 to 38 is a loss of 12, which shows "-12 Authority"
             // at 1.5 times the size.
-            if(loosediff <= -10)
+            if(authorityDiff <= -10)
             {
                // Each loss has its own nested sequence with no interval, so the effect and the
                // flash text play together.
@@ -166,7 +165,7 @@ public class AppUi : MonoBehaviour, IAppUi
                       }));
                AddAnim(new ScoreFlashAnim(
                   defFlash, cl.gameObject,
-                  loosediff + " Authority",
+                  authorityDiff + " Authority",
                   cardMsgGuiStyle (Color.red, 1.5f)));
                CommitAnim();
             }
@@ -181,7 +180,7 @@ public class AppUi : MonoBehaviour, IAppUi
                       }));
                AddAnim(new ScoreFlashAnim(
                   defFlash, cl.gameObject,
-                  loosediff + " Authority",
+                  authorityDiff + " Authority",
                   cardMsgGuiStyle (Color.red)));
                CommitAnim();
             }
@@ -688,9 +687,9 @@ public class AppUi : MonoBehaviour, IAppUi
       else if(cmd == "rank")
       {
          GameAI ai = (GameAI)FindObjectOfType(typeof(GameAI));
-         GameCard oc = game.CreateCard(null, -1, null, arg, CardLoc.CenterRow);
-         float rating = (ai.behavior as RankingAiBehavior).BuyCardRating(oc);
-         Debug.Log("Rating for " + oc.def.name + " = " + rating);
+         GameCard card = game.CreateCard(null, -1, null, arg, CardLoc.CenterRow);
+         float rating = (ai.behavior as RankingAiBehavior).BuyCardRating(card);
+         Debug.Log("Rating for " + card.def.name + " = " + rating);
       }
       else if(cmd == "test_draw")
       {
@@ -1150,20 +1149,20 @@ public class AppUi : MonoBehaviour, IAppUi
 
    GUIStyle cardMsgGuiStyle(Color acolor)
    {
-      GUIStyle ss = new GUIStyle(cardMsgStyle);
-      ss.normal.textColor = acolor;
+      GUIStyle style = new GUIStyle(cardMsgStyle);
+      style.normal.textColor = acolor;
       // The font size scales with the screen scale. The second overload multiplies by an extra
       // factor as well.
-      ss.fontSize = (int)((float)ss.fontSize * GuiSetup.Scale());
-      return ss;
+      style.fontSize = (int)((float)style.fontSize * GuiSetup.Scale());
+      return style;
    }
 
    GUIStyle cardMsgGuiStyle(Color acolor, float sizemul)
    {
-      GUIStyle ss = new GUIStyle(cardMsgStyle);
-      ss.normal.textColor = acolor;
-      ss.fontSize = (int)((float)ss.fontSize * sizemul * GuiSetup.Scale());
-      return ss;
+      GUIStyle style = new GUIStyle(cardMsgStyle);
+      style.normal.textColor = acolor;
+      style.fontSize = (int)((float)style.fontSize * sizemul * GuiSetup.Scale());
+      return style;
    }
 
    void SetTradeCounter(int trade)
@@ -1174,11 +1173,11 @@ public class AppUi : MonoBehaviour, IAppUi
                               }));
    }
 
-   void SetCombatCounter(int v)
+   void SetCombatCounter(int combat)
    {
       AddAnim(new DelegateAnim( () => 
                                {
-                               combatCounter.text = v.ToString();
+                               combatCounter.text = combat.ToString();
                                }));
    }	
 
@@ -1488,9 +1487,9 @@ public class AppUi : MonoBehaviour, IAppUi
          List<Texture2D> textureList = new List<Texture2D>();
          for(int i = 0; i < textures.Length; ++i)
          {
-            var text = BundleManager.Instance.LoadAsset<Texture2D>("menu", textures[i]);
-            if(text != null)
-               textureList.Add(text);
+            var texture = BundleManager.Instance.LoadAsset<Texture2D>("menu", textures[i]);
+            if(texture != null)
+               textureList.Add(texture);
          }
          if(textureList.Count == choices.Length)
          {
@@ -1563,9 +1562,9 @@ public class AppUi : MonoBehaviour, IAppUi
 
    public void ShowMessage(string title)
    {
-      GUIStyle ss = new GUIStyle(msgStyle);
-      ss.fontSize = (int)((float)ss.fontSize * GuiSetup.Scale());
-      AddAnim(new DelegateAnim(() => { msgFlash.PushLocal(title, ss); }));
+      GUIStyle style = new GUIStyle(msgStyle);
+      style.fontSize = (int)((float)style.fontSize * GuiSetup.Scale());
+      AddAnim(new DelegateAnim(() => { msgFlash.PushLocal(title, style); }));
    }
 
    public void ShowMessage(string title, GameContext ctx)
