@@ -346,10 +346,10 @@ public class DiffFactionInDeckTracker : ValueTracker
 	protected override int GetTrackedValue(GameState game)
 	{
 		List<string> differentFactions = new List<string>();
-		game.localPlayer.TotalDeck.ForEach(delegate(GameCard obj) {
+		game.localPlayer.TotalDeck.ForEach(delegate(GameCard card) {
 			// Unaligned and Gambit cards never count as a faction.
-			if (!differentFactions.Contains(obj.def.faction) && obj.def.faction != "Unaligned" && obj.def.faction != "Gambit")
-				differentFactions.Add(obj.def.faction);
+			if (!differentFactions.Contains(card.def.faction) && card.def.faction != "Unaligned" && card.def.faction != "Gambit")
+				differentFactions.Add(card.def.faction);
 		});
 		return differentFactions.Count;
 	}
@@ -466,9 +466,9 @@ public class ScrapDifFactionsTracker : ValueTracker
 	{
 		List<string> factions = new List<string>();
 		// Unlike DiffFactionInDeckTracker, Unaligned and Gambit cards count as factions here.
-		game.scrapedCards.ForEach(delegate(GameCard obj){
-			if (!factions.Contains(obj.def.faction))
-				factions.Add(obj.def.faction);
+		game.scrapedCards.ForEach(delegate(GameCard card){
+			if (!factions.Contains(card.def.faction))
+				factions.Add(card.def.faction);
 		});
 		return factions.Count;
 	}
@@ -521,15 +521,15 @@ public class Achievements
 				// The element name is capitalised and suffixed to find the tracker, so <turn
 				// lessthan="5"/> becomes TurnTracker. The class must exist with a parameterless
 				// constructor, or Type.GetType returns null and parsing throws.
-				string t = char.ToUpper(reqNode.Name[0]) + reqNode.Name.Substring(1) + "Tracker";
-				Type type = Type.GetType(t);
+				string typeName = char.ToUpper(reqNode.Name[0]) + reqNode.Name.Substring(1) + "Tracker";
+				Type type = Type.GetType(typeName);
 
 				if (type == null)
-					throw new UnityException("Unable to find " + t);
+					throw new UnityException("Unable to find " + typeName);
 
-				var obj = (Activator.CreateInstance(type) as AchievementTracker);
-				obj.Parse(reqNode);
-				ad.trackers.Add(obj);
+				var tracker = (Activator.CreateInstance(type) as AchievementTracker);
+				tracker.Parse(reqNode);
+				ad.trackers.Add(tracker);
 			}
 			achievementDatas.Add(ad);
 		}
@@ -588,8 +588,8 @@ public class Achievements
 			}
 			else
 			{
-				int achieve = DataManager.Instance.GetData<int>(game.LevelStr + "_achievement");
-				if (achievementReached > achieve)
+				int storedAchievement = DataManager.Instance.GetData<int>(game.LevelStr + "_achievement");
+				if (achievementReached > storedAchievement)
 				{
 					DataManager.Instance.SetData(game.LevelStr + "_achievement", achievementReached);
 				}
