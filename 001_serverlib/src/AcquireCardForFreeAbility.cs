@@ -6,9 +6,9 @@ public class AcquireCardForFreeAbility : CardAbility
 {
     public int mMaxCost;
 
-    public AcquireCardForFreeAbility(int max)
+    public AcquireCardForFreeAbility(int maxCost)
     {
-        mMaxCost = max;
+        mMaxCost = maxCost;
     }
 
     public override string GetDescription()

@@ -82,7 +82,7 @@ public class BattleboardCampaignHandler : BattleBoardEventHandler {
 
 	}
 
-	public void RepresentEarnedCard(LevelReward reward) {
+	public void ShowEarnedCard(LevelReward reward) {
 		EndGameScreen s = GameObject.FindObjectOfType<EndGameScreen>();
 		s.SetWonCard(reward.RewardedCardName, reward.count);
 		s.gameObject.SetActive(true);
@@ -100,7 +100,7 @@ public class BattleboardCampaignHandler : BattleBoardEventHandler {
 		var p = GameObject.FindObjectOfType<AchievementPanel>();
 		p.Show(points, true, () => {
 			if (reward != null) {
-				RepresentEarnedCard(reward);
+				ShowEarnedCard(reward);
 			} else {
 				ui.BackToMainMenu();
 			}

@@ -36,12 +36,12 @@ public class CampaignC6M1 : CampaignSetter
 				break;
 			else
 			{
-				string n = extra[i % extra.Length];
-				GameCard gc = owner.CreateCard(null, -1, null, n, CardLoc.MainDeck);
+				string cardName = extra[i % extra.Length];
+				GameCard gc = owner.CreateCard(null, -1, null, cardName, CardLoc.MainDeck);
 				// Inserting at Count minus idx places extras counting from the end, cycling
 				// through the eight names.
 				deck.Insert(deck.Count - idx, gc);
-				Debug.Log("Insert " + idx + " n=" + n);
+				Debug.Log("Insert " + idx + " n=" + cardName);
 			}
 		}
 	}

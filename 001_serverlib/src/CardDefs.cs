@@ -426,7 +426,7 @@ public class CardDefs
 		// AddFactionAbility with the same faction string, so the card's faction comes from what
 		// the player picks.
 		List<ChoiceItem> list = new List<ChoiceItem>();
-		string[] tr = new string[] 
+		string[] mainFactions = new string[] 
 		{ 
 			ASFaction.Federation, 
 			ASFaction.StarEmpire, 
@@ -435,14 +435,14 @@ public class CardDefs
 		};
 		// The faction is passed as a constructor argument, so each ChoiceItem keeps its own string
 		// from this pass of the loop.
-		foreach( string faction in tr)
+		foreach( string faction in mainFactions)
 		{
 			list.Add( new ChoiceItem( faction, new SeqAbility(
 				new AddCombatAbility(5),
 				new AddFactionAbility(faction)
 			)));
 		}
-		// ToArray fixes the choices in the order of tr, which is the order they are offered.
+		// ToArray fixes the choices in the order of mainFactions, the order they are offered.
 		def.playAbility = new ChoiceAbility( "Select a faction", list.ToArray());
 		def.IsGambitExpansionCard = true;
 		AddCardDef(def);
