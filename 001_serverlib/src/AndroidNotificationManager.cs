@@ -106,7 +106,7 @@ class AndroidNotificationManager : INotificationManager {
 		WwwPlus www = new WwwPlus(OnlineInfoManager.CONNECT_STRING + "/register_android_device", form);
 		yield return OnlineInfoManager.Instance.StartCoroutine(www.RunCoroutine());
 	
-		// Saved after the request finishes, and the shown code does not check the result first.
+		// Saved after the request finishes, without checking its result first.
 		PlayerPrefs.SetString("android_device_token", deviceToken);
 		PlayerPrefs.Save();
 	}	
