@@ -348,7 +348,7 @@ public class DiffFactionInDeckTracker : ValueTracker
 		List<string> differentFactions = new List<string>();
 		game.localPlayer.TotalDeck.ForEach(delegate(GameCard card) {
 			// Unaligned and Gambit cards never count as a faction.
-			if (!differentFactions.Contains(card.def.faction) && card.def.faction != "Unaligned" && card.def.faction != "Gambit")
+			if (!differentFactions.Contains(card.def.faction) && card.def.faction != ASFaction.Unaligned && card.def.faction != ASFaction.Gambit)
 				differentFactions.Add(card.def.faction);
 		});
 		return differentFactions.Count;

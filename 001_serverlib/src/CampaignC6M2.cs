@@ -13,7 +13,7 @@ public class CampaignC6M2 : CampaignSetter
 		base.SetupCardDefs();
 		foreach (var def in CardDefs.Instance.cardDefs.Values)
 		{
-			if (def.faction == "Federation" || def.faction == "Star Empire")
+			if (def.faction == ASFaction.Federation || def.faction == ASFaction.StarEmpire)
 				def.tradeCost = Math.Max(1, def.tradeCost - 1);
 		}
 	}

@@ -13,7 +13,7 @@ public class CampaignC6M3 : CampaignSetter
 		base.SetupCardDefs();
 		foreach (var def in CardDefs.Instance.cardDefs.Values)
 		{
-			if (def.faction == "Federation" && def.cardType == CardType.Ship)
+			if (def.faction == ASFaction.Federation && def.cardType == CardType.Ship)
 				def.tradeCost = Math.Max(1, def.tradeCost - 2);
 		}
 	}

@@ -11,7 +11,7 @@ public class CampaignC7M1  : CampaignSetter
 		// Blob cards cost 1 less, floored at 1.
 		foreach (var def in CardDefs.Instance.cardDefs.Values)
 		{
-			if (def.faction == "Blob")
+			if (def.faction == ASFaction.Blob)
 				def.tradeCost = Math.Max(1, def.tradeCost - 1);
 		}
 	}
