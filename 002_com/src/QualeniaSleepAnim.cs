@@ -8,8 +8,7 @@ public class QualeniaSleepAnim : QualeniaAnim {
    /// affect only steps created afterwards.
    /// </summary>
    public override IQualeniaAnim CreateAnim() {
-        var sa = new SleepAnim(duration);
-        return sa;
+        return new SleepAnim(duration);
     }
 
 }

@@ -42,8 +42,7 @@ public class QualeniaTransformAnim : QualeniaAnim {
        if (!String.IsNullOrEmpty(targetParameter)) {
            this.target = GetObjectParameter(targetParameter);
        }
-        var da = new TransformAnim(target, destStruct, duration);
-        return da;
+        return new TransformAnim(target, destStruct, duration);
     }
 
 }

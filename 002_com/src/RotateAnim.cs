@@ -74,7 +74,6 @@ public class QualeniaRotateAnim : QualeniaAnim
     if (!String.IsNullOrEmpty (targetParameter)) {
       target = GetObjectParameter (targetParameter);
     }
-    var c = new RotateAnim (target, Quaternion.Euler (targetRotation), duration);
-    return c;
+    return new RotateAnim (target, Quaternion.Euler (targetRotation), duration);
   }
 }

@@ -12,7 +12,6 @@ public class WWWGenerator
 
 	public WWW CreateWWW()
 	{
-		WWW retwww = new WWW(url, data, headers);
-		return retwww;
+		return new WWW(url, data, headers);
 	}
 }

@@ -45,9 +45,7 @@ namespace Qualenia.Object
                 throw new ArgumentException("Unable to find type " + typename);
             
             // Create an instance of the object
-		    object componentObj = Activator.CreateInstance(type); 
-		    
-            return componentObj;
+            return Activator.CreateInstance(type);
 	    }
 	    
 	    public static T CreateFromString<T>(string typename)
@@ -124,8 +122,7 @@ namespace Qualenia.Object
 			    // Rewinding to the start is required, because after Write the position is at the
 			    // end and the formatter would read nothing.
 			    memStream.Seek(0, SeekOrigin.Begin);
-			    var obj = binForm.Deserialize(memStream);
-			    return obj;
+			    return binForm.Deserialize(memStream);
 		    }
 	    }
     }

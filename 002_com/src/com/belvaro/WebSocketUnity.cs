@@ -248,9 +248,7 @@ namespace com.belvaro
         static readonly DateTime Epoch = DateTime.UtcNow;
         float RealTime {
             get {
-                var time = Epoch;
-                var nowTime = DateTime.UtcNow;
-                return (float)(nowTime - time).TotalSeconds;
+                return (float)(DateTime.UtcNow - Epoch).TotalSeconds;
             }
         }
 
