@@ -4,7 +4,7 @@ namespace com.belvaro {
 	/// name/value pairs.
 	/// </summary>
 	public interface ITelemetry {
-		void SetProp(string key, string v);
+		void SetProp(string key, string value);
 		void Submit(string eventname, params object[] parms);
 	}
 }

@@ -83,9 +83,9 @@ namespace com.belvaro
 			get { return Application.persistentDataPath + "/ads.xml"; }
 		}
 
-		void SaveAdFile(string textww)
+		void SaveAdFile(string text)
 		{
-			System.IO.File.WriteAllText(AdFileName, textww);
+			System.IO.File.WriteAllText(AdFileName, text);
 		}
 
 		void Start()

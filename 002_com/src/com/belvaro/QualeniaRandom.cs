@@ -14,9 +14,9 @@ namespace com.belvaro
       this.Seed = (int) System.DateTime.Now.Ticks;
     }
 
-    public QualeniaRandom(int v)
+    public QualeniaRandom(int seed)
     {
-      this.Seed = v;
+      this.Seed = seed;
     }
 
     public int Seed { get; set; }

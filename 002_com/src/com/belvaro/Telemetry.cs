@@ -15,7 +15,7 @@ namespace com.belvaro {
 	}
 
 	public class NullTelemetry : ITelemetry {
-		public void SetProp(string key, string v) {}
+		public void SetProp(string key, string value) {}
 		public void Submit(string eventname, params object[] parms) {}
 	}
 
@@ -121,8 +121,8 @@ namespace com.belvaro {
 			}
 		}
 
-		public void SetProp(string key,string v) {
-			mProps [key] = v;
+		public void SetProp(string key,string value) {
+			mProps [key] = value;
 		}
 
 		public void Awake() {
@@ -134,8 +134,8 @@ namespace com.belvaro {
 			mProps.Add ("OS", SystemInfo.operatingSystem);
 			mProps.Add ("Device", SystemInfo.deviceModel);
 
-			foreach (var v in StaticProps) {
-				mProps.Add (v.Key, v.Value);
+			foreach (var prop in StaticProps) {
+				mProps.Add (prop.Key, prop.Value);
 			}
 			mSendUrl = PlayerPrefs.GetString (PrefPrefix + ".sendurl");
 			mAuth = PlayerPrefs.GetString (PrefPrefix + ".auth");
@@ -171,15 +171,15 @@ namespace com.belvaro {
 				// and floats stay numeric, everything else becomes a string.
 				for (int i = 0; i < parms.Length/2; i++) {
 					var key = parms [i*2].ToString ();
-					var v = parms [i*2 + 1];
-					if (v == null) {
+					var value = parms [i*2 + 1];
+					if (value == null) {
 						jo.Add (key, null);
-					} else if (v is double) {
-						jo.Add (key, Convert.ToDouble (v));
-					} else if (v is float) {
-						jo.Add (key, Convert.ToSingle (v));
+					} else if (value is double) {
+						jo.Add (key, Convert.ToDouble (value));
+					} else if (value is float) {
+						jo.Add (key, Convert.ToSingle (value));
 					} else {
-						jo.Add (key, v.ToString ());
+						jo.Add (key, value.ToString ());
 					}
 				}
 

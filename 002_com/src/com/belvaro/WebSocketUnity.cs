@@ -134,12 +134,12 @@ namespace com.belvaro
         {
             lock (_queueLock)
             {
-                var me = new com.belvaro.ErrorEventArgs();
-                me.Exception = e.Exception;
-                me.Message = e.Message;
+                var args = new com.belvaro.ErrorEventArgs();
+                args.Exception = e.Exception;
+                args.Message = e.Message;
                 _wsEventsQueue.Enqueue(() =>
                 {
-                    OnWsError(me);
+                    OnWsError(args);
                 });
             }
         }
@@ -148,13 +148,13 @@ namespace com.belvaro
         {
             lock (_queueLock)
             {
-                var me = new com.belvaro.CloseEventArgs();
-                me.Code = e.Code;
-                me.Reason = e.Reason;
-                me.WasClean = e.WasClean;
+                var args = new com.belvaro.CloseEventArgs();
+                args.Code = e.Code;
+                args.Reason = e.Reason;
+                args.WasClean = e.WasClean;
                 _wsEventsQueue.Enqueue(() =>
                 {
-                    OnWsClose(me);
+                    OnWsClose(args);
                 });
             }
         }

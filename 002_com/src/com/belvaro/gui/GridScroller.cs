@@ -96,10 +96,10 @@ namespace com.belvaro.gui {
 				return OffsetLoc((offsetX * w) + (offsetY * (gridHeight - 1)) + (offset2 * h));
 			}
 			
-			int width = fromidx % gridWidth;
-			int height = fromidx / gridWidth;
+			int column = fromidx % gridWidth;
+			int row = fromidx / gridWidth;
 			
-			return OffsetLoc((offsetX * width) + (offsetY * height));
+			return OffsetLoc((offsetX * column) + (offsetY * row));
 		}
 	}
 }
