@@ -110,13 +110,13 @@ public class QualeniaBaseScroller : MonoBehaviour {
 			TransformAnim anim = new TransformAnim(elements[i], dest, st);
 			if(reparent) anim.reparent = this.gameObject.transform;
 
-			bool v = IsInView(i);
+			bool inView = IsInView(i);
 			// Elements in view get the scroll-in animation and the rest get scroll-out, and these
 			// run in parallel with the move.
-			if(ScrollInAnim != null && v) {
+			if(ScrollInAnim != null && inView) {
 				ScrollInAnim.SetObjectParameter(scrollAnimParameter, elements[i]);
 				seq.Add(ScrollInAnim.CreateAnim());
-			} else if(ScrollOutAnim != null && !v) {
+			} else if(ScrollOutAnim != null && !inView) {
 				ScrollOutAnim.SetObjectParameter(scrollAnimParameter, elements[i]);
 				seq.Add(ScrollOutAnim.CreateAnim());
 			}

@@ -22,11 +22,11 @@ public class QualeniaInputAssignment : MonoBehaviour {
     }
 
     public virtual void Assign() {
-        var fext = target.GetComponent<FlexEventTrigger>();
-        if (fext != null) {
+        var trigger = target.GetComponent<FlexEventTrigger>();
+        if (trigger != null) {
             // The card's trigger list is replaced outright, not merged, so only this assignment's
             // handlers stay.
-            fext.triggers = flexEvents;
+            trigger.triggers = flexEvents;
         }
 
         OnAssignTarget.Invoke(target);

@@ -60,11 +60,11 @@ public class QualeniaInputMode : MonoBehaviour {
             throw new ArgumentNullException("o");
         }
 
-        var s = EvaluateState(o);
+        var state = EvaluateState(o);
         // The first assignment whose state matches wins. The default one is used only when none
         // match; if there is no default, the card is left as it was.
         foreach (var a in assignments) {
-            if (a.InputState == s) {
+            if (a.InputState == state) {
                 a.target = o;
                 a.Assign();
                 return;

@@ -12,10 +12,10 @@ public class QualeniaScrollerTransition : MonoBehaviour {
 	/// An empty list matches any scroller, so leaving fromScroller or toScroller empty acts as a
 	/// wildcard.
 	/// </summary>
-	public bool Contains(QualeniaBaseScroller[] l, QualeniaBaseScroller o) {
-		if(l.Length == 0) return true;
-		foreach(QualeniaBaseScroller m in l) {
-			if(m == o) return true;
+	public bool Contains(QualeniaBaseScroller[] scrollers, QualeniaBaseScroller scroller) {
+		if(scrollers.Length == 0) return true;
+		foreach(QualeniaBaseScroller candidate in scrollers) {
+			if(candidate == scroller) return true;
 		}
 		return false;
 	}

@@ -8,7 +8,7 @@ public class RotateAnim : IQualeniaAnim
   public Quaternion destination;
   public float duration;
   float mStartTime;
-  Quaternion mStartPos;
+  Quaternion mStartRotation;
 
   public RotateAnim (GameObject target, Quaternion dest, float t)
   {
@@ -24,14 +24,14 @@ public class RotateAnim : IQualeniaAnim
   {
     mStartTime = Time.time;
     // Rotation is local, so the target keeps its parent's orientation.
-    mStartPos = target.transform.localRotation;
+    mStartRotation = target.transform.localRotation;
   }
 
   public void Tick ()
   {
     // Clamped progress; e.g. 0.25 s into 1 s gives a quarter of the way.
     float p = IsEnded ? 1.0f : Mathf.Min (1.0f, (Time.time - mStartTime) / duration);
-    var rot = Quaternion.Lerp (mStartPos, destination, p);
+    var rot = Quaternion.Lerp (mStartRotation, destination, p);
     target.transform.localRotation = rot;
   }
 

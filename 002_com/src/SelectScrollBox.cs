@@ -27,11 +27,11 @@ public class SelectScrollBox : MonoBehaviour
     /// idx is the child order under content, which is the order items were added unless children
     /// are moved.
     /// </summary>
-    public void SelectItem(int idx, bool v)
+    public void SelectItem(int idx, bool selected)
     {
         GameObject o = scrollRect.content.GetChild(idx).gameObject;
         SelectScrollBoxItem sb = o.GetComponent<SelectScrollBoxItem>();
-        sb.toggle.isOn = v;
+        sb.toggle.isOn = selected;
     }
 
     /// <summary>

@@ -93,17 +93,17 @@ public class UiNavManager : ScriptableObject
     /// </summary>
     public Hashtable ScreenAwake(UiScreen screen, Hashtable defaultArgs = null)
     {
-        string oldname;
+        string topName;
         
 		// Before anything is pushed, the loaded scene names the top.
 		if(TopStack == null) {
-			oldname = Application.loadedLevelName;
+			topName = Application.loadedLevelName;
 		}
 		else {
-			oldname = TopStack.name;
+			topName = TopStack.name;
 		}
 
-        Debug.Log("ScreenAwake " + oldname);
+        Debug.Log("ScreenAwake " + topName);
         
         // First call only: spawns persistent globals and a helper GameObject, since a
         // ScriptableObject cannot run coroutines.
@@ -121,11 +121,11 @@ public class UiNavManager : ScriptableObject
             mInitialized = true;
         }
 
-        Telemetry.Instance.Submit("screen", "screen", oldname);
+        Telemetry.Instance.Submit("screen", "screen", topName);
 
         // The backdrop scene is loaded additively, with a fade, once, on the first non-standalone
         // screen.
-        if(!IsStandalone(oldname))
+        if(!IsStandalone(topName))
         {
             if(!backdropLoaded)
             {

@@ -51,12 +51,12 @@ public class UiWaitScreen : UiScreen {
 	/// <summary>
 	/// No cancel text is set, so Start falls back to "Cancel".
 	/// </summary>
-	public static Hashtable PrepareArgs(string header, string label, WaitCoroutine w) {
+	public static Hashtable PrepareArgs(string header, string label, WaitCoroutine routine) {
 		var args = new Hashtable();
 
 		args ["headerText"] = header;
 		args ["labelText"] = label;
-		args ["WaitRoutine"] = w;
+		args ["WaitRoutine"] = routine;
 
 		return args;
 	}

@@ -18,10 +18,10 @@ public class VolumeScript : MonoBehaviour {
 		}
 	}
 
-	public void OnVolumeSliderChange(float f) {
-		AudioListener.volume = f;
+	public void OnVolumeSliderChange(float volume) {
+		AudioListener.volume = volume;
 
-		PlayerPrefs.SetFloat(prefKey, f);
+		PlayerPrefs.SetFloat(prefKey, volume);
 		PlayerPrefs.Save();
 	}
 }

@@ -24,12 +24,12 @@ public class WwwWaitScreen : UiWaitScreen {
         if (www.error != null) {
             label.text = www.error;
         } else {
-            var d = (SuccessDelegate)Args["successDelegate"];
+            var onSuccess = (SuccessDelegate)Args["successDelegate"];
 
             // An exception from the success delegate is shown in the label instead of ending the
             // routine unseen.
             try {
-                d(this);
+                onSuccess(this);
             }
             catch (System.Exception e) {
                 label.text = e.Message;
@@ -45,13 +45,13 @@ public class WwwWaitScreen : UiWaitScreen {
         base.Start();
     }
 	
-	public new static Hashtable PrepareArgs(string header, string label, WWW www, SuccessDelegate d) {
+	public new static Hashtable PrepareArgs(string header, string label, WWW www, SuccessDelegate onSuccess) {
 		var args = new Hashtable();
 
 		args["headerText"] = header;
 		args["labelText"] = label;
 		args["www"] = www;
-		args["successDelegate"] = d;
+		args["successDelegate"] = onSuccess;
 
 		return args;
 	}

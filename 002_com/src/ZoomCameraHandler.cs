@@ -51,12 +51,12 @@ public class ZoomCameraHandler : MonoBehaviour {
 		TransformStruct oldState = new TransformStruct(target.transform);
 		targetTrs.SetTransform(target.transform);
 
-		Bounds b = target.GetComponent<Renderer>().bounds;
+		Bounds bounds = target.GetComponent<Renderer>().bounds;
 		oldState.SetTransform(target.transform);
 
 		// The camera ends up looking straight down, so the card's z extent is what must fit the
 		// view height.
-		float height = b.size.z; // Height to encompass (adjust for camera angle!)
+		float height = bounds.size.z; // Height to encompass (adjust for camera angle!)
 		Vector3 heightDir = Vector3.up;
 
 		Camera cam = Camera.main; // get correct camera
@@ -86,12 +86,12 @@ public class ZoomCameraHandler : MonoBehaviour {
 		oldTargetPos = null;
 	}
 
-	public void Rezoom(GameObject newt) {
+	public void Rezoom(GameObject newTarget) {
 		// Puts the previous card back before switching to the new one.
 		if(oldTargetPos != null) {
 			oldTargetPos.SetTransform(target.transform);
 		}
-		target = newt;
+		target = newTarget;
 		SaveTargetPos();
 		InternalZoom();
 	}

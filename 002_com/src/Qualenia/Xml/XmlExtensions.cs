@@ -74,10 +74,10 @@ namespace Qualenia.Xml
       var itor = el.GetElements().GetEnumerator();
       if (!itor.MoveNext())
         throw new ArgumentException("OnlyChildElement(): no element found");
-      var obj = itor.Current;
+      var onlyChild = itor.Current;
       if (itor.MoveNext())
         throw new ArgumentException("OnlyChildElement(): too many elements found");
-      return obj;
+      return onlyChild;
 
     }
 
