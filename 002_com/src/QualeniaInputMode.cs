@@ -91,7 +91,7 @@ public class QualeniaInputMode : MonoBehaviour {
 	public virtual void StartInput() {
 	}
 
-    private bool IsControl(bool controlkey) {
+    private bool ControlKeyMatches(bool controlkey) {
         if (!controlkey) {
             return true;
         }
@@ -102,7 +102,7 @@ public class QualeniaInputMode : MonoBehaviour {
     public virtual void HandleKeys() {
         foreach (var h in keyHandlers) {
             // At most one handler fires per frame, the first match in array order.
-            if (Input.GetKeyDown(h.key) && IsControl(h.ControlKey)) {
+            if (Input.GetKeyDown(h.key) && ControlKeyMatches(h.ControlKey)) {
                 h.OnKeyPress.Invoke();
                 break;
             }
