@@ -60,11 +60,11 @@ public class QualeniaInputMode : MonoBehaviour {
             throw new ArgumentNullException("o");
         }
 
-        var s = EvaluateState(o);
+        var state = EvaluateState(o);
         // The first assignment whose state matches wins. The default one is used only when none
         // match; if there is no default, the card is left as it was.
         foreach (var a in assignments) {
-            if (a.InputState == s) {
+            if (a.InputState == state) {
                 a.target = o;
                 a.Assign();
                 return;
@@ -91,7 +91,7 @@ public class QualeniaInputMode : MonoBehaviour {
 	public virtual void StartInput() {
 	}
 
-    private bool IsControl(bool controlkey) {
+    private bool ControlKeyMatches(bool controlkey) {
         if (!controlkey) {
             return true;
         }
@@ -102,7 +102,7 @@ public class QualeniaInputMode : MonoBehaviour {
     public virtual void HandleKeys() {
         foreach (var h in keyHandlers) {
             // At most one handler fires per frame, the first match in array order.
-            if (Input.GetKeyDown(h.key) && IsControl(h.ControlKey)) {
+            if (Input.GetKeyDown(h.key) && ControlKeyMatches(h.ControlKey)) {
                 h.OnKeyPress.Invoke();
                 break;
             }
