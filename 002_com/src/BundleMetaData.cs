@@ -99,8 +99,7 @@ public class BundleMetaData
     {
         XmlSerializer serializer = new XmlSerializer(typeof(BundleMetaData));
         // Malformed XML makes Deserialize throw InvalidOperationException.
-        BundleMetaData data = serializer.Deserialize(new StringReader(xml)) as BundleMetaData;
-        return data;
+        return serializer.Deserialize(new StringReader(xml)) as BundleMetaData;
     }
 
     public static BundleMetaData Instance
@@ -110,9 +109,9 @@ public class BundleMetaData
             if (mInstance == null) 
             {
                 // This needs a TextAsset named "AssetBundles" in a Resources folder; if it is
-                // missing, files is null and reading .text throws.
-                var files = (TextAsset) Resources.Load("AssetBundles") as TextAsset;
-                mInstance = BundleMetaData.Parse(files.text);
+                // missing, asset is null and reading .text throws.
+                var asset = (TextAsset) Resources.Load("AssetBundles");
+                mInstance = BundleMetaData.Parse(asset.text);
             }
             return mInstance;
         }

@@ -81,7 +81,6 @@ public class QualeniaColorAnim : QualeniaAnim
     if (!String.IsNullOrEmpty (targetParameter)) {
       target = GetObjectParameter (targetParameter);
     }
-    var c = new ColorAnim (target, finalColor, duration);
-    return c;
+    return new ColorAnim (target, finalColor, duration);
   }
 }

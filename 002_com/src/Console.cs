@@ -28,8 +28,7 @@ public class Console : MonoBehaviour {
 
     string ColorToHex(Color32 color) {
         // The colour is written as RRGGBBAA for rich text; for example, red gives FF0000FF.
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2") + color.a.ToString("X2");
     }
 
     private void logcallback( string msg, string stack, LogType logType ) {
