@@ -7,8 +7,8 @@ public class CardSystemHelper : MonoBehaviour {
     public SeqAnim.Mode     moveCardsMode;
     public float            moveCardsTiming;
 
-    public void SetTarget(GameObject atarget) {
-        inputTarget = atarget;
+    public void SetTarget(GameObject target) {
+        inputTarget = target;
     }
 
     public void CreateCard(string location) {

@@ -34,10 +34,10 @@ public class CardTextAnimator : MonoBehaviour
         anim.target = target;
 
         // Compute the total amount of animation in progress for this target
-        int m = mAnims.Count (x => x.target == target);
+        int sameTarget = mAnims.Count (x => x.target == target);
         // Staggers overlapping pop-ups: two already on this target and three in total give 2*0.5 +
         // 3*0.5 = 2.5 s with the defaults.
-        anim.delay = m * multiDelay + mAnims.Count * sequenceDelay;
+        anim.delay = sameTarget * multiDelay + mAnims.Count * sequenceDelay;
         mAnims.Add (anim);
         // Removal happens when the text finishes, so later pop-ups are delayed only by texts still
         // showing.

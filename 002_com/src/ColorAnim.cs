@@ -16,14 +16,14 @@ public class ColorAnim : IQualeniaAnim
   /// <summary>
   /// A non-positive duration is rejected, which keeps the division in Tick finite.
   /// </summary>
-  public ColorAnim (GameObject target, Color dest, float t)
+  public ColorAnim (GameObject target, Color destColor, float duration)
   {
-    if (t <= 0f) {
-      throw new UnityException ("time = " + t);
+    if (duration <= 0f) {
+      throw new UnityException ("time = " + duration);
     }
     this.target = target;
-    destColor = dest;
-    duration = t;
+    this.destColor = destColor;
+    this.duration = duration;
   }
 
   public void Start ()

@@ -12,9 +12,9 @@ public class ConditionalReparenter : MonoBehaviour {
 	/// <summary>
 	/// Every matching item reparents in turn, so the last match wins; no match leaves o as it is.
 	/// </summary>
-	public void Reparent(GameObject o, string c) {
+	public void Reparent(GameObject o, string condition) {
 		foreach (var item in items) {
-			if (item.condition == c)
+			if (item.condition == condition)
 				o.transform.SetParent(item.transform, false);
 		}
 	}
