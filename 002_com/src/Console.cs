@@ -32,24 +32,24 @@ public class Console : MonoBehaviour {
     }
 
     private void logcallback( string msg, string stack, LogType logType ) {
-        var c = defaultColor;
+        var color = defaultColor;
         if (logType == LogType.Exception || logType == LogType.Error) {
-            c = errorColor;
+            color = errorColor;
         }
         if (logType == LogType.Warning) {
-            c = warnColor;
+            color = warnColor;
         }
         // Only exceptions get the stack trace added.
-        var colorstr = string.Format("<color=#{0}>{1}{2}</color>\n", ColorToHex(c), msg, (logType == LogType.Exception ? "\n" + stack : string.Empty));
+        var colorstr = string.Format("<color=#{0}>{1}{2}</color>\n", ColorToHex(color), msg, (logType == LogType.Exception ? "\n" + stack : string.Empty));
                                   
         var s = text.text + colorstr;
         if (s.Length >= maxLength) {
             // NOTE: we should remove complete console messages (color+text+</color>), not partial 
             //       messages.
-            var fe = s.IndexOf("</color>\n", s.Length - maxLength);
-            if (fe >= 0) {
+            var messageEnd = s.IndexOf("</color>\n", s.Length - maxLength);
+            if (messageEnd >= 0) {
                 // 9 is the length of "</color>\n".
-                s = s.Substring(fe + 9);
+                s = s.Substring(messageEnd + 9);
             }
         }
 
