@@ -41,13 +41,13 @@ public class DragHandler : MonoBehaviour, IFlexDrag {
     /// Zones are only active during a drag, so they can't be hit otherwise. Turn
     /// ManageDropZoneActive off to leave their active state alone.
     /// </summary>
-    void SetDropZoneActive(bool act)
+    void SetDropZoneActive(bool active)
     {
         if(ManageDropZoneActive)
         {
-            foreach(GameObject z in dropZones)
+            foreach(GameObject zone in dropZones)
             {
-                z.gameObject.SetActive(act);
+                zone.SetActive(active);
             }
         }
     }
@@ -136,7 +136,7 @@ public class DragHandler : MonoBehaviour, IFlexDrag {
 		{
 			// The current zone is kept while the ray still hits it, even if another zone is also
 			// hit.
-			if(!activeDropZone.gameObject.GetComponent<Collider>().Raycast(ray, out hit, float.MaxValue))
+			if(!activeDropZone.GetComponent<Collider>().Raycast(ray, out hit, float.MaxValue))
 			{
 				ExitDropzone();
 				activeDropZone = null;

@@ -14,11 +14,11 @@ public class FlexEventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDow
 
     delegate void ActDlg<in T>(T obj);
     void ForEach<T>(ActDlg<T> act) where T : class {
-        foreach (var t in triggers) {
+        foreach (var trigger in triggers) {
             // Triggers that do not implement T are skipped, so one array can mix click, drag and
             // pointer handlers.
-            if (t is T && t.gameObject.activeInHierarchy) {
-                act(t as T);
+            if (trigger is T && trigger.gameObject.activeInHierarchy) {
+                act(trigger as T);
             }
         }
     }
@@ -160,11 +160,11 @@ public class FlexEventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDow
     [System.NonSerialized]
     private bool mLongPressFired;
 
-    void StartLongPressRecognize(PointerEventData dat) {
+    void StartLongPressRecognize(PointerEventData eventData) {
         mLongPressFired = false;
         // A zero or negative timing turns long press off.
         if (LongPressTiming > 0) {
-            mLongPressEvent = dat;
+            mLongPressEvent = eventData;
             StartCoroutine(WaitForLongPress());
         }
     }
