@@ -16,15 +16,15 @@ public class GameObjectActiver : MonoBehaviour {
     public bool DeactivateOnWake = true;
 	
 	/// <summary>
-	/// Only objects under an item matching c are switched on, and only when b is true; all others
-	/// go off.
+	/// Only objects under an item matching newCondition are switched on, and only when active is
+	/// true; all others go off.
 	/// </summary>
-	public void ActivateCondition(string c, bool b) {
-		condition = c;
+	public void ActivateCondition(string newCondition, bool active) {
+		condition = newCondition;
 
 		foreach (var conditionalItem in conditionalItems) {
 			foreach (var o in conditionalItem.objects)
-				o.SetActive(conditionalItem.condition == c && b);
+				o.SetActive(conditionalItem.condition == newCondition && active);
 		}
 	}
 
@@ -37,19 +37,19 @@ public class GameObjectActiver : MonoBehaviour {
         }
 	}
 	
-	public void SetListActive(bool b) {
+	public void SetListActive(bool active) {
 		if (list != null) {
 			for (int i = 0; i < list.Length; ++i)
-				list[i].SetActive(b);
+				list[i].SetActive(active);
 		}
 
 		if (behaviours != null) {
 			for (int i = 0; i < behaviours.Length; ++i)
-				behaviours[i].enabled = b;
+				behaviours[i].enabled = active;
 		}
 
 		// Reapplies the stored condition so conditional objects switch along with the list.
-		ActivateCondition(condition, b);
+		ActivateCondition(condition, active);
 	}
 
 	public bool IsListActive {
@@ -59,10 +59,10 @@ public class GameObjectActiver : MonoBehaviour {
 			if (list.Length == 0 && conditionalItems.Length == 0)
 				return false;
 
-			var more = conditionalItems.SelectMany(c => c.objects.ToList());
+			var conditionalObjects = conditionalItems.SelectMany(c => c.objects.ToList());
 
 			return list.Any((GameObject a) => a.activeSelf) ||
-				more.Any((GameObject o) => o.activeSelf);
+				conditionalObjects.Any((GameObject o) => o.activeSelf);
 		}
 	}
 
