@@ -19,9 +19,9 @@ public class GuiScrollList_CustomView
         for(int i = 0; i < viewObjects.Length; i++)
         {
             GameObject o = viewObjects[i];
-            int di = i + scrollIndex;
+            int itemIndex = i + scrollIndex;
 
-            if(di >= underlyingList.Length) {
+            if(itemIndex >= underlyingList.Length) {
                 o.SetActive(false);
                 continue;
             }
@@ -29,7 +29,7 @@ public class GuiScrollList_CustomView
             
             if(setEvent != null)
             {
-                setEvent.Invoke(underlyingList[di], viewObjects[i]);
+                setEvent.Invoke(underlyingList[itemIndex], viewObjects[i]);
             }
         }
     }
@@ -46,16 +46,16 @@ public class GuiScrollList_TextMeshProView
         for(int i = 0; i < viewObjects.Length; i++)
         {
             TextMeshProUGUI o = viewObjects[i];
-            int di = i + scrollIndex;
+            int itemIndex = i + scrollIndex;
             
             // Slots past the end are blanked rather than hidden.
-            if(di >= underlyingList.Length) {
+            if(itemIndex >= underlyingList.Length) {
                 o.text = string.Empty;
                 continue;
             }
             
-            object stat = underlyingList[di];
-            string prop = ObjectHelper.GetString(stat, textProperty);
+            object item = underlyingList[itemIndex];
+            string prop = ObjectHelper.GetString(item, textProperty);
             
             // These two properties show the absolute value: green when positive, red at zero or
             // below. So -3 shows "3" in red, and text that fails to parse keeps the slot's
@@ -98,16 +98,14 @@ public class GuiScrollList_TextView
         for(int i = 0; i < viewObjects.Length; i++)
         {
             Text o = viewObjects[i];
-            int di = i + scrollIndex;
+            int itemIndex = i + scrollIndex;
             
-            if(di >= underlyingList.Length) {
+            if(itemIndex >= underlyingList.Length) {
                 o.text = string.Empty;
                 continue;
             }
             
-            object stat = underlyingList[di];
-            string prop = ObjectHelper.GetString(stat, textProperty);
-            o.text = prop;
+            o.text = ObjectHelper.GetString(underlyingList[itemIndex], textProperty);
         }
     }
 }
@@ -202,8 +200,8 @@ public class GuiScrollList : MonoBehaviour
     /// Call this before scrolling, since Refresh reads underlyingList's length. It always returns
     /// to the first page.
     /// </summary>
-    public void SetUnderlying(object[] ul) {
-        underlyingList = ul;
+    public void SetUnderlying(object[] list) {
+        underlyingList = list;
         scrollIndex = 0;
         Refresh();
     }
