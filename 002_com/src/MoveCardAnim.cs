@@ -44,26 +44,26 @@ public class MoveCardAnim : IQualeniaAnim
   float mNextMoveTime;
   List<QualeniaBaseScroller> allScrollers;
 
-  public void AddMove (GameObject c, QualeniaBaseScroller d, int idx, QualeniaCardSystem sys)
+  public void AddMove (GameObject card, QualeniaBaseScroller destScroller, int destIdx, QualeniaCardSystem system)
   {
     MoveCardAnimItem item = new MoveCardAnimItem () {
-      card = c,
-      destScroller = d,
-      destIdx = idx,
-      system = sys,
+      card = card,
+      destScroller = destScroller,
+      destIdx = destIdx,
+      system = system,
       transitions = null
     };
     moves.Add (item);
   }
 
-  public void AddMove (GameObject c, QualeniaBaseScroller d, int idx, QualeniaScrollerTransition[] trans)
+  public void AddMove (GameObject card, QualeniaBaseScroller destScroller, int destIdx, QualeniaScrollerTransition[] transitions)
   {
     MoveCardAnimItem item = new MoveCardAnimItem () {
-      card = c,
-      destScroller = d,
-      destIdx = idx,
+      card = card,
+      destScroller = destScroller,
+      destIdx = destIdx,
       system = null,
-      transitions = trans
+      transitions = transitions
     };
     moves.Add (item);
   }
@@ -82,9 +82,9 @@ public class MoveCardAnim : IQualeniaAnim
         if (el != null) {
           // Keyed by every scroller gathered in Start, so a scroller not in that list would throw
           // here.
-          float st = mScrollTimes[scroller];
+          float scrollTime = mScrollTimes[scroller];
           var loc = scroller.GetLoc (i);
-          var anim = new TransformAnim (el, loc, st);
+          var anim = new TransformAnim (el, loc, scrollTime);
           anim.Start ();
           old [el] = anim;
         }
@@ -185,8 +185,8 @@ public class MoveCardAnim : IQualeniaAnim
         m.card.transform.parent = m.destScroller.transform;
       }
     }
-    int c = moving.RemoveAll (m => m.transitionAnim.IsEnded);
-    if (c > 0) {
+    int arrived = moving.RemoveAll (m => m.transitionAnim.IsEnded);
+    if (arrived > 0) {
       movingChanged = true;
     }
 
