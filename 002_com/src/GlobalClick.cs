@@ -14,8 +14,8 @@ public class GlobalClick : ScriptableObject {
         Debug.Log(msg);
     }
 
-	public void EnableScript(MonoBehaviour b) {
-		b.enabled = true;
+	public void EnableScript(MonoBehaviour script) {
+		script.enabled = true;
 	}
 
     public void QuitApplication() {

@@ -26,11 +26,11 @@ public class PrefabManager : MonoBehaviour {
 		// Keeps one instance at most; later calls return the existing one.
 		if (mPrefabInstance == null && prefab != null) {
 			mPrefabInstance = GameObject.Instantiate (prefab);
-			var t = target == null ? this.gameObject : target;
-			mPrefabInstance.transform.SetParent (t.transform, false);
+			var parent = target == null ? this.gameObject : target;
+			mPrefabInstance.transform.SetParent (parent.transform, false);
 
-			// Applies values taken from t's transform to the instance after parenting.
-			new TransformStruct (t.transform).SetTransform (mPrefabInstance.transform);
+			// Applies values taken from parent's transform to the instance after parenting.
+			new TransformStruct (parent.transform).SetTransform (mPrefabInstance.transform);
 		}
 
 		return mPrefabInstance;
