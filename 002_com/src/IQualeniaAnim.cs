@@ -29,25 +29,25 @@ public class DelegateAnim : ICardAnim
   float _time;
   float _finishTime;
 
-  public DelegateAnim (PerformDelegate p)
+  public DelegateAnim (PerformDelegate perform)
   {
-    perform = p;
+    this.perform = perform;
     description = "-";
   }
 
-  public DelegateAnim (DelegateAnimHandler h, object data) : this (() => h (data))
+  public DelegateAnim (DelegateAnimHandler handler, object data) : this (() => handler (data))
   {
   }
 
-  public DelegateAnim (PerformDelegate p, string desc)
+  public DelegateAnim (PerformDelegate perform, string desc)
   {
-    perform = p;
+    this.perform = perform;
     description = desc;
   }
 
-  public DelegateAnim (PerformDelegate p, string desc, float time)
+  public DelegateAnim (PerformDelegate perform, string desc, float time)
   {
-    perform = p;
+    this.perform = perform;
     description = desc;
     _time = time;
   }
@@ -97,9 +97,9 @@ public class SpawnAnim : IQualeniaAnim
   public IQualeniaAnim spawn;
   public string description;
 
-  public SpawnAnim (SpawnDelegate p, string desc)
+  public SpawnAnim (SpawnDelegate create, string desc)
   {
-    dlg = p;
+    dlg = create;
     description = desc;
   }
 
