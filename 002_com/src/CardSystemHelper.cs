@@ -27,8 +27,8 @@ public class CardSystemHelper : MonoBehaviour {
             var movecards = new MoveCardAnim();
             movecards.delay = this.moveCardsTiming;
             foreach (var c in cards) {
-                // Passing -1 as the index places each card the same way AddCard does, presumably
-                // at the end; the order of the source list is kept.
+                // Passing -1 as the index appends each card, as AddCard does, so the order of the
+                // source list is kept.
                 movecards.AddMove(c, cardSystem.GetScroller(dest), -1, this.cardSystem);
             }
             return movecards;
