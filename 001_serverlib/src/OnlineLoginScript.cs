@@ -33,9 +33,9 @@ public class OnlineLoginScript : StartMenuScreen
         // shows the server's message.
         PerformNetworkScript.Init("Login", "Logging In...", www, (script, wtext) =>
         {
-            JObject login = JObject.Parse(wtext);
-            if (!(bool)login["success"]) return "m:" + login["responseData"]["message"];
-            OnlineInfoManager.Instance.LoginData = OnlineInfo.CreateFromJson(login);
+            JObject reply = JObject.Parse(wtext);
+            if (!(bool)reply["success"]) return "m:" + reply["responseData"]["message"];
+            OnlineInfoManager.Instance.LoginData = OnlineInfo.CreateFromJson(reply);
             return "s:OnlineMainScreen";
         }, false);
 

@@ -90,7 +90,7 @@ public class OnlineMainScript : StartMenuScreen
         }
     }
 
-    void SetBadgeCount(int num)
+    void SetBadgeCount(int count)
     {
     }
 
@@ -138,12 +138,12 @@ public class OnlineMainScript : StartMenuScreen
         prevBtn.SetActive(false);
     }
 
-    void SetupGameList(GameList l)
+    void SetupGameList(GameList list)
     {
         Debug.Log("SetupGameList");
 
-        mGameList = l;
-        OnlineInfoManager.Instance.PlayerAvatar.Value = l.Avatar;
+        mGameList = list;
+        OnlineInfoManager.Instance.PlayerAvatar.Value = list.Avatar;
 
         // Only one game is opened; the return skips drawing the list. If no turn is found, the
         // mode is cleared so later refreshes just show the list.
@@ -186,9 +186,7 @@ public class OnlineMainScript : StartMenuScreen
             // Example: with 4 rows and mScrollIdx 4, the rows show items 4 to 7. Slots past the
             // end get null.
             int itemIdx = j + mScrollIdx;
-            GameItem _gameItem = itemIdx >= mGameList.Count ? null : mGameList[itemIdx];
-
-            rows[j].gameItem = _gameItem;
+            rows[j].gameItem = itemIdx >= mGameList.Count ? null : mGameList[itemIdx];
         }
 
         profileBtn.text = string.Format("<color=yellow>{0}</color>\nLevel {1}     {2} / {3} wins",
@@ -217,10 +215,10 @@ public class OnlineMainScript : StartMenuScreen
                 }
                 else
                 {
-                    GameList l = new GameList(mListWww.text);
-                    SetBadgeCount(l.ActiveCount);
+                    GameList list = new GameList(mListWww.text);
+                    SetBadgeCount(list.ActiveCount);
 
-                    SetupGameList(l);
+                    SetupGameList(list);
                 }
             }
             else
@@ -265,12 +263,12 @@ public class OnlineMainScript : StartMenuScreen
         LoadMenu("OnlineChangePasswordScreen");
     }
 
-    public void PromptEndedGame(GameItem it)
+    public void PromptEndedGame(GameItem item)
     {
-        mEndedGameItem = it;
+        mEndedGameItem = item;
 
         PromptEndedGameMsgBox.SetActive(true);
-        PromptEndedGameLabel.text = "Your game with " + it.otherPlayer + " has ended.";
+        PromptEndedGameLabel.text = "Your game with " + item.otherPlayer + " has ended.";
     }
 
     public void EndedGame_Replay()

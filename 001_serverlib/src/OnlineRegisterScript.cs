@@ -29,19 +29,19 @@ public class OnlineRegisterScript : StartMenuScreen
 
     public void PerformRegister()
     {
-        string eml = EmailField.text.Trim();
-        string eml2 = ConfirmEmailField.text.Trim();
+        string email = EmailField.text.Trim();
+        string confirmEmail = ConfirmEmailField.text.Trim();
 
-        string ingmname = NameField.text.Trim();
+        string inGameName = NameField.text.Trim();
 
         // In-game names must be 3 to 12 characters after trimming.
-        if (ingmname.Length < 3)
+        if (inGameName.Length < 3)
         {
             MsgBoxScript.Show("In-game Name must be at least 3 characters.");
             return;
         }
 
-        if (ingmname.Length > 12)
+        if (inGameName.Length > 12)
         {
             MsgBoxScript.Show("In-game Name must be no more than 12 characters.");
             return;
@@ -55,7 +55,7 @@ public class OnlineRegisterScript : StartMenuScreen
             return;
         }
 
-        if (eml != eml2)
+        if (email != confirmEmail)
         {
             MsgBoxScript.Show("Email addresses do not match.");
             return;
@@ -74,9 +74,9 @@ public class OnlineRegisterScript : StartMenuScreen
         }
 
         // An empty email is sent as null, so the email is optional as long as both fields match.
-        if (eml.Length == 0)
+        if (email.Length == 0)
         {
-            eml = null;
+            email = null;
         }
 
         EmailField.SavePrefs();
@@ -85,7 +85,7 @@ public class OnlineRegisterScript : StartMenuScreen
         // The password is also saved to prefs along with the other fields.
         PasswordField.SavePrefs();
 
-        Register(eml, ingmname, pwd, RegistrationMethod, RegistrationCode, RegistrationReceipt);
+        Register(email, inGameName, pwd, RegistrationMethod, RegistrationCode, RegistrationReceipt);
     }
 
     public void Register(string email, string name, string pwd, string method, string code, string receipt)

@@ -22,12 +22,12 @@ public class PerformNetworkScript : StartMenuScreen
     public static bool mStandardHandler;
 
 
-    public static void Init(string header, string txt, WWW w, NetworkCompletionHandler h, bool standardHandling = false, bool saveOffline = false)
+    public static void Init(string header, string text, WWW www, NetworkCompletionHandler handler, bool standardHandling = false, bool saveOffline = false)
     {
         Header = header;
-        Text = txt;
-        Www = w;
-        CompletionHandler = h;
+        Text = text;
+        Www = www;
+        CompletionHandler = handler;
         mStandardHandler = standardHandling;
     }
 

@@ -39,47 +39,47 @@ public class SteamLoginScript : StartMenuScreen {
 			Debug.Log("Steam gameAuthTicket: " + gameAuthTicket.m_HAuthTicket);
 			// Only the first ticketSize bytes are hex-encoded, so unused buffer bytes are never
 			// sent.
-			string binaryTicket = SteamLoginHelpers.ConvertTicketToHex(ticket, (int)ticketSize);
+			string hexTicket = SteamLoginHelpers.ConvertTicketToHex(ticket, (int)ticketSize);
 
 			string url = string.Format("{0}/Steam/AuthenticateUser", OnlineInfoManager.NEWSERV_CONNECT_STRING);
 			
 			form.AddField("Key", "YOUR_API_KEY");
 			form.AddField("steamId", SteamUser.GetSteamID().ToString());
-			form.AddField("authTicket", binaryTicket);
+			form.AddField("authTicket", hexTicket);
 
-			WWW wwwSTwo = new WWW(url, form);
+			WWW www = new WWW(url, form);
 
 			// Elapsed time is summed from Time.deltaTime once per frame, so the limit follows game
 			// time rather than wall-clock time.
-			float timeline = 2f * 60f; //  Timeout of WWW request
-			float tempTime = 0f;
+			float timeout = 2f * 60f; //  Timeout of WWW request
+			float elapsed = 0f;
 
-			while (!wwwSTwo.isDone)
+			while (!www.isDone)
 			{
-				if (tempTime > timeline)
+				if (elapsed > timeout)
 				{
 					Debug.Log("www.STwo login timeout.");
 					break;
 				}
-				tempTime += Time.deltaTime;
+				elapsed += Time.deltaTime;
 				yield return null;
 			}
 
 			// A transport error only shows a message box, while the fail action below also reloads
 			// the SteamMenu scene.
-			if (wwwSTwo.error != null)
+			if (www.error != null)
 			{
-				Debug.Log("error is: " + wwwSTwo.error);
+				Debug.Log("error is: " + www.error);
 				MsgBoxScript.Show("Unable to login to game servers.");
 			}
 			else
 			{
-				string res = wwwSTwo.text;
+				string res = www.text;
 				Debug.Log("result is: " + res);
 	
-				Action<string> fail = (sMsg) =>
+				Action<string> fail = (message) =>
 				{
-					MsgBoxScript.Show("Unable to login to game servers: " + sMsg);
+					MsgBoxScript.Show("Unable to login to game servers: " + message);
 					Application.LoadLevel("SteamMenu");
 				};
 		

@@ -37,21 +37,21 @@ public class UserProfileScreen : StartMenuScreen {
 			if (userInfo.error != null) {
 				detailLabel.text = "Error: " + userInfo.error;
 			} else {
-				UserProfile up = new UserProfile(userInfo.text);
+				UserProfile profile = new UserProfile(userInfo.text);
 
 				string losses = string.Empty;
 				// From level 5 on, a note explains that losses now count against wins.
-				if (up.level >= 5) {
+				if (profile.level >= 5) {
 					losses = "\nYou have reached Level 5 and are now considered a veteran. Losses now count against your wins.";
 				}
 				// {5:P0} shows the fraction as a whole percentage, so 0.25 shows as 25 percent.
 				detailText = string.Format("Level {0}    {1}/{2} wins\n\n{3} Total Wins\n{4} Total Games\n{5:P0} Win Percentage\n{6}",
-				                           up.level,
-				                           up.currentStars,
-				                           up.totalStars,
-				                           up.wins,
-				                           up.totalGames,
-				                           up.winPercentage,
+				                           profile.level,
+				                           profile.currentStars,
+				                           profile.totalStars,
+				                           profile.wins,
+				                           profile.totalGames,
+				                           profile.winPercentage,
 				                           losses);
 				detailLabel.text = detailText;
 			}
