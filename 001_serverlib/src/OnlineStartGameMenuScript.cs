@@ -18,8 +18,8 @@ public class OnlineStartGameMenuScript : StartMenuScreen
 
 	public void StartGame()
 	{
-		// Turn-time radio index 0 maps to enum value 1, and any other index to value 0.
-		OnlineGameTurnTime turnTime = (OnlineGameTurnTime)(TimePerTurnRadio.SelectedIndex == 0 ? 1 : 0);
+		// Turn-time radio index 0 is the long turn time, and any other index the short one.
+		OnlineGameTurnTime turnTime = TimePerTurnRadio.SelectedIndex == 0 ? OnlineGameTurnTime.Long : OnlineGameTurnTime.Short;
 		// Quick match sends the fixed bit field 128 and ignores the expansion picker.
 		int expbits = PairingRadio.SelectedIndex == 0 
 			? 128 
