@@ -28,28 +28,27 @@ public class RankingAiBehavior : DarwinAiBehavior {
 
 		string fn = GetRankingXmlFilename();
 		Debug.Log("Loading ranking xml " + fn);
-		string ruleset = AppUtils.LoadTextResource(fn, "xml");
+		string xml = AppUtils.LoadTextResource(fn, "xml");
 
-		XmlDocument xd = new XmlDocument();
-		xd.LoadXml(ruleset);
-		foreach (XmlNode n in xd.SelectNodes("//rankings/card")) {
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml(xml);
+		foreach (XmlNode cardNode in doc.SelectNodes("//rankings/card")) {
 			try {
-				CardRanking r = new CardRanking {
-					Card = n.Attributes["name"].Value,
-					BaseValue = float.Parse(n.Attributes["base"].Value),
-					MinValue = int.Parse(n.GetAttr("minvalue", "0")),
+				CardRanking ranking = new CardRanking {
+					Card = cardNode.Attributes["name"].Value,
+					BaseValue = float.Parse(cardNode.Attributes["base"].Value),
+					MinValue = int.Parse(cardNode.GetAttr("minvalue", "0")),
 				};
 
-				foreach (XmlNode adjN in n.SelectSingleNode("adjustments").ChildNodes) {
-					if (adjN.GetType() == typeof(XmlElement)) {
-						XmlElement a = adjN as XmlElement;
-						r.Adjustments.Add(ParseAdjustment(a));
+				foreach (XmlNode adjNode in cardNode.SelectSingleNode("adjustments").ChildNodes) {
+					if (adjNode.GetType() == typeof(XmlElement)) {
+						ranking.Adjustments.Add(ParseAdjustment(adjNode as XmlElement));
 					}
 				}
 
-				mRankings[r.Card] = r;
+				mRankings[ranking.Card] = ranking;
 			} catch (Exception ex) {
-				Debug.Log("Error parsing " + n.Attributes["name"].Value + " ex:" + ex);
+				Debug.Log("Error parsing " + cardNode.Attributes["name"].Value + " ex:" + ex);
 				throw ex;
 			}
 		}
@@ -96,31 +95,30 @@ public class RankingAiBehavior : DarwinAiBehavior {
 	// Generate a "rating" for a card we can buy
 	public float BuyCardRating(GameCard gc) {
 		CardRanking r = mRankings[gc.def.name];
-		float x = r.CalcValue(gc, ai);
+		float rating = r.CalcValue(gc, ai);
 
 		// WAG for "Getting Stronger 2" and Expeditionary Base - give a big bonus for any bases,
 		// since the opponent will buy any base they can to trigger it
 		if (ai.game.NextAcqBaseToGame > 0 && gc.def.IsBase) {
-			x += 20.0f;
+			rating += 20.0f;
 		}
 
-		Debug.Log("Ranking AI score for " + gc.def.name + " = " + x);
-		return x;
+		Debug.Log("Ranking AI score for " + gc.def.name + " = " + rating);
+		return rating;
 	}
 
 	public List<GameCard> BuildAcquireList(int trade) {
 		
-		List<GameCard> ret = AiLib.BuildConsiders(ai.game, 0,
-		                                           trade,
-		                                           true);
+		List<GameCard> affordable = AiLib.BuildConsiders(ai.game, 0,
+		                                                  trade,
+		                                                  true);
 
 		// Skips SetupCounts and scoring when nothing is affordable.
-		if (ret.Count() == 0) return ret;
+		if (affordable.Count() == 0) return affordable;
 		
 		ai.SetupCounts();
 		
-		List<GameCard> list = GameAI.Consider(trade, ret,	BuyCardRating);
-		return list;
+		return GameAI.Consider(trade, affordable,	BuyCardRating);
 	}
 
 	public override GameCard TryAcquire(int trade) {
@@ -214,7 +212,7 @@ class AllyAdjustment : CardRankingAdjustment {
 		float points = ai.GetCount(gc.def.faction) * this.Adjustment;
 		// Deck size above 16 costs 0.5 per card; with 3 allies at 2 each and a 20-card deck, 6 - 2
 		// = 4, never below 0.
-		float deckSizePenalty = Mathf.Max(0, (float)(ai.player.TotalDeckCount - 16) * .5f);
+		float deckSizePenalty = Mathf.Max(0, (ai.player.TotalDeckCount - 16) * .5f);
 		return Mathf.Max(0, points - deckSizePenalty);
 	}
 }
@@ -261,16 +259,16 @@ class TurnAdjustment : CardRankingAdjustment {
 
 class AuthAdjustment : CardRankingAdjustment {
 	private int mLessThan;
-	private bool opp;
+	private bool mOpponent;
 
 	public override void ParseNode(XmlNode node) {
 		base.ParseNode(node);
 		mLessThan = int.Parse(node.Attributes["lessthan"].Value);
-		opp = (node.Attributes["src"].Value == "opponent");
+		mOpponent = (node.Attributes["src"].Value == "opponent");
 	}
 
 	public override float CalcAdjustment(GameCard gc, GameAI ai) {
-		GamePlayer pl = opp ? ai.opponent : ai.player;
+		GamePlayer pl = mOpponent ? ai.opponent : ai.player;
 		if (pl.authority <= mLessThan) {
 			return this.Adjustment;
 		}
@@ -336,10 +334,10 @@ class CountcardsAdjustment : CardRankingAdjustment {
 		mMinCost = int.Parse(node.GetAttr("mincost", "1"));
 		mMaxCost = int.Parse(node.GetAttr("maxcost", "9999"));
 
-		string _t = node.GetAttr("type", "ship");
-		if (_t == "ship") mCardType = CardType.Ship;
-		else if (_t == "base") mCardType = CardType.Base;
-		else throw new Exception("Error parsing " + _t);
+		string type = node.GetAttr("type", "ship");
+		if (type == "ship") mCardType = CardType.Ship;
+		else if (type == "base") mCardType = CardType.Base;
+		else throw new Exception("Error parsing " + type);
 
 	}
 
