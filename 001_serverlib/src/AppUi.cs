@@ -1824,7 +1824,7 @@ public class AppUi : MonoBehaviour, IAppUi
       else if(ab is SeqAbility)
       {
          SeqAbility sab = ab as SeqAbility;
-         foreach(CardAbility subab in sab.mAbilties)
+         foreach(CardAbility subab in sab.mAbilities)
          {
             // The same abidx is passed to every sub-ability of a sequence. A single menu result
             // therefore selects the branch of every choice in the sequence.

@@ -483,7 +483,7 @@ public class DarwinAiBehavior: AiBehavior
         SeqAbility seq = ab as SeqAbility;
         if (seq != null)
         {
-            foreach (CardAbility a in seq.mAbilties)
+            foreach (CardAbility a in seq.mAbilities)
             {
                 add = a as AddFactionAbility;
                 if (add != null)

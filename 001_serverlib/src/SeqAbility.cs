@@ -6,15 +6,15 @@ using System.Collections.Generic;
 /// </summary>
 public class SeqAbility : CardAbility
 {
-    public CardAbility[] mAbilties;    
+    public CardAbility[] mAbilities;    
 
-    public SeqAbility(params CardAbility[] abs)
+    public SeqAbility(params CardAbility[] abilities)
     {
-        mAbilties = abs;        
+        mAbilities = abilities;        
     }
     public override void Process(GameContext ctx)
     {
-        foreach(CardAbility a in mAbilties)
+        foreach(CardAbility a in mAbilities)
         {            
             a.Process(ctx);
         }
@@ -22,7 +22,7 @@ public class SeqAbility : CardAbility
     public override string GetDescription()
     {
         string str = string.Empty;
-        foreach (CardAbility a in mAbilties)
+        foreach (CardAbility a in mAbilities)
         {
             // Joins child descriptions with ", "; with no children the result stays empty.
             str += (str == string.Empty ? string.Empty : ", ") + a.GetDescription();
@@ -32,7 +32,7 @@ public class SeqAbility : CardAbility
 
     public override bool IsSimple()
     {
-        foreach(CardAbility a in mAbilties)
+        foreach(CardAbility a in mAbilities)
         {
             if (!a.IsSimple())
                 return false;
@@ -42,7 +42,7 @@ public class SeqAbility : CardAbility
 
     public override bool IsAutoPlay(GameState game)
     {
-        foreach (CardAbility a in mAbilties)
+        foreach (CardAbility a in mAbilities)
         {
             if (!a.IsAutoPlay(game))
                 return false;
@@ -52,7 +52,7 @@ public class SeqAbility : CardAbility
 
     public override bool NeedsInput(GameContext ctx)
     {
-        foreach (CardAbility a in mAbilties)
+        foreach (CardAbility a in mAbilities)
         {
             if (a.NeedsInput(ctx))
                 return true;
@@ -68,7 +68,7 @@ public class SeqAbility : CardAbility
     {
         if (GetType() == t)
             return true;
-        foreach(var a in mAbilties)
+        foreach(var a in mAbilities)
         {
             if (a.GetType() == t)
                 return true;
@@ -77,7 +77,7 @@ public class SeqAbility : CardAbility
     }
     public override void AI_Process(GameContext ctx)
     {
-        foreach (CardAbility a in mAbilties)
+        foreach (CardAbility a in mAbilities)
         {            
             a.AI_Process(ctx);
         }
@@ -88,22 +88,22 @@ public class SeqAbility : CardAbility
     /// </summary>
     public override int GetPotentialTradeGain()
     {
-        int i = 0;
-        foreach (CardAbility a in mAbilties)
+        int gain = 0;
+        foreach (CardAbility a in mAbilities)
         {
-            i += a.GetPotentialTradeGain();
+            gain += a.GetPotentialTradeGain();
         }
-        return i;
+        return gain;
     }
 
     public override int GetPotentialCombatGain()
     {
-        int i = 0;
-        foreach (CardAbility a in mAbilties)
+        int gain = 0;
+        foreach (CardAbility a in mAbilities)
         {
-            i += a.GetPotentialCombatGain();
+            gain += a.GetPotentialCombatGain();
         }
-        return i;
+        return gain;
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ public class SeqAbility : CardAbility
     /// </summary>
     public override void ProcessWithInputs(GameContext ctx, Dictionary<CardAbility, List<CardAbilityInput>> inputs)
     {
-        foreach (CardAbility a in mAbilties)
+        foreach (CardAbility a in mAbilities)
         {
             a.ProcessWithInputs(ctx, inputs);
         }
