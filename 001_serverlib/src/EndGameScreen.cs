@@ -6,7 +6,7 @@ public class EndGameScreen : MonoBehaviour {
   public GuiLabel rewardsLabel;
 
   public void SetWonCard(string cardName, int count) {
-    TextureLoader.Instance.LoadTextureAsyn("hires/" + cardName.ToLower(), cardName, (Texture2D tex2D) => wonCard.texture = tex2D);
+    TextureLoader.Instance.LoadTextureAsync("hires/" + cardName.ToLower(), cardName, (Texture2D tex2D) => wonCard.texture = tex2D);
     rewardsLabel.text = "Earned " + cardName;
     Debug.LogError("hires/" + cardName);
   } 

@@ -24,10 +24,10 @@ public class GambitCard : GuiElement {
     this.cardName.text = cardName;
 
     if (count <= 0 || !isAvailable) {
-      TextureLoader.Instance.LoadTextureAsyn("hires/" + cardName.ToLower() + "_grayscale", cardName + "_grayscale", (Texture2D tex2D) => EnabledTexture.texture = tex2D);
+      TextureLoader.Instance.LoadTextureAsync("hires/" + cardName.ToLower() + "_grayscale", cardName + "_grayscale", (Texture2D tex2D) => EnabledTexture.texture = tex2D);
     }
     else {
-      TextureLoader.Instance.LoadTextureAsyn("hires/" + cardName.ToLower(), cardName, (Texture2D tex2D) => EnabledTexture.texture = tex2D);
+      TextureLoader.Instance.LoadTextureAsync("hires/" + cardName.ToLower(), cardName, (Texture2D tex2D) => EnabledTexture.texture = tex2D);
     }
 
     highlightTexture.enabled = selectGambitScript.IsGambitSelected(cardName);

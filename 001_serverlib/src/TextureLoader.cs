@@ -24,7 +24,7 @@ public class TextureLoader : MonoBehaviour
 		}
 	}
 
-	public void LoadTextureAsyn(string path, string name, Action<Texture2D> onLoaded)
+	public void LoadTextureAsync(string path, string name, Action<Texture2D> onLoaded)
 	{
 		StartCoroutine(Load(path, name, onLoaded));
 	}
