@@ -49,10 +49,10 @@ public class SrLevel : MonoBehaviour
 		}
 	}
 	
-	void WriteCards (XmlWriter w, SrLevelCard[] cards, string el, string shuffle = null)
+	void WriteCards (XmlWriter w, SrLevelCard[] cards, string elname, string shuffle = null)
 	{
 		if ((cards != null) && (cards.Length > 0)) {
-			w.WriteStartElement (el);
+			w.WriteStartElement (elname);
 			if (shuffle != null) {
 				w.WriteAttributeString ("shuffle", shuffle);
 			}
@@ -73,43 +73,41 @@ public class SrLevel : MonoBehaviour
 		if (string.IsNullOrEmpty (FileName)) {
 			return;
 		}
-		var stream = this;
-
 		XmlWriterSettings settings = new XmlWriterSettings ();
 		settings.OmitXmlDeclaration = true;
 		settings.Indent = true;
 		
 		// The level is written in memory first, so a failed write leaves the file as it was.
-		var fs = new MemoryStream ();
-		XmlWriter w = XmlWriter.Create (fs, settings);
+		var buffer = new MemoryStream ();
+		XmlWriter w = XmlWriter.Create (buffer, settings);
 		w.WriteStartElement ("level");
-		w.WriteAttributeString ("name", stream.LevelName);
-		if (!string.IsNullOrEmpty (stream.RulesClass)) {
-			w.WriteAttributeString ("setting", stream.RulesClass);
+		w.WriteAttributeString ("name", LevelName);
+		if (!string.IsNullOrEmpty (RulesClass)) {
+			w.WriteAttributeString ("setting", RulesClass);
 		}
 		w.WriteStartElement ("cutscene");
-		w.WriteAttributeString ("header", stream.Header);
-		w.WriteAttributeString ("bkg", stream.Background);
-		w.WriteAttributeString ("narrator", stream.Narrator);
+		w.WriteAttributeString ("header", Header);
+		w.WriteAttributeString ("bkg", Background);
+		w.WriteAttributeString ("narrator", Narrator);
 		w.WriteStartElement ("synopsis");
-		WriteStrings (w, stream.Synopsis, "li");
+		WriteStrings (w, Synopsis, "li");
 		w.WriteEndElement ();
 		w.WriteStartElement ("story");
-		WriteStrings (w, stream.Story, "p");
+		WriteStrings (w, Story, "p");
 		w.WriteEndElement ();
 		w.WriteStartElement ("rules");
-		WriteStrings (w, stream.RulesDescription, "p");
+		WriteStrings (w, RulesDescription, "p");
 		w.WriteEndElement ();
 		w.WriteEndElement ();
 
 		w.WriteStartElement ("ingametext");
-		WriteStrings (w, stream.InGameText, "p");
+		WriteStrings (w, InGameText, "p");
 		w.WriteEndElement ();
 		
 		w.WriteStartElement ("achievements");
 		// Exactly three achievements are written, and their star numbers 1 to 3 follow array
 		// order.
-		var achievements = new SrAchievement[] { stream.Achieve1, stream.Achieve2, stream.Achieve3 };
+		var achievements = new SrAchievement[] { Achieve1, Achieve2, Achieve3 };
 		for (int i = 0; i < 3; i++) {
 			var achievement = achievements [i];
 			w.WriteStartElement ("achievement");
@@ -129,12 +127,12 @@ public class SrLevel : MonoBehaviour
 		w.WriteStartElement ("tradedeck");
 		// Each trade deck card is stored as an attribute name, so names must be valid XML names
 		// and be unique.
-		foreach (var c in stream.TradeDeck) {
+		foreach (var c in TradeDeck) {
 			w.WriteAttributeString (c, "true");
 		}
 		w.WriteEndElement ();
 			
-		foreach (var p in new SrLevelPlayer[] { stream.Player1, stream.Player2 }) {
+		foreach (var p in new SrLevelPlayer[] { Player1, Player2 }) {
 			w.WriteStartElement ("player");
 			w.WriteAttributeString ("name", p.Name);
 			w.WriteAttributeString ("avatar", p.Avatar);
@@ -151,21 +149,20 @@ public class SrLevel : MonoBehaviour
 		
 		w.Flush ();
 		w.Close ();
-		File.WriteAllBytes (FileName, fs.ToArray ());
-		fs.Close ();
+		File.WriteAllBytes (FileName, buffer.ToArray ());
+		buffer.Close ();
 	}
 	
 	public void LoadXml (string path)
 	{
-		XmlDocument d = new XmlDocument ();
+		XmlDocument doc = new XmlDocument ();
 		// With no resolver, external entities and DTDs are not fetched while loading.
-		d.XmlResolver = null;
-		var content = File.ReadAllText (path);
-		d.LoadXml (content);
+		doc.XmlResolver = null;
+		doc.LoadXml (File.ReadAllText (path));
 		
 		FileName = path;
 		
-		var lvl = d.DocumentElement;
+		var lvl = doc.DocumentElement;
 		RulesClass = lvl.GetAttribute("setting");
 		LevelName = lvl.GetRequiredAttribute ("name");
 		var cutscene = lvl.GetRequiredElement ("cutscene");
