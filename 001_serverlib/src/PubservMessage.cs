@@ -14,12 +14,12 @@ public class PubservMessage
 	public string Msg { get; set; }
 
 	/// <summary>
-	/// Returns the trimmed text before the first tok and drops it, with the separator, from s;
-	/// returns null and leaves s unchanged when tok is absent.
+	/// Returns the trimmed text before the first separator and drops it, with the separator, from s;
+	/// returns null and leaves s unchanged when the separator is absent.
 	/// </summary>
-	static public string NextToken (ref string s, char tok)
+	static public string NextToken (ref string s, char separator)
 	{
-		int i = s.IndexOf (tok);
+		int i = s.IndexOf (separator);
 		if (i < 0) {
 			return null;		
 		}

@@ -46,11 +46,7 @@ class PubservNotificationManager : INotificationManager
 		if (mPubserv == null) {
 			return null;
 		}
-		var msg = mPubserv.ReadNext ();
-		if (msg == null) {
-			return null;
-		}
-		return msg;
+		return mPubserv.ReadNext ();
 	}
 	
 	public void Shutdown ()
