@@ -44,9 +44,9 @@ public class PiratesAiBehavior : DarwinAiBehavior {
 			// only a strictly higher cost replaces the current pick.
 			GameCard highest = null;
 			for (int i = 0; i < game.centerRow.Length; i++) {
-				GameCard gc2 = game.centerRow[i];
-				if (highest == null || highest.def.tradeCost < gc2.def.tradeCost) {
-					highest = gc2;
+				GameCard card = game.centerRow[i];
+				if (highest == null || highest.def.tradeCost < card.def.tradeCost) {
+					highest = card;
 				}
 			}
 			game.SetCombat(game.currentPlayer, game.currentPlayer.combat + highest.def.tradeCost * 2,

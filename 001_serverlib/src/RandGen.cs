@@ -20,7 +20,7 @@ public class RandGen
 
     public uint Next()
     {
-        ulong aseed = (ulong)mSeed;
+        ulong aseed = mSeed;
         // The product is done in 64 bits and then cut to 32, which is the same as mod 2^32.
         aseed = (1664525 * aseed + 1013904223);
         mSeed = (uint)aseed;

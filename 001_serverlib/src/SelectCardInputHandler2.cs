@@ -86,10 +86,9 @@ public class SelectCardInputHandler2 : CardInputHandler {
   }
 
   public override void OnGui() {
-    Rect vr = GuiSetup.CenterRect(600,300);
-    float yval = mInp.SelectFromHand ? 300 : 400;
-    vr.y = yval;
-    GUILayout.BeginArea(vr);
+    Rect area = GuiSetup.CenterRect(600,300);
+    area.y = mInp.SelectFromHand ? 300 : 400;
+    GUILayout.BeginArea(area);
     GUILayout.BeginVertical("box");
 
     // upper label

@@ -23,26 +23,24 @@ public class TextureAtlas : MonoBehaviour
 	// Array of frames in the Atlas
 	TextureAtlasFrame[] mFrames;
 
-	private static Rect ParseRect(IDictionary inp)
+	private static Rect ParseRect(IDictionary rect)
 	{
-		Rect r = new Rect(
-			Convert.ToSingle(inp["x"]),
-			Convert.ToSingle(inp["y"]),
-			Convert.ToSingle(inp["w"]),
-			Convert.ToSingle(inp["h"]));
-		
-		return r;
+		return new Rect(
+			Convert.ToSingle(rect["x"]),
+			Convert.ToSingle(rect["y"]),
+			Convert.ToSingle(rect["w"]),
+			Convert.ToSingle(rect["h"]));
 	}
 
 	// Retrieve a single frame by name
-	public TextureAtlasFrame GetFrame (string s)
+	public TextureAtlasFrame GetFrame (string frameName)
 	{
 		// Returns null until Start has parsed the sheet; otherwise the first frame with a matching
 		// name wins.
 		if (mFrames == null) return null;
 		for (int i = 0; i < mFrames.Length; i++)
 		{
-			if (mFrames[i].name == s)
+			if (mFrames[i].name == frameName)
 			{
 				return mFrames[i];
 			}
@@ -55,16 +53,16 @@ public class TextureAtlas : MonoBehaviour
 	/// </summary>
 	public void Start ()
 	{
-		IDictionary d = Json.Deserialize(jsonData.text) as IDictionary;
-		IDictionary frames = d["frames"] as IDictionary;
+		IDictionary sheet = Json.Deserialize(jsonData.text) as IDictionary;
+		IDictionary frames = sheet["frames"] as IDictionary;
 		List<TextureAtlasFrame> frameList = new List<TextureAtlasFrame>();
 		foreach(string key in frames.Keys) {
 			TextureAtlasFrame atlasFrame = new TextureAtlasFrame();
 			// Strips the last four characters, the file extension, so "tile.png" is looked up as
 			// "tile".
 			atlasFrame.name = key.Remove(key.Length-4);
-			IDictionary value = frames[key] as IDictionary;
-			atlasFrame.frame = ParseRect(value["frame"] as IDictionary);
+			IDictionary frameData = frames[key] as IDictionary;
+			atlasFrame.frame = ParseRect(frameData["frame"] as IDictionary);
 			// Flips Y because sheet rects run top-down and UVs bottom-up: y=0, h=32 on a 256-high
 			// texture gives v = 1 - 32/256 = 0.875.
 			atlasFrame.coords = new Rect(

@@ -6,7 +6,7 @@ public class TurnTimeButtonScript : MonoBehaviour
 	/// <summary>
 	/// Pref value 1 means the long game. A click flips between 1 and 2.
 	/// </summary>
-	IntPrefBackedVar mVar = new IntPrefBackedVar("online.turntime", 1);
+	IntPrefBackedVar mTurnTimePref = new IntPrefBackedVar("online.turntime", 1);
 	public string ShortGameText = "3 Min (Beta)";
 	public string LongGameText = "48 Hours";
 
@@ -17,18 +17,18 @@ public class TurnTimeButtonScript : MonoBehaviour
 
 	void RefreshTimeButton()
 	{
-		btn.text = (mVar.Value == 1) ? LongGameText : ShortGameText;
+		btn.text = (mTurnTimePref.Value == 1) ? LongGameText : ShortGameText;
 	}
 
 	public void TimeButtonClick()
 	{
-		mVar.Value = (mVar.Value == 1) ? 2 : 1;
+		mTurnTimePref.Value = (mTurnTimePref.Value == 1) ? 2 : 1;
 		RefreshTimeButton();
 	}
 
 	public OnlineGameTurnTime TurnTime 
 	{
 		// Any stored value other than 1 counts as the short turn time.
-		get { return (mVar.Value == 1) ? OnlineGameTurnTime.Long : OnlineGameTurnTime.Short ; }
+		get { return (mTurnTimePref.Value == 1) ? OnlineGameTurnTime.Long : OnlineGameTurnTime.Short ; }
 	}
 }

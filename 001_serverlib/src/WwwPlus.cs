@@ -38,8 +38,7 @@ public class WwwPlus {
 	{
 		if(Debug.isDebugBuild)
 		{
-			var asc = mForm.data;
-			Debug.Log(String.Format("WwwPlus: {0} failure:{1} data:{2}", mUrl, failureCount, asc));
+			Debug.Log(String.Format("WwwPlus: {0} failure:{1} data:{2}", mUrl, failureCount, mForm.data));
 		}
 		// mTimeoutTime stays -1 when no timeout is configured, which disables the timeout check.
 		mTimeoutTime = TimeoutSecs > 0 ? Time.time + TimeoutSecs : -1;
