@@ -71,9 +71,9 @@ public class CutsceneScript : MonoBehaviour
 	public void OnBeginClick()
 	{
 		AppUi.SetStartup(new BattleboardTutorialHandler(InitLevel));
-		GameObject screenManager2 = (GameObject)Instantiate(transitionPrefab);
+		GameObject transition = Instantiate(transitionPrefab);
 	
-		SMTransition smTransition = screenManager2.GetComponent<SMTransition>();
+		SMTransition smTransition = transition.GetComponent<SMTransition>();
 	
 		smTransition.screenId = "gameboard";
 	}

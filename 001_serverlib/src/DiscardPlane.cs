@@ -55,7 +55,7 @@ public class DiscardPlane : MonoBehaviour
 
 	private void ScrollBy(int delta)
 	{
-		mScrollPos += (int)delta;
+		mScrollPos += delta;
 		Ui.BeginAnim(0);
 		for (int j = 0; j < mZoomCards.Count; j++)
 		{

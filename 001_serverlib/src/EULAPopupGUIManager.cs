@@ -73,10 +73,8 @@ public class EULAPopupGUIManager : GuiElement
 		
 		// height is fully scaled to current screen, width is scalable for resizing UI without
 		// exceeding Unity layout engine
-		float s = (float)Screen.height / (float)GuiScaleH;
-		Matrix4x4 bup = GUI.matrix;
-		Matrix4x4 b = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(s, s, 1));
-		GUI.matrix = b;
+		float s = Screen.height / GuiScaleH;
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(s, s, 1));
 		GUI.color = GuiColor;
 		float width = location.width;
 		float height = location.height;

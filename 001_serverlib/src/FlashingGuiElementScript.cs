@@ -5,8 +5,7 @@ public class FlashingGuiElementScript : MonoBehaviour
 
   private void Update()
   {
-    float target = Mathf.PingPong(Time.time, flashTime);
-    this.target.GuiColor = Color.Lerp(color1, color2, target);
+    target.GuiColor = Color.Lerp(color1, color2, Mathf.PingPong(Time.time, flashTime));
   }
 
 
