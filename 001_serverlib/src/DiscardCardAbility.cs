@@ -30,9 +30,9 @@ public class NextAcquireTopDeckAbility : CardAbility
 public class DiscardCardAbility : CardAbility
 {
     int mValue;
-    public DiscardCardAbility(int v)
+    public DiscardCardAbility(int count)
     {
-        mValue = v;
+        mValue = count;
     }
     public int value { get { return mValue; } }
 

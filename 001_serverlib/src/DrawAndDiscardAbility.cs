@@ -3,9 +3,9 @@ public class DrawAndDiscardAbility : CardAbility
     int mValue;
     bool mScrap;
 
-    public DrawAndDiscardAbility(int v, bool scrap)
+    public DrawAndDiscardAbility(int count, bool scrap)
     {
-        mValue = v;
+        mValue = count;
         mScrap = scrap;
     }
 

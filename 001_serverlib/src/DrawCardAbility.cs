@@ -1,9 +1,9 @@
 public class DrawCardAbility : CardAbility
 {
     int mValue;
-    public DrawCardAbility(int v)
+    public DrawCardAbility(int count)
     {
-        mValue = v;
+        mValue = count;
     }    
 
     /// <summary>

@@ -6,10 +6,10 @@ public class EffectAbility : CardAbility
     GamePlayerEffect currentEffect;
     GamePlayerEffect otherEffect;
 
-    public EffectAbility(GamePlayerEffect eff1, GamePlayerEffect eff2)
+    public EffectAbility(GamePlayerEffect forCurrent, GamePlayerEffect forOther)
     {
-        currentEffect = eff1;
-        otherEffect = eff2;
+        currentEffect = forCurrent;
+        otherEffect = forOther;
     }
 
     public override void Process(GameContext ctx)
