@@ -104,9 +104,9 @@ public class ScrapCenterRowAbility : CardAbility {
 	{
 		mCount = 1;
 	}
-	public ScrapCenterRowAbility( int c )
+	public ScrapCenterRowAbility( int count )
 	{
-		mCount = c;
+		mCount = count;
 	}
 	public override string GetDescription( )
 	{
@@ -185,8 +185,7 @@ public class ScrapHandAbility : CardAbility {
 
 	public override CardAbilityPreInput GetPreInputs( GameContext ctx )
 	{
-		string action = "Scrap a card from your hand";
-		return new SelectCardPreInput( this, action, 1, delegate( GameCard gc ) {
+		return new SelectCardPreInput( this, "Scrap a card from your hand", 1, delegate( GameCard gc ) {
 			return gc != ctx.card && gc.owner == gc.game.currentPlayer &&
 			( gc.loc == CardLoc.Hand );
 		} ) { action = "Scrap" };
@@ -233,14 +232,14 @@ public class ScrapHandDiscardAbility : CardAbility {
 		string action = "Scrap a card from your hand or discard pile";
 		// The campaign may supply its own selector and prompt text; a null selector falls back to
 		// the default hand-or-discard rule.
-		var gcf = ctx.card.game.Campaign.GetPreInputSelector( ctx, out action );
-		if (gcf == null) {
+		var selector = ctx.card.game.Campaign.GetPreInputSelector( ctx, out action );
+		if (selector == null) {
 			return new SelectCardPreInput( this, "Scrap a card from your hand or discard pile", 1, delegate( GameCard gc ) {
 				return gc != ctx.card && gc.owner == gc.game.currentPlayer &&
 				( gc.loc == CardLoc.Hand || gc.loc == CardLoc.Discard );
 			} ) { action = "Scrap" };
 		}
-		return new SelectCardPreInput( this, action, 1, gcf ) { action = "Scrap" };
+		return new SelectCardPreInput( this, action, 1, selector ) { action = "Scrap" };
 	}
 
 	public override void Process( GameContext ctx, CardAbilityInput[] inputs )
@@ -335,11 +334,11 @@ public class BlackHoleEffect : GamePlayerEffect {
 		}
 		// Each of the two slots not discarded costs 4 authority, e.g. one discard loses 4, none
 		// loses 8.
-		int lcnt = (2 - cnt) * 4;
-		if( lcnt > 0 ) {
-			ui.game.ShowMessage( "Black Hole: Lose " + lcnt + " Authority", null );
+		int authorityLoss = (2 - cnt) * 4;
+		if( authorityLoss > 0 ) {
+			ui.game.ShowMessage( "Black Hole: Lose " + authorityLoss + " Authority", null );
 			// Authority is clamped to at least 1, so this event can never end the game.
-			ui.game.SetAuthority( gp, Math.Max( 1, gp.authority - lcnt ), null );
+			ui.game.SetAuthority( gp, Math.Max( 1, gp.authority - authorityLoss ), null );
 		}
 
 		ui.OnInput( );
@@ -362,10 +361,10 @@ public class BlackHoleEffect : GamePlayerEffect {
 			}
 
 		}
-		int lcnt = ( 2 - ndiscard ) * 4;
-		if( lcnt > 0 ) {
-			game.ShowMessage( "Black Hole: Lose " + lcnt + " Authority", null );
-			game.SetAuthority( gp, Math.Max( 1, gp.authority - lcnt ), null );
+		int authorityLoss = ( 2 - ndiscard ) * 4;
+		if( authorityLoss > 0 ) {
+			game.ShowMessage( "Black Hole: Lose " + authorityLoss + " Authority", null );
+			game.SetAuthority( gp, Math.Max( 1, gp.authority - authorityLoss ), null );
 		}
 	}
 }
@@ -411,7 +410,6 @@ public class BombardmentEffect : GamePlayerEffect {
 	public override void AI_Process( GameState game )
 	{
 		var gp = game.currentPlayer;
-		var ai = gp.ai;
 		game.ShowMessage( "Bombardment!", null );
 		// Without a base, or at 30 or more authority, the computer takes the 6 loss instead of
 		// giving up a base.
@@ -423,8 +421,7 @@ public class BombardmentEffect : GamePlayerEffect {
 			var bases = gp.RealBases;
 			// Scores each base by 100 minus its health, so lower health bases score higher.
 			var ans = GameCardConsiderRec.Consider( bases, b => {
-				var card = b;
-				return ( 100 - card.def.health );
+				return ( 100 - b.def.health );
 			} );
 			game.ShowMessage( "Bombardment: Discarded " + ans.def.name, null );
 			game.DiscardCard( ans );
@@ -510,9 +507,9 @@ public class ScrapHandDiscardEffect : GamePlayerEffect {
 	{
 		mValue = 1;
 	}
-	public ScrapHandDiscardEffect( int v )
+	public ScrapHandDiscardEffect( int count )
 	{
-		mValue = v;
+		mValue = count;
 	}
 	public override bool Execute( AppUi ui )
 	{
@@ -535,7 +532,7 @@ public class ScrapHandDiscardEffect : GamePlayerEffect {
 		ui.game.PopEffect( gp );
 		foreach( var gc in inp.SelectedCards ) {
 			ui.game.ShowMessage( "Comet: Scrapping " + gc.def.name, null );
-			ui.game.ScrapCard( gc ); ;
+			ui.game.ScrapCard( gc );
 		}
 
 		ui.OnInput( );
@@ -545,9 +542,8 @@ public class ScrapHandDiscardEffect : GamePlayerEffect {
 	{
 		var gp = game.currentPlayer;
 		var ai = gp.ai;
-		int cnt = mValue;
 		// Each attempt is independent; a null answer skips that attempt without stopping the loop.
-		for( int i = 0; i < cnt; i++ ) {
+		for( int i = 0; i < mValue; i++ ) {
 			var ans = ai.TryScrapHandDiscard( gp );
 			if( ans != null ) {
 				game.ShowMessage( "Comet: Scrapping " + ans.def.name, null );
@@ -724,9 +720,9 @@ public class WarpJumpEffect : GamePlayerEffect {
 		int cnt = gp.hand.Count - oldHandCount;
 		if( cnt > 0 ) {
 			var arrIds = newCards.Select( c => c.CardId ).ToArray( );
-			int lcnt = Math.Min( TopOfDeckValue, cnt );
+			int topDeckCount = Math.Min( TopOfDeckValue, cnt );
 			// Pushed after popping this effect so the follow-up runs next.
-			ui.game.PushEffect( gp, new TopOfDeckEffect( lcnt, arrIds ), true );
+			ui.game.PushEffect( gp, new TopOfDeckEffect( topDeckCount, arrIds ), true );
 		}
 		return true;
 	}
@@ -741,21 +737,21 @@ public class WarpJumpEffect : GamePlayerEffect {
 		game.DrawCards( gp, DrawValue );
 		int cnt = gp.hand.Count - oldHandCount;
 		if( cnt > 0 ) {
-			int lcnt = Math.Min( TopOfDeckValue, cnt );
-			var fakeHand = gp.hand;
+			int topDeckCount = Math.Min( TopOfDeckValue, cnt );
+			var fullHand = gp.hand;
 			// The hand is temporarily narrowed to new cards so ChooseDiscardFromHand only sees
 			// those; it must be restored before ToTopDeck.
 			gp.hand = gp.hand.Where( c => !handCardIds.Contains( c.CardId ) ).ToList( );
-			List<GameCard> rcards = new List<GameCard>( );
-			for( int i = 0; i < lcnt; i++ ) {
+			List<GameCard> toTopDeck = new List<GameCard>( );
+			for( int i = 0; i < topDeckCount; i++ ) {
 				var ans = ai.ChooseDiscardFromHand();
-				rcards.Add( ans );
+				toTopDeck.Add( ans );
 				// Removing each pick from the narrowed hand stops the same card being chosen
 				// twice.
 				gp.hand.Remove( ans );
 			}
-			gp.hand = fakeHand;
-			foreach( var c in rcards ) {
+			gp.hand = fullHand;
+			foreach( var c in toTopDeck ) {
 				game.ShowMessage( "Warp Jump: Card to top of deck", null );
 				game.ToTopDeck( c );
 			}
