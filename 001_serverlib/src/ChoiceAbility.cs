@@ -15,7 +15,7 @@ public class ChoiceItem
     /// Returns the first choice whose ability has exactly the given type; when none match it falls
     /// back to the first choice, so the array must not be empty.
     /// </summary>
-    public static ChoiceItem SelectChoice1(ChoiceItem[] choices, System.Type choicetype)
+    public static ChoiceItem SelectChoiceOfType(ChoiceItem[] choices, System.Type choicetype)
     {
         foreach (var c in choices)
         {
@@ -90,22 +90,22 @@ public class ChoiceAbility : CardAbility
     /// </summary>
     public override int GetPotentialTradeGain()
     {
-        int i = 0;
+        int total = 0;
         foreach (var a in mItems)
         {
-            i += a.Ability.GetPotentialTradeGain();
+            total += a.Ability.GetPotentialTradeGain();
         }
-        return i;
+        return total;
     }
 
     public override int GetPotentialCombatGain()
     {
-        int i = 0;
+        int total = 0;
         foreach (var a in mItems)
         {
-            i += a.Ability.GetPotentialCombatGain();
+            total += a.Ability.GetPotentialCombatGain();
         }
-        return i;
+        return total;
     }
 
     public override void ProcessWithInputs(GameContext ctx, Dictionary<CardAbility, List<CardAbilityInput>> inputs)
@@ -113,8 +113,7 @@ public class ChoiceAbility : CardAbility
         // The first input's SelectedIndex picks the item; an index outside the choices throws.
         if (inputs != null && inputs.ContainsKey(this))
         {
-            var a = Choices[inputs[this][0].SelectedIndex].Ability;
-            a.ProcessWithInputs(ctx, inputs);
+            Choices[inputs[this][0].SelectedIndex].Ability.ProcessWithInputs(ctx, inputs);
         } else
         {
             // With no menu selection the base path calls Process, which does nothing here.
@@ -124,7 +123,6 @@ public class ChoiceAbility : CardAbility
 
     public override CardAbilityPreInput GetPreInputs(GameContext ctx)
     {
-        MenuPreInput m = new MenuPreInput(this, Choices);        
-        return m;
+        return new MenuPreInput(this, Choices);
     }
 }

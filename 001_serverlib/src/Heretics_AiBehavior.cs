@@ -14,8 +14,8 @@ public class Heretics_EasyAiBehavior: EasyAiBehavior
         if (ctx.card.def.name == "Defense Center")
         {
             if (ai.IsCombatUsefulToKillBases(ai.player, ai.player.combat, 2) || (ctx.card.game.Campaign != null && ctx.card.game.Campaign is Level32CampaignSetter))
-                return ChoiceItem.SelectChoice1(choices, typeof(AddCombatAbility));
-            return ChoiceItem.SelectChoice1(choices, typeof(AddAuthorityAbility));
+                return ChoiceItem.SelectChoiceOfType(choices, typeof(AddCombatAbility));
+            return ChoiceItem.SelectChoiceOfType(choices, typeof(AddAuthorityAbility));
         }
 
         return base.SelectChoice(choices, ctx);
@@ -35,8 +35,8 @@ public class Heretics_HardAiBehavior: HardAiBehavior
         if (ctx.card.def.name == "Defense Center")
         {
             if (ai.IsCombatUsefulToKillBases(ai.player, ai.player.combat, 2) || (ctx.card.game.Campaign != null && ctx.card.game.Campaign is Level32CampaignSetter))
-                return ChoiceItem.SelectChoice1(choices, typeof(AddCombatAbility));
-            return ChoiceItem.SelectChoice1(choices, typeof(AddAuthorityAbility));
+                return ChoiceItem.SelectChoiceOfType(choices, typeof(AddCombatAbility));
+            return ChoiceItem.SelectChoiceOfType(choices, typeof(AddAuthorityAbility));
         }
 
         return base.SelectChoice(choices, ctx);
