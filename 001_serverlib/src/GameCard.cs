@@ -47,18 +47,18 @@ public class GameCard
 			addFactions.Add(fac);
 	}
 
-    public bool HasFaction(string fact)
+    public bool HasFaction(string faction)
     {
 		// Fast path for a card with a single faction and no temporary ones.
 		if (addFactions.Count == 0 && def.factions.Count == 1)
-			return def.faction == fact;
+			return def.faction == faction;
 		
 		foreach (var f in addFactions)
-			if (f == fact)
+			if (f == faction)
 				return true;
 		
 		foreach (var f in def.factions)
-			if (f == fact)
+			if (f == faction)
 				return true;
 		return false;
     }
@@ -66,21 +66,21 @@ public class GameCard
     /// <summary>
     /// True when any faction, base or temporary, is shared by both cards.
     /// </summary>
-    public bool IsSameFaction(GameCard opp)
+    public bool IsSameFaction(GameCard other)
     {
-		if (addFactions.Count == 0 && opp.addFactions.Count == 0 
-			&& def.factions.Count == 1 && opp.def.factions.Count == 1)
-			return def.faction == opp.def.faction;
+		if (addFactions.Count == 0 && other.addFactions.Count == 0 
+			&& def.factions.Count == 1 && other.def.factions.Count == 1)
+			return def.faction == other.def.faction;
 		
         foreach (var f in addFactions)
         {
-			if (opp.addFactions.Contains(f) || opp.def.factions.Contains(f))
+			if (other.addFactions.Contains(f) || other.def.factions.Contains(f))
 				return true;
 		}
 		
 		foreach (var f in def.factions)
         {
-			if (opp.addFactions.Contains(f) || opp.def.factions.Contains(f))
+			if (other.addFactions.Contains(f) || other.def.factions.Contains(f))
 				return true;
 		}
 		Debug.Log("No match found");
@@ -165,9 +165,7 @@ public class GameCard
 
     public override string ToString()
     {
-        GameCard gc = this;
-        string s = gc.def.name + "(" + gc.CardId + ") loc:" + gc.loc;
-        return s;
+        return def.name + "(" + CardId + ") loc:" + loc;
     }
 
     /// <summary>
@@ -175,13 +173,13 @@ public class GameCard
     /// </summary>
     public static GameCard[] Find(IEnumerable<GameCard> list, string name)
     {
-        List<GameCard> l = new List<GameCard>();
+        List<GameCard> found = new List<GameCard>();
         foreach (GameCard gc in list)
         {
             if (gc.def.name == name)
-                l.Add(gc);
+                found.Add(gc);
         }
-        return l.ToArray();
+        return found.ToArray();
     }
 }
 

@@ -173,8 +173,7 @@ public class GameCardDef
         // Only an exact AddCombatAbility counts; subclasses or combined abilities give 0.
         if (scrapAbility.GetType() == typeof(AddCombatAbility))
         {
-            AddCombatAbility aca = (AddCombatAbility)scrapAbility;
-            return aca.Value;
+            return ((AddCombatAbility)scrapAbility).Value;
         }
         return 0;
     }
@@ -208,9 +207,9 @@ public class GameCardDef
     /// </summary>
     public GameCardDef Clone()
     {
-        var v = (GameCardDef)MemberwiseClone();
-        v.factions = new List<string>(v.factions);
-        return v;
+        var copy = (GameCardDef)MemberwiseClone();
+        copy.factions = new List<string>(copy.factions);
+        return copy;
     }
     
     public bool IsShip

@@ -147,8 +147,7 @@ public class GameList {
 
         ActiveCount = getIntAttr(doc.DocumentElement, "active_count", 0);
 
-        var exp = getIntAttr(doc.DocumentElement, "exp", 0);
-        AvailableExpansions = new SelectedExpansions(exp);
+        AvailableExpansions = new SelectedExpansions(getIntAttr(doc.DocumentElement, "exp", 0));
 
         // A node missing id, status, lastagosecs, p1 or p2 throws and abandons the rest of the
         // list, but items parsed so far are kept.
