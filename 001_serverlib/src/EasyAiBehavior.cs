@@ -20,8 +20,7 @@ public class EasyAiBehavior: DarwinAiBehavior
             {
                 mScript = new ScriptedAi();
                 TextAsset ta = Resources.Load("ai/ai_logic") as TextAsset;
-                string s = ta.text;
-                mScript.LoadFromXml(s);
+                mScript.LoadFromXml(ta.text);
             }
             return mScript;
         }
@@ -145,13 +144,13 @@ public class EasyAiBehavior: DarwinAiBehavior
             return true;
         }
         
-        List<GameCard> outpos2 = GameAI.FilterCards(game.otherPlayer.RealBases,delegate(GameCard gc) {
+        List<GameCard> killableBases = GameAI.FilterCards(game.otherPlayer.RealBases,delegate(GameCard gc) {
             return gc.def.health <= game.currentPlayer.combat;
         });
         
-        if (outpos2.Count > 0)
+        if (killableBases.Count > 0)
         {
-            game.AttackCard(outpos2[UnityEngine.Random.Range(0,outpos2.Count)]);
+            game.AttackCard(killableBases[UnityEngine.Random.Range(0,killableBases.Count)]);
             return true;
         }
         

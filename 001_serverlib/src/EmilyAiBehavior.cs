@@ -265,10 +265,10 @@ public class EmilyAiBehavior: AiBehavior
     {
 		if (c.def.name == "Explorer") return 9f;
 
-		int num = ai.GetCount("Basic");
+		int basicCount = ai.GetCount("Basic");
 
 		float val = c.def.tradeCost*10f 
-            + (num - c.def.tradeCost);
+            + (basicCount - c.def.tradeCost);
 
         if (c.def.faction != "Unaligned") 
             val += ai.GetCount(c.def.faction)*5f;
